@@ -22,10 +22,8 @@ using System.Security;
 using System.Security.Cryptography;
 using System.Data.Odbc;
 using Microsoft.Win32;
-using IpPbxCDSclient;
 using System.DirectoryServices;
 using System.Drawing;
-using IpPbxBlob32Dll;
 using System.Data.SqlClient;
 
 

@@ -20,13 +20,8 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Xml.Linq;
-using TMVG;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using System.Web.UI.DataVisualization.Charting;
-using AjaxControlToolkit;
-using TMCDSClientLib;
-using IpPbxBLOB32;
 using System.DirectoryServices;
 
 public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState  {

@@ -152,7 +152,7 @@ public partial class adminvg : System.Web.UI.Page
                     bool was_existing = false;
                     // An id below 1 later selects an insert instead of an update. The same id is
                     // passed to check_passwd.
-                    int id = get_smtpsconfigurationid(con, out was_existing);
+                    int id = get_smtpsconfigurationid(con, ref was_existing);
                     // With authentication on, a user name is required. A password must be typed
                     // unless check_passwd returns true for this id, in which case a blank password
                     // field is accepted.
@@ -332,7 +332,7 @@ public partial class adminvg : System.Web.UI.Page
     /// several profiles match, the last one enumerated wins. Returns 0, or -2 with errormessage set
     /// when the store call throws.
     /// </summary>
-    private int GetSmartGroupFeatureProfileIDs(SWConfigDataClientLib.LibManager libManager, ref int smartgroupQueueFeatureProfileID, ref int smartgroupReportingFeatureProfileID,
+    private static int GetSmartGroupFeatureProfileIDs(SWConfigDataClientLib.LibManager libManager, ref int smartgroupQueueFeatureProfileID, ref int smartgroupReportingFeatureProfileID,
                 ref int smartgroupDeactivatedFeatureProfileID, ref string errormessage)
     {
         int myStatus = 0;
@@ -553,8 +553,8 @@ public partial class adminvg : System.Web.UI.Page
 
                     // Fills the hour and minute values used for the order check and for every
                     // stored timestamp below.
-                    analyse_time_onscreen(starttime.Text.Trim(), out hours_start, out minutes_start);
-                    analyse_time_onscreen(endtime.Text.Trim(), out hours_end, out minutes_end);
+                    analyse_time_onscreen(starttime.Text.Trim(), ref hours_start, ref minutes_start);
+                    analyse_time_onscreen(endtime.Text.Trim(), ref hours_end, ref minutes_end);
 
                     // Start must not be later than end. 08:00 to 17:30 passes, 18:00 to 17:30
                     // fails, and equal times pass.
@@ -660,7 +660,7 @@ public partial class adminvg : System.Web.UI.Page
                                 if (id < 1)
                                 {
                                     was_existing = false;
-                                    int smtpid = get_smtpsconfigurationid(con, out was_existing);
+                                    int smtpid = get_smtpsconfigurationid(con, ref was_existing);
 
                                     // frequencydaysofweek is the day mask for daily, a fixed 32
                                     // (the Friday bit) for weekly and 0 for monthly. The

@@ -21,10 +21,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using IpPbxSipPrxClientLib;
 using System.DirectoryServices;
-using g711CodecCS;
-using iLBCCS;
 using System.Data.SqlClient;
 using System.Net.NetworkInformation;
 

@@ -11,7 +11,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using SWConfigDataClientLib;
 using SWConfigDataClientLib.Proxies;
-using SWConfigDataClientLib.Proxies.DDSGroups;
 using SWConfigDataClientLib.Proxies.Users;
 using System.Web.Services.Protocols;
 
@@ -345,7 +344,7 @@ public partial class adminvg : System.Web.UI.Page
             int Smartgroupstandardprofileid = 0;
             startline = 1019;
             int Profileiddeactivated = 0;
-            if (VGglobal.GetSmartGroupFeatureProfileIDs_static("admin", libManager, ref Smartgroupenhancedprofileid, ref Smartgroupstandardprofileid, ref Profileiddeactivated, ref errormessage) < 0)
+            if (GetSmartGroupFeatureProfileIDs(libManager, ref Smartgroupenhancedprofileid, ref Smartgroupstandardprofileid, ref Profileiddeactivated, ref errormessage) < 0)
             {
                 VGglobal.global_log_to_file("admin", string.Format("GetSmartGroupFeatureProfileIDs for queuename {0} returned {1}", queuename, errormessage), 72, 0);
                 return -1;
@@ -417,9 +416,9 @@ public partial class adminvg : System.Web.UI.Page
                 startline = 1035;
                 VGglobal.global_log_to_file("admin", string.Format("User created {0}, new userid: {1}.", queuename, curuserid), 81, 4);
                 startline = 1036;
-                returnvalue = VGglobal.uploadfiles_static(libManager, newswxuserentry.UserID, ref errormessage, false);
+                returnvalue = uploadfiles(libManager, newswxuserentry.UserID, ref errormessage, false);
                 startline = 1037;
-                returnvalue = VGglobal.uploadsoundfiles_static(libManager, curuserid);
+                returnvalue = uploadsoundfiles(libManager, curuserid);
                 returnvalue = 0;
             }
         }
@@ -535,7 +534,7 @@ public partial class adminvg : System.Web.UI.Page
 
                 if (reportid <  0)
                 {
-                    executestring = string.Format("SELECT CAST(SCOPE_IDENTITY() AS INT)");
+                    executestring = string.Format("SELECT CAST(@@IDENTITY AS INT)");
                     VGglobal.global_log_to_file("admin", executestring, 8888, 4);
 
                     using (SqlCommand cmd = new SqlCommand(executestring, con))
@@ -590,7 +589,7 @@ public partial class adminvg : System.Web.UI.Page
 
                 if (wallboardid < 0)
                 {
-                    executestring = string.Format("SELECT CAST(SCOPE_IDENTITY() AS INT)");
+                    executestring = string.Format("SELECT CAST(@@IDENTITY AS INT)");
                     VGglobal.global_log_to_file("admin", executestring, 8888, 4);
 
                     using (SqlCommand cmd = new SqlCommand(executestring, con))

@@ -13,7 +13,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.Configuration;
-using BlobLibrary;
 using SWConfigDataClientLib;
 using System.DirectoryServices;
 
@@ -486,5 +485,15 @@ public partial class adminvg : System.Web.UI.Page
         // Reached only by the authorized path and by unknown state values, because the earlier
         // branches return before it.
         VGglobal.global_log_to_file("admin", "Ending page load", 999, 4);
+    }
+
+    /// <summary>
+    /// Gives the screen state to draw for a requested one. Every state is drawn as requested; the
+    /// menu already leaves out what the user's rights and the license do not allow.
+    /// </summary>
+    int override_skill(int state)
+    {
+        VGglobal.global_log_to_file("admin", string.Format("override_skill {0}", state), 91, 4);
+        return state;
     }
 }

@@ -18,29 +18,20 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.Design.WebControls;
-using SQLCommand;
 using System.Text;
 using System.IO;
 using System.Net.Mail;
-using ASPNetAuthBLL;
-using ASPNetAuthDAL;
 using System.Web.UI.WebControls.WebParts;
-using ASPNETAuthentication;
-using ASPNetAuthBLL;
-using ASPNetAuthDAL;
 using System.Web.Security;
 using System.DirectoryServices;
 using System.Security.Cryptography;
 using System.Security;
-using ASPNetAuthTools;
 using SWConfigDataClientLib;
 using System.Web.Services.Protocols;
-using SWProxyManager;
 using System.Web.UI.WebControls.WebParts;
 using SWConfigDataClientLib.Proxies.Users;
 using System.Runtime.InteropServices;
 using SWConfigDataClientLib.Proxies.Files;
-using SWConfigDataClientLib.Proxies.SmartGroups;
 
 
 public partial class adminvg : System.Web.UI.Page
@@ -474,7 +465,7 @@ public partial class adminvg : System.Web.UI.Page
                                     string visualgroupspassword = String.Empty;
                                     visualgroupsusername = Convert.ToString(System.Web.HttpContext.Current.Session["username"]);
                                     visualgroupspassword = Convert.ToString(System.Web.HttpContext.Current.Session["password"]);
-                                    errorqueue = VGglobal.create_swyx_queueuser_via_restapi_static("admin", checkqueueTextBox.Text.Trim(), ref errormessage, ref curswyxuserid, visualgroupsusername, visualgroupspassword);
+                                    errorqueue = create_swyx_queueuser_static(null, checkqueueTextBox.Text.Trim(), ref errormessage, ref curswyxuserid);
                                 }
 
                                 // The database row is written only after the phone-system account
@@ -493,7 +484,7 @@ public partial class adminvg : System.Web.UI.Page
 
                                     // queueId from this follow-up query is passed with the new
                                     // phone-system user id to write_queuevars_to_cds.
-                                    SQLexist1 = String.Format("SELECT CAST(SCOPE_IDENTITY() AS INT)");
+                                    SQLexist1 = String.Format("SELECT CAST(@@IDENTITY AS INT)");
                                     VGglobal.global_log_to_file("admin", SQLexist1, 8888, 4);
                                     int queueId;
                                     using (SqlCommand cmd = new SqlCommand(SQLexist1, conn))
@@ -778,7 +769,7 @@ public partial class adminvg : System.Web.UI.Page
     /// attached to curuserid. When updatescriptversion is true, only ruleVisualgroups.rse and
     /// ruleVisualgroups.vbs are sent. It returns 0, or -3 with errormessage set if any step throws.
     /// </summary>
-    private int uploadfiles(SWConfigDataClientLib.LibManager libManager, int curuserid, ref string errormessage, bool updatescriptversion)
+    private static int uploadfiles(SWConfigDataClientLib.LibManager libManager, int curuserid, ref string errormessage, bool updatescriptversion)
     {
         int errorqueue = 0;
         string installationmap = string.Empty;

@@ -20,9 +20,7 @@ using System.Text;
 using System.Security.Cryptography;
 using System.DirectoryServices;
 
-using IpPbxCDSClientLib;
 
-using IpPbxBLOB32;
 
 public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
 {

@@ -51,6 +51,7 @@ public partial class adminvg : System.Web.UI.Page
                 {
 
                     string connectionString;
+                    int gen_rowcount;
                     connectionString = VGglobal.get_registry_generalconnectionstring("admin");
                     // One connection serves every delete, insert and update for all rows and is
                     // closed when this block ends, before the panel is redrawn.
@@ -62,7 +63,8 @@ public partial class adminvg : System.Web.UI.Page
 
                         // Rows are addressed from 1 up to and including Rows.Count, matching the
                         // index embedded in each row's control ids.
-                        int i, gen_rowcount = div_gen.Rows.Count;
+                        int i;
+                        gen_rowcount = div_gen.Rows.Count;
                         for (i = 1; i <= gen_rowcount; i++)
                         {
                             // Per row: genassigned holds the stored membership state,
@@ -216,7 +218,7 @@ public partial class adminvg : System.Web.UI.Page
                                                         // After an insert, the new row's identity is read on
                                                         // the same connection and becomes the id used for
                                                         // the membership.
-                                                        sql = String.Format("SELECT CAST(SCOPE_IDENTITY() AS INT)");
+                                                        sql = String.Format("SELECT CAST(@@IDENTITY AS INT)");
                                                         VGglobal.global_log_to_file("admin", sql, 8888, 4L);
                                                         using (SqlCommand query_del_queueone = new SqlCommand(sql, gen_sqlconnection))
                                                         {

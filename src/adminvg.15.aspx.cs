@@ -22,8 +22,6 @@ using IpPbxBLOB;
 using SWConfigDataClientLib;
 using System.IO;
 using SWConfigDataClientLib.Proxies.Users;
-using IpPbxBLOB32;
-using VGSec.Security;
 using System.Security;
 using System.Security.Cryptography;
 using System.Web.Services;
@@ -251,7 +249,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                     // the rename branch and looks up queuenameid 0.
                     if (recordid < 0)
                     {
-                        createmfa = create_swyx_queueuser(conn, queuename.Text.Trim(), ref createmessage, ref createdswyxuser);
+                        createmfa = create_swyx_queueuser(null, queuename.Text.Trim(), ref createmessage, ref createdswyxuser);
                         if (createmfa < 0)
                         {
                             VGglobal.global_log_to_file("admin", String.Format("create_swyx_user returned error {0} : message {1}", createmfa, createmessage), 239, 4);
@@ -284,7 +282,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                         // Renames the existing phone user to the new queue name. A failure other
                         // than -4 or -6 still lets the table update below run, because recordid is
                         // positive.
-                        createmfa = swyx_currentqueueuser_newname(conn, queuename.Text.Trim(), ref createmessage, createdswyxuser);
+                        createmfa = swyx_currentqueueuser_newname(null, queuename.Text.Trim(), ref createmessage, createdswyxuser);
                         if (createmfa < 0)
                         {
                             VGglobal.global_log_to_file("admin", String.Format("create_swyx_user returned error {0} : message {1}", createmfa, createmessage), 239, 4);
@@ -373,7 +371,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                             {
                                 // Run as a separate command on the same connection right after the
                                 // insert; its result becomes the returned id.
-                                command = string.Format("SELECT CAST(SCOPE_IDENTITY() AS INT)");
+                                command = string.Format("SELECT CAST(@@IDENTITY AS INT)");
                                 VGglobal.global_log_to_file("admin", command, 8888, 4);
                                 using (SqlCommand query = new SqlCommand(command, conn))
                                 {
@@ -573,7 +571,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
     /// the given user. Returns 0, or -3 when any step throws; an empty install path returns 0 with
     /// nothing uploaded.
     /// </summary>
-    int uploadsoundfiles(SWConfigDataClientLib.LibManager libManager, int userid)
+    static int uploadsoundfiles(SWConfigDataClientLib.LibManager libManager, int userid)
     {
         int returnval = 0;
         string errormessage = string.Empty;
@@ -599,8 +597,8 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                     libManager = new SWConfigDataClientLib.LibManager();
                     libManager.AuthenticationMode = SWConfigDataClientLib.SProxyObject.AuthenticationMode.WSE;
                     libManager.WSBaseUrl = VGglobal.get_registry_swyxadmin("admin");
-                    libManager.Username = Convert.ToString(Session["username"]);
-                    libManager.Password = Convert.ToString(Session["password"]);
+                    libManager.Username = Convert.ToString(HttpContext.Current.Session["username"]);
+                    libManager.Password = Convert.ToString(HttpContext.Current.Session["password"]);
                 }
 
                 SWConfigDataClientLib.Proxies.Files.FilesFacade filesFacade = libManager.GetFilesFacade();
@@ -697,7 +695,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
     /// Returns text number nr in the current admin language by indexing the english or deutsch
     /// table. Numbers above MAX_TEXT get a short placeholder in that language instead.
     /// </summary>
-    public string get_tekst(long nr)
+    public string get_tekst(long nr, int unused = 0)
     {
 
         string langstring = string.Empty;

@@ -14,26 +14,9 @@ using SWConfigDataClientLib;
 using SWConfigDataClientLib.Proxies.GlobalConfig;
 
 
-using SWConfigDataClientLib.Proxies.MyCallForwardings;
-using SWConfigDataClientLib.Proxies.MyDevices;
-using SWConfigDataClientLib.Proxies.MyGlobalConfig;
-using SWConfigDataClientLib.Proxies.MyFacades;
-using SWConfigDataClientLib.Proxies.MyPhones;
-using SWConfigDataClientLib.Proxies.MyQualities;
-using SWConfigDataClientLib.Proxies.MyRoomVCards;
-using SWConfigDataClientLib.Proxies.MyUserConfig;
-using SWConfigDataClientLib.Proxies.MyUserConfig.CallAcceptance;
-using SWConfigDataClientLib.Proxies.MyUserConfig.CallWaiting;
-using SWConfigDataClientLib.Proxies.MyUserConfig.CallQueues;
 
 
-using SWConfigDataClientLib.Proxies.Features;
-using SWConfigDataClientLib.Proxies.Facades;
-using SWConfigDataClientLib.Proxies.Qualities;
-using SWConfigDataClientLib.Proxies.RoomVCards;
 using SWConfigDataClientLib.Proxies.Users;
-using SWConfigDataClientLib.Proxies.UserGroups;
-using SWConfigDataClientLib.Proxies.VoiceMailUsers;
 
 
 
@@ -82,7 +65,7 @@ public partial class adminvg : System.Web.UI.Page
                     {
                         serviceusername = System.Convert.ToString(HttpContext.Current.Session["username"]);
                         servicepassword = System.Convert.ToString(HttpContext.Current.Session["password"]);
-                        success = VGglobal.create_swyx_queueuser_via_restapi_static("admin", queuename.Trim(), ref errormessage, ref userid, serviceusername, servicepassword);
+                        success = create_swyx_queueuser_static(null, queuename.Trim(), ref errormessage, ref userid);
 
                     }
 
@@ -237,7 +220,7 @@ public partial class adminvg : System.Web.UI.Page
                         else
 
                         {
-                            sql = string.Format("SELECT CAST(SCOPE_IDENTITY() AS INT)");
+                            sql = string.Format("SELECT CAST(@@IDENTITY AS INT)");
                             VGglobal.global_log_to_file("admin", sql, 8888, (long)(int)VGglobal.LoggingLevel.Debug);
 
                             using (SqlCommand command = new SqlCommand(sql, con))
@@ -305,7 +288,7 @@ public partial class adminvg : System.Web.UI.Page
                 // and get its id, and return it ...
                 if (callcategoryid < 0)
                 {
-                    queriestring = string.Format("SELECT CAST(SCOPE_IDENTITY() AS INT)");
+                    queriestring = string.Format("SELECT CAST(@@IDENTITY AS INT)");
                     VGglobal.global_log_to_file("admin", queriestring, 8888, (long)(int)VGglobal.LoggingLevel.Debug);
 
                     using (SqlCommand command = new SqlCommand(queriestring, con))
@@ -787,7 +770,7 @@ public partial class adminvg : System.Web.UI.Page
                     command.ExecuteNonQuery();
 
                 }
-                chquery = string.Format("SELECT CAST(SCOPE_IDENTITY() AS INT)");
+                chquery = string.Format("SELECT CAST(@@IDENTITY AS INT)");
                 VGglobal.global_log_to_file("admin", chquery, 8888, (long)(int)VGglobal.LoggingLevel.Debug);
 
                 using (SqlCommand command = new SqlCommand(chquery, con))

@@ -10,9 +10,7 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using IpPbxBLOB32BitGateLib;
 using System.Net.Mail;
-using Swyx.API.Objects;
 
 public partial class adminvg : System.Web.UI.Page
 {

@@ -13,13 +13,14 @@ using System.Text; //for stringbuilder
 
 using SWConfigDataClientLib;
 using SWConfigDataClientLib.Proxies;
+using GlobalConfig = SWConfigDataClientLib.Proxies.GlobalConfig;
+using Users = SWConfigDataClientLib.Proxies.Users;
 
 
 using System.Security.Cryptography;
 using System.Web;
 using System.Web.Services;
 
-using AjaxControlToolkit;
 using IpPbxBLOB;
 
 
@@ -360,7 +361,7 @@ public partial class adminvg :  System.Web.UI.Page, System.Web.SessionState.IReq
                                 {
                                     int swyxuserid = rdr.GetInt32(0);
                                     uploadfiles(lm, swyxuserid , ref errormessage, true);
-                                    VGglobal.uploadsoundfiles_static(lm, swyxuserid);
+                                    uploadsoundfiles(lm, swyxuserid);
                                 }
 
                             } while (rdr.Read());

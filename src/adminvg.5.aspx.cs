@@ -158,7 +158,7 @@ public partial class adminvg : System.Web.UI.Page
                         // When hidden, the dropdown is left empty but still added, so a control
                         // with ID skinedit3 is always present.
                         if (queuecreator != -1)
-                            fill_drop_with_skins(skineedit, skinid);
+                            fill_drop_with_skins(skineedit, skinid, 161);
                         skineedit.ID = "skinedit3";
                         skineedit.EnableViewState = false;
 

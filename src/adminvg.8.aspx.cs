@@ -26,13 +26,10 @@ using System.Net.Mail;
 using System.DirectoryServices;
 
 
-using IpPbxInterface;
 
 using System.Data.SqlTypes;
 
-using VoiceGuide;
 
-using VoiceGuide_Administrator;
 
 using System.Net.Sockets;
 

@@ -583,7 +583,7 @@ public partial class adminvg : System.Web.UI.Page
     /// missing key makes OpenSubKey return null, so GetValue throws, the catch logs it and the
     /// method returns an empty string.
     /// </summary>
-    private string get_registry_installationpath()
+    private static string get_registry_installationpath()
     {
         string regpath = string.Empty;
         try

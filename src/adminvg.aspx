@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="adminvg.aspx.cs" Inherits="adminvg" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="adminvg.aspx.cs" Inherits="adminvg" %>
 
 <!DOCTYPE html>
 
@@ -6,12 +6,13 @@
 <head runat="server">
     <title>Swyx VisualGroups</title>
     <link id="cssStyle" runat="server" rel="stylesheet" type="text/css" />
+    <script src="scripts/adminvg.js" type="text/javascript"></script>
 </head>
 <body id="bodyid" runat="server">
     <form id="form1" runat="server">
  
         <asp:ScriptManager ID="ScriptManager1" runat="server" EnablePageMethods="true" />
-        <asp:UpdatePanel ID="UpdatePanel1" runat="server" class="updatepan">
+        <asp:UpdatePanel ID="UpdatePanel1" runat="server">
             <ContentTemplate>
             <div class="firstbar">
     <img src="images\SwyxPlus VisualGroups  Schriftzug 1000x148 weiss.png" class="imagelogo"/>

@@ -15,7 +15,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data.SqlClient;
 using System.Security.Cryptography;
-using IpPbxBLOB32;
 
 
 
@@ -212,13 +211,13 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                     }
                     // The hour and minute are parsed from the texts that istime_ok has already
                     // accepted.
-                    analyse_time_onscreen(starttime_officehours.Text.Trim(), out starttime_hour, out starttime_minute);
-                    analyse_time_onscreen(endtime_officehours.Text.Trim(), out endtime_hour, out endtime_minute);
+                    analyse_time_onscreen(starttime_officehours.Text.Trim(), ref starttime_hour, ref starttime_minute);
+                    analyse_time_onscreen(endtime_officehours.Text.Trim(), ref endtime_hour, ref endtime_minute);
                     // For frequency type "0" the execution time comes from the form. For every
                     // other type it is fixed at hour 0, minute 5, which the formatting below turns
                     // into T00:05:00.
                     if (frequencytype.SelectedValue == "0")
-                         analyse_time_onscreen(frequencyexecutiontime.Text.Trim(), out frequency_hour, out frequency_minute);
+                         analyse_time_onscreen(frequencyexecutiontime.Text.Trim(), ref frequency_hour, ref frequency_minute);
                     else
                     {
                         frequency_hour = 0;
@@ -243,7 +242,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                         if (recordid < 1)
                         {
                             bool anewsmtpconfigid = false;
-                            smtpconfigurationid = get_smtpsconfigurationid(cn, out anewsmtpconfigid);
+                            smtpconfigurationid = get_smtpsconfigurationid(cn, ref anewsmtpconfigid);
 
                             sqlstr = "insert into dbo.svg_ta_reportdefinitions ([name], [language], [frequencytype], [frequencydaysofweek], ";
                             sqlstr = sqlstr + "[starttime_officehours], [endtime_officehours], [interval_in_minutes], [frequencyexecutiontime], [torecipients], [smtpconfigurationid]";

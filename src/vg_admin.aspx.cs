@@ -19,7 +19,6 @@ using System.Web.UI.HtmlControls;
 using System.Text;
 using System.Data.SqlClient;
 using System.Runtime.InteropServices;
-using IpPbxCDSClientLib;
 using System.Resources;
 using System.DirectoryServices;
 using System.IO.Compression;

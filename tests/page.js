@@ -1,0 +1,51 @@
+// Test helpers: headless Chromium on the running page, sign-in, waiting for the async
+// postbacks and the timer ticks to settle, and reads of the test database.
+const { chromium } = require('playwright-core');
+const { execFileSync } = require('node:child_process');
+const path = require('node:path');
+
+const BASE = 'http://127.0.0.1:8080/adminvg.aspx';
+const DB = process.env.DB || path.join(__dirname, '..', '.run', 'test.db');
+
+async function open() {
+    const browser = await chromium.launch({
+        executablePath: '/usr/bin/chromium',
+        args: ['--headless', '--no-sandbox', '--disable-gpu', '--disable-quic', '--no-first-run',
+               '--disable-background-networking', '--disable-component-update', '--disable-sync'],
+    });
+    const page = await browser.newPage();
+    page.on('dialog', d => d.accept());
+    await page.goto(BASE);
+    await settle(page);
+    return { browser, page };
+}
+
+// Waits until no async postback has run for a second (Timer1 ticks follow many handlers).
+async function settle(page) {
+    let quiet = 0;
+    for (let i = 0; i < 300 && quiet < 10; i++) {
+        await page.waitForTimeout(100);
+        const busy = await page.evaluate(() => {
+            const prm = window.Sys && Sys.WebForms && Sys.WebForms.PageRequestManager.getInstance();
+            return !!(prm && prm.get_isInAsyncPostBack());
+        });
+        quiet = busy ? 0 : quiet + 1;
+    }
+}
+
+async function click(page, selector) {
+    await page.click(selector);
+    await settle(page);
+}
+
+async function signIn(page, user = 'administrator', password = 'admin') {
+    await page.fill('#username', user);
+    await page.fill('#password', password);
+    await click(page, '#but0');
+}
+
+function sql(query) {
+    return execFileSync('sqlite3', [DB, query], { encoding: 'utf8' }).trim();
+}
+
+module.exports = { open, settle, click, signIn, sql, BASE };
