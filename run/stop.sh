@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Stops what start.sh started.
-run=$(cd "$(dirname "$0")/.." && pwd)/.run
+run=${RUN:-$(cd "$(dirname "$0")/.." && pwd)/.run}
 [ -f "$run/nginx.pid" ] && nginx -c "$run/nginx.conf" -p "$run" -s stop 2>/dev/null
 for p in fastcgi sqlserver; do
     [ -f "$run/$p.pid" ] && kill -- -"$(cat "$run/$p.pid")" 2>/dev/null

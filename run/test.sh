@@ -6,9 +6,11 @@ cd "$top"
 dotnet build -nologo -v q adminvg.csproj
 dotnet build -nologo -v q stubs/sqlserver/SqlServerStandIn.csproj
 dotnet build -nologo -v q src/resgen/resgen.csproj
-rm -f .run/test.db
-DB=$top/.run/test.db run/start.sh
+export RUN=${RUN:-$top/.run} PORT=${PORT:-8080}
+export DB=$RUN/test.db
+rm -f "$DB"
+run/start.sh
 status=0
-node --test --test-concurrency=1 tests/ || status=$?
+node --test --test-concurrency=1 ${TESTS:-tests/} || status=$?
 run/stop.sh
 exit $status

@@ -4,8 +4,8 @@ const { chromium } = require('playwright-core');
 const { execFileSync } = require('node:child_process');
 const path = require('node:path');
 
-const BASE = 'http://127.0.0.1:8080/adminvg.aspx';
-const DB = process.env.DB || path.join(__dirname, '..', '.run', 'test.db');
+const BASE = `http://127.0.0.1:${process.env.PORT || 8080}/adminvg.aspx`;
+const DB = process.env.DB || path.join(process.env.RUN || path.join(__dirname, '..', '.run'), 'test.db');
 
 async function open() {
     const browser = await chromium.launch({
