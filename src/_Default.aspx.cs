@@ -320,6 +320,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
             pan00.Controls.Add(lity);
 
 
+            pan00.EnableViewState = false;
             UpdatePanel1.ContentTemplateContainer.Controls.Add(pan00);
 
 
@@ -368,6 +369,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 
 
 
+            pan00.EnableViewState = false;
             UpdatePanel1.ContentTemplateContainer.Controls.Add(pan00);
 
 

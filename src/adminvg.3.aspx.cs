@@ -685,6 +685,7 @@ public partial class adminvg : System.Web.UI.Page
             }
             // The menu is added to UpdatePanel1 before the content panel, so it comes first in the
             // rendered output.
+            panadminnavigatepanel.EnableViewState = false;
             UpdatePanel1.ContentTemplateContainer.Controls.Add(panadminnavigatepanel);
 
             // The adminraincloud panel is hidden in normal browsing and left visible only while a
@@ -696,6 +697,7 @@ public partial class adminvg : System.Web.UI.Page
             panadminraincloud.ID = "adminraincloud";
             if(hiddenrecordid.Text == "" && hiddendeleterecordid.Text == "")
                 panadminraincloud.Style.Add("display","none");
+            panadminraincloud.EnableViewState = false;
             UpdatePanel1.ContentTemplateContainer.Controls.Add(panadminraincloud);
 
         }
@@ -786,6 +788,7 @@ public partial class adminvg : System.Web.UI.Page
 
             // The content panel is attached before erroradmin is created. The label still renders,
             // because it is added to panadmincontenttop, which is already inside panadmincontent.
+            panadmincontent.EnableViewState = false;
             UpdatePanel1.ContentTemplateContainer.Controls.Add(panadmincontent);
             pointer = 105;
 

@@ -408,6 +408,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
         logmess.Controls.Add(pan);
         // Adding the form to ContentTemplateContainer places it inside UpdatePanel1, so it is
         // rendered in partial-page updates.
+        logmess.EnableViewState = false;
         UpdatePanel1.ContentTemplateContainer.Controls.Add(logmess);
     }
 
@@ -538,6 +539,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
 
         pan.Controls.Add(lt);
         logmess.Controls.Add(pan);
+        logmess.EnableViewState = false;
         UpdatePanel1.ContentTemplateContainer.Controls.Add(logmess);
 
     }

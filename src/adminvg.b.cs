@@ -364,6 +364,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
             if (show == false) Pan101delete.Style.Add("display", "none");
             // The overlay is added before the dialog, so it comes first in the UpdatePanel's
             // control order.
+            Pan101delete.EnableViewState = false;
             UpdatePanel1.ContentTemplateContainer.Controls.Add(Pan101delete);
             Panel delpan = new Panel();
             delpan.CssClass = "deletepanel";
@@ -452,6 +453,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
             // The overlay and the dialog share the show flag, so they appear or stay hidden
             // together.
             if (show == false) delpan.Style.Add("display", "none");
+            delpan.EnableViewState = false;
             UpdatePanel1.ContentTemplateContainer.Controls.Add(delpan);
         }
         /// <summary>
