@@ -243,6 +243,7 @@ public partial class adminvg : System.Web.UI.Page
         {
             string message = string.Format("Error in webmethod  add_or_save_queue for recordid {0}  error: {1}", queuenameid, ex.Message);
             VGglobal.global_log_to_file("admin", message, 11041, (long)(int)VGglobal.LoggingLevel.Errors);                           
+            return string.Format("-1:{0}", get_tekst_static(265));
         }
 
         return string.Format("0:{0}:{1}", returnvalue, get_tekst_static(100));
