@@ -94,11 +94,11 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 							if (!dr.IsDBNull(4))
 							{
 								pos = 101;
-								// The encrypted value is copied into a fixed 512-byte buffer,
-								// taking at most 512 bytes from the column.
+								// The encrypted value is copied into a 512-byte buffer, taking
+								// at most 512 bytes from the column, and cut to the bytes read.
 								byte[] clear = new byte[512];
 								pos = 102;
-								dr.GetBytes(4, 0, clear, 0, 512);
+								Array.Resize(ref clear, (int)dr.GetBytes(4, 0, clear, 0, 512));
 								pos = 103;
 								// Decrypts at LocalMachine scope with VGglobal.smtp_entropy, so
 								// the blob can only be recovered on this machine with that same
@@ -435,7 +435,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 											pos = 1020;
 											byte[] clear = new byte[512];
 											pos = 102;
-											dr.GetBytes(2, 0, clear, 0, 512);
+											Array.Resize(ref clear, (int)dr.GetBytes(2, 0, clear, 0, 512));
 											pos = 103;
 											// Decrypts with VGglobal.ldap_entropy at LocalMachine
 											// scope. A failure here jumps to the catch before any
@@ -465,6 +465,10 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 					}
 
 				}
+				// A box ticked on the client (ldapenablechange enables the fields there) counts too:
+				// a check box rebuilt disabled drops its posted tick on the save.
+				if (Request.Form["ldapenableldap"] != null)
+					enablesldap = true;
 				// The password is never written to the log; a fixed mask is logged in its place.
 				VGglobal.global_log_to_file("admin", String.Format("Collecting LDAP  {0} {1} {2} {3} {4}", server,servport, authorisation, username, "********"), 9923, 4);
 				pos = 200;

@@ -553,8 +553,8 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                             if (!reader.IsDBNull(4))
                             {
                                 Byte[] encodedPasswordBytes = new Byte[512];
-                                reader.GetBytes(4, 0, encodedPasswordBytes, 0, 512);
-                                ProtectedData.Unprotect(encodedPasswordBytes, VGglobal.smtp_entropy, DataProtectionScope.LocalMachine);
+                                Array.Resize(ref encodedPasswordBytes, (int)reader.GetBytes(4, 0, encodedPasswordBytes, 0, 512));
+                                encodedPasswordBytes = ProtectedData.Unprotect(encodedPasswordBytes, VGglobal.smtp_entropy, DataProtectionScope.LocalMachine);
 
                                 password = System.Text.Encoding.UTF8.GetString(encodedPasswordBytes);
                                 password = password.Trim();

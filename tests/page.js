@@ -44,8 +44,11 @@ async function signIn(page, user = 'administrator', password = 'admin') {
     await click(page, '#but0');
 }
 
-function sql(query) {
-    return execFileSync('sqlite3', [DB, query], { encoding: 'utf8' }).trim();
+// write: with the stand-in's conversion triggers off (their functions exist only in the stand-in),
+// for rows of tables the page only reads, with values that need no conversion.
+function sql(query, write) {
+    const args = write ? ['-cmd', '.dbconfig enable_trigger off', DB, query] : [DB, query];
+    return execFileSync('sqlite3', args, { encoding: 'utf8' }).trim();
 }
 
 module.exports = { open, settle, click, signIn, sql, BASE };
