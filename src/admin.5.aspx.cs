@@ -605,7 +605,7 @@ public partial class adminvg : System.Web.UI.Page
         {
             string feedback1 = string.Format("Error in  add_or_save_wallboard for recordid {0}  error: {1}", recordid, ex.Message);
             VGglobal.global_log_to_file("admin", feedback1, 11041, 0);
-            return string.Format("-1:{0}", feedback);
+            return string.Format("-1:{0}", feedback1);
 
         }
     } // add_or_save_wallboard
