@@ -1,12 +1,7 @@
 // Jobs 1-5: sign in, refusal, sign off, language, licence warning.
 const { test } = require('node:test');
 const assert = require('node:assert');
-const { open, click, signIn, sql, settle } = require('./page');
-
-async function session(fn) {
-    const { browser, page } = await open();
-    try { await fn(page, browser); } finally { await browser.close(); }
-}
+const { session, click, signIn, signInHome, sql, settle } = require('./page');
 
 test('the first sign-in on a new database sets up, mirrors the PBX users and opens the wizard', () => session(async page => {
     assert.strictEqual(sql("select count(*) from svg_ta_globalsettings where settingname = 'AppPoolUserCreated'"), '0');
@@ -45,8 +40,10 @@ test('the flags switch the texts, store the language and a new session starts in
     await session(async page => assert.match(await page.textContent('#lab0'), /Administration/));
 });
 
-test('the warning sign re-reads the refused licence and shows warning 323', () => session(async page => {
-    await signIn(page);
+test('the warning sign re-reads the refused licence and shows warning 323, as the home page does', () => session(async page => {
+    const warning = 'No valid license, or more active queues than licensed.';
+    await signInHome(page);
     await click(page, '#warningsign');
-    assert.strictEqual(await page.getAttribute('#warningsign', 'title'), 'No valid license, or more active queues than licensed.');
+    assert.strictEqual(await page.getAttribute('#warningsign', 'title'), warning);
+    assert.strictEqual(await page.textContent('#lab27home'), warning);
 }));

@@ -1,17 +1,11 @@
 // Job 8: the users list, adding users from the PBX (panel 11), editing (panel 3) and deleting.
 const { test } = require('node:test');
 const assert = require('node:assert');
-const { open, click, signIn, sql } = require('./page');
-
-async function session(fn) {
-    const { browser, page } = await open();
-    try { await fn(page); } finally { await browser.close(); }
-}
+const { session, click, signInHome, sql } = require('./page');
 
 // Signs in (skipping the wizard when no queue is active) and opens a menu entry.
 async function menu(page, button) {
-    await signIn(page);
-    if (await page.isVisible('#but03_1')) await click(page, '#but03_1');
+    await signInHome(page);
     if (!(await page.isVisible(button))) await click(page, '#but101');
     await click(page, button);
 }

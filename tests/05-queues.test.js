@@ -1,15 +1,14 @@
 // Job 9: queues from the menu: add (form, PBX queue user, members), edit, delete, a refused save.
 const { test } = require('node:test');
 const assert = require('node:assert');
-const { open, click, settle, signIn, sql } = require('./page');
+const { open, click, settle, signInHome, sql } = require('./page');
 
 // Signs in in English, skips the wizard when no queue is active and opens the queues list.
 async function session(fn) {
     const { browser, page } = await open();
     try {
         await click(page, '#englishflag');
-        await signIn(page);
-        if (await page.isVisible('#but03_1')) await click(page, '#but03_1');
+        await signInHome(page);
         if (!(await page.isVisible('#but103'))) await click(page, '#but101');
         await click(page, '#but103');
         await fn(page);

@@ -2,13 +2,12 @@
 // section header expands and collapses its section, and the screens sit side by side.
 const { test } = require('node:test');
 const assert = require('node:assert');
-const { open, click, signIn } = require('./page');
+const { open, click, signInHome } = require('./page');
 
 async function signedIn(fn) {
     const { browser, page } = await open();
     try {
-        await signIn(page);
-        if (await page.isVisible('#but03_1')) await click(page, '#but03_1'); // wizard: skip
+        await signInHome(page);
         await fn(page);
     } finally { await browser.close(); }
 }

@@ -1,18 +1,12 @@
 // Job 1 with a user who has only the active-calls role: queuecreator -1.
 const { test } = require('node:test');
 const assert = require('node:assert');
-const { open, click, signIn, sql } = require('./page');
-
-async function session(fn) {
-    const { browser, page } = await open();
-    try { await fn(page); } finally { await browser.close(); }
-}
+const { session, click, signIn, signInHome, sql } = require('./page');
 
 test('a user with only the active-calls role opens the admin page without the settings', async () => {
     if (sql('select count(*) from svg_ta_queuenames where active = 1') === '0')
         await session(async page => {
-            await signIn(page);
-            if (await page.isVisible('#but03_1')) await click(page, '#but03_1');
+            await signInHome(page);
             if (!(await page.isVisible('#but103'))) await click(page, '#but101');
             await click(page, '#but103');
             await click(page, '#butadminadd4');

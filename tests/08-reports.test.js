@@ -2,21 +2,15 @@
 // menu, so each screen is opened through its menu mode (leftpanel(n) and a refresh postback).
 const { test } = require('node:test');
 const assert = require('node:assert');
-const { open, click, signIn, sql, settle } = require('./page');
+const { open, click, signInHome, mode, sql, settle } = require('./page');
 
 async function session(fn) {
     const { browser, page } = await open();
     try {
-        await signIn(page);
-        if (await page.isVisible('#but03_1')) await click(page, '#but03_1');
+        await signInHome(page);
         if (!/english_selected/.test(await page.getAttribute('#englishflag', 'src'))) await click(page, '#englishflag');
         await fn(page);
     } finally { await browser.close(); }
-}
-
-async function mode(page, n) {
-    await page.evaluate(n => { leftpanel(n); document.getElementById('CancelRef').click(); }, n);
-    await settle(page);
 }
 
 // Saves through the page methods, which end in a refresh back to the list.

@@ -2,7 +2,7 @@
 // the screens are opened through their menu modes (9, 14) as leftpanel(n) would.
 const { test, before } = require('node:test');
 const assert = require('node:assert');
-const { open, click, signIn, settle, sql } = require('./page');
+const { open, click, signInHome, mode, settle, sql } = require('./page');
 
 const QUEUE = 'Wallboard queue';
 let q, agent; // the queue's id and an agent's name, both made by this file
@@ -10,8 +10,7 @@ let q, agent; // the queue's id and an agent's name, both made by this file
 async function signedIn(fn) {
     const { browser, page } = await open();
     try {
-        await signIn(page);
-        if (await page.isVisible('#but03_1')) await click(page, '#but03_1'); // wizard: skip
+        await signInHome(page);
         await fn(page);
     } finally { await browser.close(); }
 }
@@ -21,11 +20,6 @@ async function save(page, sel) {
     const posted = page.waitForResponse(r => r.url().endsWith('/adminvg.aspx') && r.request().method() === 'POST');
     await page.click(sel);
     await posted;
-    await settle(page);
-}
-
-async function mode(page, n) {
-    await page.evaluate(n => { leftpanel(n); document.getElementById('CancelRef').click(); }, n);
     await settle(page);
 }
 

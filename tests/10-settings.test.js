@@ -1,13 +1,12 @@
 // Jobs 14-16: retention, LDAP and default language, from the Settings section of the menu.
 const { test } = require('node:test');
 const assert = require('node:assert');
-const { open, click, signIn, sql, settle } = require('./page');
+const { open, click, signInHome, sql, settle } = require('./page');
 
 async function session(fn) {
     const { browser, page } = await open();
     try {
-        await signIn(page);
-        if (await page.isVisible('#but03_1')) await click(page, '#but03_1');
+        await signInHome(page);
         if (!/english_selected/.test(await page.getAttribute('#englishflag', 'src'))) await click(page, '#englishflag');
         await fn(page);
     } finally { await browser.close(); }

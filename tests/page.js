@@ -46,9 +46,27 @@ async function signIn(page, user = 'administrator', password = 'admin') {
 
 // write: with the stand-in's conversion triggers off (their functions exist only in the stand-in),
 // for rows of tables the page only reads, with values that need no conversion.
+// Opens a browser, runs fn(page) and closes the browser.
+async function session(fn) {
+    const { browser, page } = await open();
+    try { await fn(page); } finally { await browser.close(); }
+}
+
+// Signs in as the administrator and goes past the wizard (shown while no queue is active).
+async function signInHome(page) {
+    await signIn(page);
+    if (await page.isVisible('#but03_1')) await click(page, '#but03_1');
+}
+
+// Opens a screen through its menu mode as leftpanel(n) does (for the screens the licence hides).
+async function mode(page, n) {
+    await page.evaluate(n => { leftpanel(n); document.getElementById('CancelRef').click(); }, n);
+    await settle(page);
+}
+
 function sql(query, write) {
     const args = write ? ['-cmd', '.dbconfig enable_trigger off', DB, query] : [DB, query];
     return execFileSync('sqlite3', args, { encoding: 'utf8' }).trim();
 }
 
-module.exports = { open, settle, click, signIn, sql, BASE };
+module.exports = { open, settle, click, signIn, signInHome, session, mode, sql, BASE };
