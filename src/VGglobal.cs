@@ -1,6 +1,6 @@
 /*
- * Shared helpers of the admin page: logging to a file, the settings read from the registry key
- * HKLM\SOFTWARE\Swyx\VisualGroups, the entropies for ProtectedData, the service user
+ * Shared helpers of the admin page: logging to a file, the settings read from the program's
+ * registry key in HKLM, the entropies for ProtectedData, the service user
  * VG_License_user on the phone system and the license query. Every method catches its own errors,
  * because most of them are called from catch and finally blocks.
  */
