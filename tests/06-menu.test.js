@@ -2,19 +2,11 @@
 // section header expands and collapses its section, and the screens sit side by side.
 const { test } = require('node:test');
 const assert = require('node:assert');
-const { open, click, signInHome } = require('./page');
-
-async function signedIn(fn) {
-    const { browser, page } = await open();
-    try {
-        await signInHome(page);
-        await fn(page);
-    } finally { await browser.close(); }
-}
+const { adminSession, click } = require('./page');
 
 const box = (page, id) => page.locator(id).boundingBox();
 
-test('the menu leads to the users list and the queues list', () => signedIn(async page => {
+test('the menu leads to the users list and the queues list', () => adminSession(async page => {
     await click(page, '#but101');
     await click(page, '#but102');
     assert.ok(await page.isVisible('#adminsearch3'), 'users list');
@@ -22,7 +14,7 @@ test('the menu leads to the users list and the queues list', () => signedIn(asyn
     assert.ok(await page.isVisible('#adminsearch4'), 'queues list');
 }));
 
-test('a section header collapses and expands its section and keeps the content', () => signedIn(async page => {
+test('a section header collapses and expands its section and keeps the content', () => adminSession(async page => {
     assert.ok(!(await page.isVisible('#but102')), 'collapsed after sign-in');
     await click(page, '#but101');
     assert.ok(await page.isVisible('#but102') && await page.isVisible('#but103'));
@@ -34,7 +26,7 @@ test('a section header collapses and expands its section and keeps the content',
     assert.ok(await page.isVisible('#but103'));
 }));
 
-test('the menu sits beside the content, and a double panel has its lists side by side', () => signedIn(async page => {
+test('the menu sits beside the content, and a double panel has its lists side by side', () => adminSession(async page => {
     await click(page, '#but101');
     await click(page, '#but102');
     const menu = await box(page, '#pan100'), content = await box(page, '#admincontent');

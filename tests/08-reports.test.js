@@ -2,16 +2,7 @@
 // menu, so each screen is opened through its menu mode (leftpanel(n) and a refresh postback).
 const { test } = require('node:test');
 const assert = require('node:assert');
-const { open, click, signInHome, mode, sql, settle } = require('./page');
-
-async function session(fn) {
-    const { browser, page } = await open();
-    try {
-        await signInHome(page);
-        if (!/english_selected/.test(await page.getAttribute('#englishflag', 'src'))) await click(page, '#englishflag');
-        await fn(page);
-    } finally { await browser.close(); }
-}
+const { adminSession, click, mode, sql, settle } = require('./page');
 
 // Saves through the page methods, which end in a refresh back to the list.
 async function save(page, t) {
@@ -44,7 +35,7 @@ async function addReport(page, name, queue, to = 'boss@example.com') {
     await page.click('#right1_6');
 }
 
-test('SMTP: opening seeds the PBX mail settings, Save protects the password, the form reopens with the values', () => session(async page => {
+test('SMTP: opening seeds the PBX mail settings, Save protects the password, the form reopens with the values', () => adminSession(async page => {
     await mode(page, 7);
     assert.deepStrictEqual(await inputs(page, ['mailserver', 'smtpport', 'orgadr']), ['mail.example.org', '25', 'voicemail@example.org']);
     assert.strictEqual(sql('select server || port from svg_ta_smtpconfigurations'), 'mail.example.org25');
@@ -61,7 +52,7 @@ test('SMTP: opening seeds the PBX mail settings, Save protects the password, the
     assert.ok(await page.isChecked('#enableauth'));
 }));
 
-test('a report is added with its schedule, recipients and queue, reopens with them, and an edit is stored', () => session(async page => {
+test('a report is added with its schedule, recipients and queue, reopens with them, and an edit is stored', () => adminSession(async page => {
     await addReport(page, 'Daily report', 'Report queue');
     await page.selectOption('#language', '1');
     await page.fill('#frequencyexecutiontime', '07:15');
@@ -84,7 +75,7 @@ test('a report is added with its schedule, recipients and queue, reopens with th
     assert.strictEqual(sql("select frequencytype from svg_ta_reportdefinitions where name = 'Daily report'"), '1');
 }));
 
-test('delete removes the report and its queue rows', () => session(async page => {
+test('delete removes the report and its queue rows', () => adminSession(async page => {
     await addReport(page, 'Doomed report', 'Report queue');
     await save(page, 6);
     const id = sql("select reportid from svg_ta_reportdefinitions where name = 'Doomed report'");
@@ -97,14 +88,14 @@ test('delete removes the report and its queue rows', () => session(async page =>
     assert.strictEqual(sql(`select count(*) from svg_ta_reportqueues where reportid = ${id}`), '0');
 }));
 
-test('a report with a bad recipient address is refused', () => session(async page => {
+test('a report with a bad recipient address is refused', () => adminSession(async page => {
     await addReport(page, 'Refused report', 'Report queue', 'boss@example.com;no-address');
     await page.click('#saveedit6');
     assert.strictEqual(await message(page), "The e-mail address 'no-address' is not valid.");
     assert.strictEqual(sql("select count(*) from svg_ta_reportdefinitions where name = 'Refused report'"), '0');
 }));
 
-test('a report request offers the time frames since the queue data began and is stored', () => session(async page => {
+test('a report request offers the time frames since the queue data began and is stored', () => adminSession(async page => {
     await addReport(page, 'Requested report', 'Request queue');
     await save(page, 6);
     const id = sql("select reportid from svg_ta_reportdefinitions where name = 'Requested report'");

@@ -2,18 +2,10 @@
 // the screens are opened through their menu modes (9, 14) as leftpanel(n) would.
 const { test, before } = require('node:test');
 const assert = require('node:assert');
-const { open, click, signInHome, mode, settle, sql } = require('./page');
+const { adminSession, click, mode, settle, sql } = require('./page');
 
 const QUEUE = 'Wallboard queue';
 let q, agent; // the queue's id and an agent's name, both made by this file
-
-async function signedIn(fn) {
-    const { browser, page } = await open();
-    try {
-        await signInHome(page);
-        await fn(page);
-    } finally { await browser.close(); }
-}
 
 // Clicks a Save or OK whose page method calls end in a refresh, and waits for that postback.
 async function save(page, sel) {
@@ -45,7 +37,7 @@ async function newWallboard(page, name, perQueue = {}, changeAll = false) {
     if (changeAll) await page.check(`#changeall_${q}`);
 }
 
-before(() => signedIn(async page => {
+before(() => adminSession(async page => {
     await mode(page, 4);
     await click(page, '#butadminadd4');
     await page.fill('#queuename', QUEUE);
@@ -59,7 +51,7 @@ before(() => signedIn(async page => {
     await save(page, '#saveedit3');
 }));
 
-test('a wallboard is added with all its settings and reopens with them', () => signedIn(async page => {
+test('a wallboard is added with all its settings and reopens with them', () => adminSession(async page => {
     await newWallboard(page, 'Hall', { waiting: '7', missed: '9' });
     await page.fill('#displayname', 'Hall board');
     await page.selectOption('#authorisation', '1');
@@ -83,7 +75,7 @@ test('a wallboard is added with all its settings and reopens with them', () => s
     assert.deepStrictEqual(await shownRight(page, 109), [agent]);
 }));
 
-test('"change all" gives the queue thresholds to every wallboard with that queue', () => signedIn(async page => {
+test('"change all" gives the queue thresholds to every wallboard with that queue', () => adminSession(async page => {
     await newWallboard(page, 'Entrance', { waiting: '5' });
     await save(page, '#saveedit9');
     await newWallboard(page, 'Office', { waiting: '11' }, true);
@@ -91,7 +83,7 @@ test('"change all" gives the queue thresholds to every wallboard with that queue
     assert.strictEqual(sql(`select waiting_parameter from svg_ta_wallboardqueues where wallboardid = ${wallboard('Entrance')}`), '11');
 }));
 
-test('the wallboard type shows and hides its sections', () => signedIn(async page => {
+test('the wallboard type shows and hides its sections', () => adminSession(async page => {
     await mode(page, 9);
     await click(page, '#butadminadd9');
     const ids = ['formex', 'wallusersection', 'formex21', 'formex22', 'formulasection'];
@@ -101,7 +93,7 @@ test('the wallboard type shows and hides its sections', () => signedIn(async pag
     }
 }));
 
-test('deleting a wallboard removes it with its queue and user rows', () => signedIn(async page => {
+test('deleting a wallboard removes it with its queue and user rows', () => adminSession(async page => {
     await newWallboard(page, 'Gone');
     await save(page, '#saveedit9');
     const id = wallboard('Gone');
@@ -113,7 +105,7 @@ test('deleting a wallboard removes it with its queue and user rows', () => signe
     assert.ok(!(await page.textContent('#admintable9')).includes('Gone'));
 }));
 
-test('a wallboard the database refuses shows an error and the server says why', () => signedIn(async page => {
+test('a wallboard the database refuses shows an error and the server says why', () => adminSession(async page => {
     await mode(page, 9);
     await click(page, '#butadminadd9');
     await page.fill('#namewallboard', 'x'.repeat(300)); // longer than the column
@@ -129,7 +121,7 @@ async function addCategory(page, name) {
     await save(page, '#saveedit14');
 }
 
-test('a call category is added, renamed and deleted (deactivated)', () => signedIn(async page => {
+test('a call category is added, renamed and deleted (deactivated)', () => adminSession(async page => {
     await mode(page, 14);
     await addCategory(page, 'Complaints');
     await pick(page, 14, 'Complaints');
@@ -144,7 +136,7 @@ test('a call category is added, renamed and deleted (deactivated)', () => signed
     assert.ok(!(await page.textContent('#admintable14')).includes('Praise'));
 }));
 
-test('a queue is given call categories in order in panel 104', () => signedIn(async page => {
+test('a queue is given call categories in order in panel 104', () => adminSession(async page => {
     await mode(page, 14);
     await addCategory(page, 'Orders');
     await addCategory(page, 'Returns');

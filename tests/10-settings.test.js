@@ -1,16 +1,7 @@
 // Jobs 14-16: retention, LDAP and default language, from the Settings section of the menu.
 const { test } = require('node:test');
 const assert = require('node:assert');
-const { open, click, signInHome, sql, settle } = require('./page');
-
-async function session(fn) {
-    const { browser, page } = await open();
-    try {
-        await signInHome(page);
-        if (!/english_selected/.test(await page.getAttribute('#englishflag', 'src'))) await click(page, '#englishflag');
-        await fn(page);
-    } finally { await browser.close(); }
-}
+const { adminSession, click, sql, settle } = require('./page');
 
 // Opens a Settings entry (retention but108, LDAP but109, language but110), expanding the sections.
 async function menu(page, button) {
@@ -23,7 +14,7 @@ const setting = name => sql(`select settingvalue from svg_ta_globalsettings wher
 const inputs = (page, ids) => Promise.all(ids.map(id => page.inputValue(`#${id}`)));
 const DAYS = ['callerinfo', 'mailinfo', 'userinfo'];
 
-test('retention shows the stored days and Save stores them', () => session(async page => {
+test('retention shows the stored days and Save stores them', () => adminSession(async page => {
     await menu(page, '#but108');
     assert.deepStrictEqual(await inputs(page, DAYS), ['7', '7', '62']);
     await page.fill('#callerinfo', '10');
@@ -36,7 +27,7 @@ test('retention shows the stored days and Save stores them', () => session(async
     assert.deepStrictEqual(await inputs(page, DAYS), ['10', '7', '90']);
 }));
 
-test('retention refuses a day count that is not a number', () => session(async page => {
+test('retention refuses a day count that is not a number', () => adminSession(async page => {
     await menu(page, '#but108');
     const before = setting('mailinformationretentiondays');
     await page.fill('#mailinfo', 'week');
@@ -45,7 +36,7 @@ test('retention refuses a day count that is not a number', () => session(async p
     assert.strictEqual(setting('mailinformationretentiondays'), before);
 }));
 
-test('LDAP: the boxes enable their fields, Save stores the settings and the protected password, the form reopens with them', () => session(async page => {
+test('LDAP: the boxes enable their fields, Save stores the settings and the protected password, the form reopens with them', () => adminSession(async page => {
     await menu(page, '#but109');
     const enabled = ids => Promise.all(ids.map(id => page.isEnabled(`#${id}`)));
     assert.deepStrictEqual(await enabled(['ldapserver', 'ldapenableauth']), [false, false]);
@@ -72,7 +63,7 @@ test('LDAP: the boxes enable their fields, Save stores the settings and the prot
     assert.ok(await page.isChecked('#ldapenableldap') && await page.isChecked('#ldapanothernode') && await page.isChecked('#ldapenableauth'));
 }));
 
-test('the default language is stored and new queues and reports start with it', () => session(async page => {
+test('the default language is stored and new queues and reports start with it', () => adminSession(async page => {
     await menu(page, '#but110');
     await page.check('#deflan_1');
     await click(page, '#savelanguage');

@@ -58,6 +58,15 @@ async function signInHome(page) {
     if (await page.isVisible('#but03_1')) await click(page, '#but03_1');
 }
 
+// A session signed in to the admin home in English.
+function adminSession(fn) {
+    return session(async page => {
+        await signInHome(page);
+        if (!/english_selected/.test(await page.getAttribute('#englishflag', 'src'))) await click(page, '#englishflag');
+        await fn(page);
+    });
+}
+
 // Opens a screen through its menu mode as leftpanel(n) does (for the screens the licence hides).
 async function mode(page, n) {
     await page.evaluate(n => { leftpanel(n); document.getElementById('CancelRef').click(); }, n);
@@ -69,4 +78,4 @@ function sql(query, write) {
     return execFileSync('sqlite3', args, { encoding: 'utf8' }).trim();
 }
 
-module.exports = { open, settle, click, signIn, signInHome, session, mode, sql, BASE };
+module.exports = { open, settle, click, signIn, signInHome, session, adminSession, mode, sql, BASE };
