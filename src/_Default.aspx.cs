@@ -247,8 +247,8 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 
             String cs02 = String.Format("return bfunc({0});", wizardpart);
 
-            // Step 4 goes back through the server handler Backwizard instead, so the queue-user
-            // assignments are saved before leaving the step.
+            // Step 4 goes back through the server handler Backwizard instead; the client script
+            // stores the queue-user assignments before that postback.
             if (wizardpart == 4)
                 but02.Click += new EventHandler(Backwizard);
             else
@@ -837,7 +837,8 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
         if (wizardpart == 4)
         {
 
-            // Saves the assignments made on step 4 before leaving it, so going back keeps them.
+            // Stores nothing here (step 4 has no gentab0_1 table); the client script stored the
+            // assignments before this postback.
             savequeueuserwizard(1);
 
 

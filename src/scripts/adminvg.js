@@ -912,12 +912,27 @@ function write_doublepaneldata(t, flag) {
 
 /* ---------- 20-22: wizard ---------- */
 
+// Step 4 Next and Back: store panel 1 for the selected queue (there is nothing to store without
+// a queue), then run the server's Nextwizard or Backwizard.
+function saveWizardPanel(button) {
+    var queue = wizardQueue();
+    runCalls(queue < 0 ? [] : panelCalls(1, queue), function () {
+        postBack(button);
+    });
+}
+
+// Step 4's Back button has only the server handler, so its click is taken here first.
+document.addEventListener('click', function (e) {
+    if (e.target && e.target.id === 'but02_4') {
+        e.preventDefault();
+        e.stopPropagation();
+        saveWizardPanel('but02_4');
+    }
+}, true);
+
 function func(n) {
     if (n === 4) {
-        // Step 4 Next: store panel 1 first, then run the server's Nextwizard.
-        runCalls(panelCalls(1, wizardQueue()), function () {
-            postBack('but01_4');
-        });
+        saveWizardPanel('but01_4');
         return false;
     }
     el('HiddenFieldfunction').value = n + '+';
