@@ -466,8 +466,10 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 
 				}
 				// A box ticked on the client (ldapenablechange enables the fields there) counts too:
-				// a check box rebuilt disabled drops its posted tick on the save.
-				if (Request.Form["ldapenableldap"] != null)
+				// a check box rebuilt disabled drops its posted tick on the save. When the form was
+				// posted with LDAP on, the filter and authentication boxes are read from the post too.
+				bool ldapposted = Request.Form["ldapenableldap"] != null;
+				if (ldapposted)
 					enablesldap = true;
 				// The password is never written to the log; a fixed mask is logged in its place.
 				VGglobal.global_log_to_file("admin", String.Format("Collecting LDAP  {0} {1} {2} {3} {4}", server,servport, authorisation, username, "********"), 9923, 4);
@@ -578,6 +580,8 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 				{
 					chkanothernode.Checked = false;
 				}
+				if (ldapposted)
+					chkanothernode.Checked = Request.Form["ldapanothernode"] != null;
 				if (enablesldap)
 				{
 					chkanothernode.Enabled = true;
@@ -658,6 +662,8 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 				{
 					chkauth.Checked = false;
 				}
+				if (ldapposted)
+					chkauth.Checked = Request.Form["ldapenableauth"] != null;
 				if (enablesldap)
 				{
 					chkauth.Enabled = true;

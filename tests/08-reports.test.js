@@ -35,13 +35,15 @@ async function addReport(page, name, queue, to = 'boss@example.com') {
     await page.click('#right1_6');
 }
 
-test('SMTP: opening seeds the PBX mail settings, Save protects the password, the form reopens with the values', () => adminSession(async page => {
+test('SMTP: opening seeds the PBX mail settings, a save without the password is refused and the fields stay usable, Save protects the password, the form reopens with the values', () => adminSession(async page => {
     await mode(page, 7);
     assert.deepStrictEqual(await inputs(page, ['mailserver', 'smtpport', 'orgadr']), ['mail.example.org', '25', 'voicemail@example.org']);
     assert.strictEqual(sql('select server || port from svg_ta_smtpconfigurations'), 'mail.example.org25');
     await page.fill('#mailserver', 'smtp.example.net');
     await page.check('#enableauth');
     await page.fill('#smtpusername', 'mailer');
+    await click(page, '#savesmtp');
+    assert.strictEqual(await message(page), 'Please enter the password.');
     await page.fill('#smtppassword', 'secret');
     await click(page, '#savesmtp');
     assert.strictEqual(await message(page), 'The e-mail settings have been saved.');

@@ -63,6 +63,36 @@ test('LDAP: the boxes enable their fields, Save stores the settings and the prot
     assert.ok(await page.isChecked('#ldapenableldap') && await page.isChecked('#ldapanothernode') && await page.isChecked('#ldapenableauth'));
 }));
 
+test('LDAP: turned back on, or after a refused save, the form keeps the boxes as set and the next save stores them', () => adminSession(async page => {
+    await menu(page, '#but109');
+    const saved = 'The directory settings have been saved.';
+    await page.uncheck('#ldapenableldap');
+    await click(page, '#saveldap');
+    assert.strictEqual(setting('ldapenableldap'), '0');
+    await click(page, '#but100');
+    await menu(page, '#but109');
+    await page.check('#ldapenableldap');
+    await page.uncheck('#ldapenableauth');
+    await page.uncheck('#ldapanothernode');
+    await click(page, '#saveldap');
+    assert.strictEqual(await page.textContent('#erroradmin'), saved);
+    assert.deepStrictEqual(['enableldap', 'authorisation', 'searchstring'].map(s => setting(`ldap${s}`)), ['1', '0', '(searchNumber={0})']);
+    await page.check('#ldapanothernode');
+    await page.check('#ldapenableauth');
+    await page.fill('#ldapnode', '(mobile={0})');
+    await page.fill('#ldapusername', 'lookup');
+    await page.fill('#ldappassword', 'secret');
+    await page.fill('#ldapport', '63six');
+    await click(page, '#saveldap');
+    assert.strictEqual(await page.textContent('#erroradmin'), 'The LDAP port must be a number.');
+    await page.fill('#ldapport', '636');
+    await page.fill('#ldappassword', 'secret');
+    await click(page, '#saveldap');
+    assert.strictEqual(await page.textContent('#erroradmin'), saved);
+    assert.deepStrictEqual(['port', 'authorisation', 'searchstring', 'username'].map(s => setting(`ldap${s}`)),
+        ['636', '2', '(mobile={0})', 'lookup']);
+}));
+
 test('the default language is stored and new queues and reports start with it', () => adminSession(async page => {
     await menu(page, '#but110');
     await page.check('#deflan_1');

@@ -500,6 +500,14 @@ function checklengths(n) {
     // This render has just refreshed the session, and lists come back sorted by name and
     // unfiltered, so the client state is applied again.
     lastKeepAlive = Date.now();
+    // The SMTP and LDAP forms are drawn with their fields enabled as stored; the boxes may have
+    // come back as the user set them, so their enable rules apply again.
+    if (el('enableauth')) {
+        autchange();
+    }
+    if (el('ldapenableldap')) {
+        ldapenablechange();
+    }
     var sortType = toInt(val('HiddenAdminSort0').split(',')[0], 0);
     if (el('admintable' + sortType)) {
         var s = parseSort(val('HiddenAdminSort0'), sortType);
