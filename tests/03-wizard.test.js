@@ -47,6 +47,17 @@ async function step4(page) {
     await settle(page);
 }
 
+// Adds a queue from the Queues list and returns its id.
+async function addQueue(page, name) {
+    if (!(await page.isVisible('#but103'))) await click(page, '#but101');
+    await click(page, '#but103');
+    await click(page, '#butadminadd4');
+    await page.fill('#queuename', name);
+    await page.click('#saveedit4');
+    await page.waitForSelector('#butadminadd4');
+    return sql(`select queuenameid from svg_ta_queuenames where queuename = '${name}' and active = 1`);
+}
+
 // The names shown on the right of double panel t.
 const right = (page, t) => page.$$eval(`[id^=genrtabdatarow_${t}_]`, rows => rows
     .filter(r => r.style.display !== 'none').map(r => r.cells[1].textContent.trim()).sort());
@@ -67,13 +78,7 @@ test('step 4 without a queue stores no member; a new queue starts with nobody on
 
 test('step 4 assigns PBX users to a queue with skin and after-call mode; the queue form shows them', () => session(async page => {
     await click(page, '#but03_1');
-    if (!(await page.isVisible('#but103'))) await click(page, '#but101');
-    await click(page, '#but103');
-    await click(page, '#butadminadd4');
-    await page.fill('#queuename', 'Wizard line');
-    await page.click('#saveedit4');
-    await page.waitForSelector('#butadminadd4');
-    const q = sql("select queuenameid from svg_ta_queuenames where queuename = 'Wizard line' and active = 1");
+    const q = await addQueue(page, 'Wizard line');
     await step4(page);
     await page.selectOption('#queue1', q);
     await settle(page);
@@ -101,13 +106,7 @@ test('step 4 assigns PBX users to a queue with skin and after-call mode; the que
 }));
 
 test('step 4 Back keeps the users moved to the selected queue', () => session(async page => {
-    if (!(await page.isVisible('#but103'))) await click(page, '#but101');
-    await click(page, '#but103');
-    await click(page, '#butadminadd4');
-    await page.fill('#queuename', 'Second line');
-    await page.click('#saveedit4');
-    await page.waitForSelector('#butadminadd4');
-    const q = sql("select queuenameid from svg_ta_queuenames where queuename = 'Second line' and active = 1");
+    const q = await addQueue(page, 'Second line');
     await step4(page);
     await page.selectOption('#queue1', q);
     await settle(page);
