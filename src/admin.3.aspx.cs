@@ -255,16 +255,16 @@ public partial class adminvg : System.Web.UI.Page
                             sqlstring += ", [port] = @port ";
                             sqlstring += ", [from] = @from ";
                             sqlstring += string.Format(", [authorisation] = '{0}' ", (enableauth.Checked ? 2 : 0) + (usessl.Checked ? 1 : 0));
-                            if (smtpusername.Text.Length > 0)
+                            if (smtpusername.Text.Trim().Length > 0)
                                 sqlstring += ", [username] = @username ";
                             if (passwordentered)
                                 sqlstring += string.Format(", [password] = @parpw ");
 
                             sqlstring += string.Format(" where smtpconfigurationid = {0}", id);
-                            servervalue = mailserver.Text;
-                            portvalue = smtpport.Text;
-                            fromvalue = orgadr.Text;
-                            usernamevalue = smtpusername.Text;
+                            servervalue = mailserver.Text.Trim();
+                            portvalue = smtpport.Text.Trim();
+                            fromvalue = orgadr.Text.Trim();
+                            usernamevalue = smtpusername.Text.Trim();
 
                         }
 
@@ -294,6 +294,7 @@ public partial class adminvg : System.Web.UI.Page
             else
             {
                 create_wizarderrormessage(get_tekst(265));
+                mystatus = -1;
 
                 if (mailserver == null)
                     VGglobal.global_log_to_file("admin", "id mailserver not found", 1001, 0);
@@ -315,10 +316,11 @@ public partial class adminvg : System.Web.UI.Page
         catch (Exception ex)
         {
             // Logs the last statement built before the exception together with its message, shows
-            // the generic save text and falls through to the final return.
+            // the generic save text and returns -1.
             VGglobal.global_log_to_file("admin", sqlstring, 77, 0);
             VGglobal.global_log_to_file("admin", string.Format("Error in updating smtp configuration: {0} ", ex.Message), 1039, 0);
             create_wizarderrormessage(get_tekst(265));
+            mystatus = -1;
 
         }
 
@@ -717,11 +719,11 @@ public partial class adminvg : System.Web.UI.Page
                                 }
 
                                 // id is still -1 here only on the insert path. It is replaced by
-                                // the table's current identity value so the queue rows below
-                                // attach to the new definition.
+                                // the identity of the insert on this connection so the queue rows
+                                // below attach to the new definition.
                                 if (id < 0)
                                 {
-                                    sqlstring = string.Format("SELECT CAST(IDENT_CURRENT('svg_ta_reportdefinitions') AS INT)");
+                                    sqlstring = string.Format("SELECT CAST(@@IDENTITY AS INT)");
 
                                     VGglobal.global_log_to_file("admin", sqlstring, 8888, 4);
                                     using (SqlCommand command = new SqlCommand(sqlstring, con))
@@ -939,6 +941,10 @@ public partial class adminvg : System.Web.UI.Page
         {
             return false;
         }
+        catch (ArgumentException)
+        {
+            return false;
+        }
     }
 
 
@@ -967,8 +973,8 @@ public partial class adminvg : System.Web.UI.Page
     }
     /// <summary>
     /// Blank input returns true only when empty_allowed is set. Otherwise the result is true when
-    /// Convert.ToInt32 parses the text and false on FormatException, so "12" passes and "12a"
-    /// fails.
+    /// Convert.ToInt32 parses the text and false on FormatException or OverflowException, so "12"
+    /// passes and "12a" fails.
     /// </summary>
     private bool isint_ok(string stringtimestring, bool empty_allowed)
     {
@@ -982,6 +988,10 @@ public partial class adminvg : System.Web.UI.Page
             return true;
         }
         catch (FormatException)
+        {
+            return false;
+        }
+        catch (OverflowException)
         {
             return false;
         }

@@ -532,7 +532,7 @@ public partial class adminvg : System.Web.UI.Page
                     cmd.ExecuteNonQuery();
                 }
 
-                if (reportid <  0)
+                if (reportid < 1)
                 {
                     executestring = string.Format("SELECT CAST(@@IDENTITY AS INT)");
                     VGglobal.global_log_to_file("admin", executestring, 8888, 4);

@@ -202,7 +202,7 @@ public partial class adminvg : System.Web.UI.Page
             System.Web.UI.WebControls.Label labeltop01 = new System.Web.UI.WebControls.Label();
 
             if (recordid>0)
-                labeltop01.Text = string.Format("<h1>{0}</h1>", get_tekst(135).Replace("[Name]", queuename));
+                labeltop01.Text = string.Format("<h1>{0}</h1>", get_tekst(135).Replace("[Name]", HttpUtility.HtmlEncode(queuename)));
             else 
                 labeltop01.Text = string.Format("<h1>{0}</h1>", get_tekst(111));
      
@@ -609,8 +609,7 @@ public partial class adminvg : System.Web.UI.Page
 
 
             // Options '0' and '2' are always offered, while '1' is added only when the global
-            // setting count above was exactly 1. The items are built before the selection is set,
-            // so a stored mode of 1 finds a matching item only while that option exists.
+            // setting count above was exactly 1. The items are built before the selection is set.
             System.Web.UI.WebControls.DropDownList lastusermootmode = new System.Web.UI.WebControls.DropDownList();
             
             lastusermootmode.Style.Add(HtmlTextWriterStyle.MarginLeft, "5px");
@@ -637,9 +636,9 @@ public partial class adminvg : System.Web.UI.Page
 
             lastusermootmode.Attributes.Add("onchange", string.Format("return chg_lur();"));
 
-            // A new queue selects '0' and also resets lastusermode to 0, which the display checks
-            // on every last-agent field below read.
-            if (recordid > 0)
+            // A new queue, or a stored mode that is not offered, selects '0' and also resets
+            // lastusermode to 0, which the display checks on every last-agent field below read.
+            if (recordid > 0 && lastusermootmode.Items.FindByValue(Convert.ToString(lastusermode)) != null)
                 lastusermootmode.SelectedValue = Convert.ToString(lastusermode);
             else
             {

@@ -350,9 +350,8 @@ public partial class adminvg : System.Web.UI.Page
                             sqlc += ", [port] = @parport ";
                             sqlc += ", [from] = @parfrom ";
                             sqlc += string.Format(", [authorisation] = '{0}' ", ((enableauth.Checked ? 1 : 0) * 2 + (usessl.Checked ? 1 : 0)));
-                            // The update tests the untrimmed length, so a username of only spaces
-                            // is still written, while an empty one leaves the stored username.
-                            if (smtpusername.Text.Length > 0)
+                            // An empty or blank username leaves the stored username.
+                            if (smtpusername.Text.Trim().Length > 0)
                                 sqlc += ", [username] = @parusername ";
                             // Without a typed password the column is not touched, so the stored
                             // encrypted password survives the update.
@@ -363,13 +362,12 @@ public partial class adminvg : System.Web.UI.Page
                         using (SqlCommand insert = new SqlCommand(sqlc, con))
                         {
                             VGglobal.global_log_to_file("admin", sqlc, 344, 4);
-                            // Values are trimmed only on the insert path; the update stores the
-                            // text exactly as posted. @parusername is supplied even when the SQL
-                            // does not reference it.
-                            insert.Parameters.AddWithValue("@parserver", cursmtpid < 1 ? mailserver.Text.Trim() : mailserver.Text);
-                            insert.Parameters.AddWithValue("@parport", cursmtpid < 1 ? smtpport.Text.Trim() : smtpport.Text);
-                            insert.Parameters.AddWithValue("@parfrom", cursmtpid < 1 ? orgadr.Text.Trim() : orgadr.Text);
-                            insert.Parameters.AddWithValue("@parusername", cursmtpid < 1 ? smtpusername.Text.Trim() : smtpusername.Text);
+                            // Values are stored trimmed, as they were checked. @parusername is
+                            // supplied even when the SQL does not reference it.
+                            insert.Parameters.AddWithValue("@parserver", mailserver.Text.Trim());
+                            insert.Parameters.AddWithValue("@parport", smtpport.Text.Trim());
+                            insert.Parameters.AddWithValue("@parfrom", orgadr.Text.Trim());
+                            insert.Parameters.AddWithValue("@parusername", smtpusername.Text.Trim());
                             if (passwordavailable)
                             {
                                 insert.CommandType = CommandType.Text;
@@ -377,8 +375,8 @@ public partial class adminvg : System.Web.UI.Page
                             }
                             insert.ExecuteNonQuery();
                             // The success message is shown only after ExecuteNonQuery returns. A
-                            // failure jumps to the catch, which logs but shows the user no
-                            // message.
+                            // failure jumps to the catch, which logs it and shows the generic
+                            // save text.
                             create_adminsavemessage(get_tekst(294));
                         }
                     }
@@ -405,6 +403,7 @@ public partial class adminvg : System.Web.UI.Page
             // if the failure came before any SQL was built.
             VGglobal.global_log_to_file("admin", sqlc, 77, 0);
             VGglobal.global_log_to_file("admin", string.Format("Error in updating smtp configuration: {0} ", ef.Message), 1039, 0);
+            create_adminerrormessage(get_tekst(265));
         }
     }
 

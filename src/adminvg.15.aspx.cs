@@ -126,15 +126,15 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
     {
         // Returns -1 when a check fails or the queue user cannot be created, which leaves the
         // admin message set; otherwise returns the queue id (the new id for an insert, the old
-        // row's id for a reactivation). Exceptions are logged and return whatever returnvar held
-        // by then.
+        // row's id for a reactivation). Exceptions are logged, show the generic save text and
+        // return -1.
         string command = string.Empty;
         string mess = string.Empty;
         int count = 0;
         int createmfa = 0;
         string createmessage = string.Empty;
         int createdswyxuser = -1;
-        // Starts as the caller's id, so an update or a caught error returns the id it was given.
+        // Starts as the caller's id, so an update returns the id it was given.
         int returnvar = recordid;
 
 
@@ -306,24 +306,24 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                     {
                         count = 0;
 
-                        // Looks for a deactivated queue (active = 0) with the same name so that it
-                        // can be reused instead of adding a duplicate row.
+                        // Looks for a deactivated queue (active = 0) with the same name so that a
+                        // new queue can reuse it instead of adding a duplicate row.
                         command = "SELECT count(*) from svg_ta_queuenames where queuename = @queuename and active = 0 ";
                         VGglobal.global_log_to_file("admin", command, 8888, 4);
                         using (SqlCommand query = new SqlCommand(command, conn))
                         {
-                            query.Parameters.AddWithValue("@queuename", queuename.Text);
+                            query.Parameters.AddWithValue("@queuename", queuename.Text.Trim());
                             count = Convert.ToInt32(query.ExecuteScalar());
                         }
-                        // Reuse happens only when exactly one inactive row matches; with two or
-                        // more, a new row is inserted.
-                        if (count == 1)
+                        // Reuse happens only for a new queue and when exactly one inactive row
+                        // matches; with two or more, a new row is inserted.
+                        if (count == 1 && recordid < 1)
                         {
                             command = "SELECT queuenameid from svg_ta_queuenames where queuename = @queuename and active = 0 ";
                             VGglobal.global_log_to_file("admin", command, 8888, 4);
                             using (SqlCommand query = new SqlCommand(command, conn))
                             {
-                                query.Parameters.AddWithValue("@queuename", queuename.Text);
+                                query.Parameters.AddWithValue("@queuename", queuename.Text.Trim());
                                 recordid = Convert.ToInt32(query.ExecuteScalar());
                                 reactivate = true;
                             }
@@ -400,10 +400,11 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
         }
         catch (Exception e)
         {
-            // Errors are logged rather than thrown, so the caller cannot tell a caught error from
-            // a successful update.
+            // Errors are logged rather than thrown; -1 stops the caller before the reload.
             string errormessage = string.Format("Error in save_queue_vars for recordid {0}  error: {1}", recordid, e.Message);
             VGglobal.global_log_to_file("admin", errormessage, 11041, 0);
+            create_adminerrormessage(get_tekst(265));
+            returnvar = -1;
         }
         return returnvar;
     }

@@ -134,7 +134,7 @@ public partial class adminvg : System.Web.UI.Page
                     // check whether there is a queuename with the same name in svg_ta_queuenames but  not  active...
                     if (new_queue)
                     {
-                        sql = string.Format("SELECT count(*) from svg_ta_queuenames where queuename = '{0}' and active = 0 ", queuename.Replace("'", "''"));
+                        sql = string.Format("SELECT count(*) from svg_ta_queuenames where queuename = '{0}' and active = 0 ", queuename.Trim().Replace("'", "''"));
                         VGglobal.global_log_to_file("admin", sql, 8888, (long)(int)VGglobal.LoggingLevel.Debug);
 
                         using (SqlCommand command = new SqlCommand(sql, con))
@@ -149,7 +149,7 @@ public partial class adminvg : System.Web.UI.Page
 
                         if (numexisting == 1)
                         {
-                            sql = string.Format("SELECT queuenameid from svg_ta_queuenames where queuename = '{0}' and active = 0 ", queuename.Replace("'", "''"));
+                            sql = string.Format("SELECT queuenameid from svg_ta_queuenames where queuename = '{0}' and active = 0 ", queuename.Trim().Replace("'", "''"));
                             VGglobal.global_log_to_file("admin", sql, 8888, (long)(int)VGglobal.LoggingLevel.Debug);
 
                             using (SqlCommand command = new SqlCommand(sql, con))
@@ -544,7 +544,7 @@ public partial class adminvg : System.Web.UI.Page
                         }
 
 
-                    } while (examineddate >= mindate);
+                    } while (examineddate.Date >= mindate.Date);
                     returnvalue += string.Format(@"],""count"":""{0}""}}", numperiods);
 
                 }
@@ -625,7 +625,8 @@ public partial class adminvg : System.Web.UI.Page
                 else
                     if (string.Compare(valuesplitted, "pm", true) == 0 || string.Compare(valuesplitted, "am", true) == 0) // am or pm 
                 {
-                    if (string.Compare(valuesplitted, "pm", true) == 0) curval += 12;
+                    if (string.Compare(valuesplitted, "pm", true) == 0) curval = curval % 12 + 12;
+                    else curval = curval % 12;
 
                 }
                 else

@@ -109,7 +109,6 @@ public partial class adminvg :  System.Web.UI.Page, System.Web.SessionState.IReq
                 }
                 callID = 1086;
             }
-            userAdmin.FeatureProfileID = globalConfigItem.DefaultFeatureProfileID;
 
 
             callID = 1021;

@@ -158,6 +158,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
         {
             VGglobal.global_log_to_file("admin", strsql, 77);
             VGglobal.global_log_to_file("admin", string.Format("Error in updating retention settings: {0} ", ex.Message), 1039);
+            create_adminerrormessage(get_tekst(265));
         }
     }
 

@@ -223,7 +223,7 @@ public partial class adminvg : System.Web.UI.Page
             // Heading: when editing, the text for 208 with its [Name] placeholder replaced by the
             // stored report name; when creating, the text for 169.
             if (recordid > 0)
-                innlab.Text = String.Format("<h1>{0}</h1>", get_tekst(208, 0).Replace("[Name]",sname));
+                innlab.Text = String.Format("<h1>{0}</h1>", get_tekst(208, 0).Replace("[Name]", HttpUtility.HtmlEncode(sname)));
             else 
                 innlab.Text = String.Format("<h1>{0}</h1>", get_tekst(169, 0));
             innlab.ID = "lab10008";
@@ -483,9 +483,9 @@ public partial class adminvg : System.Web.UI.Page
             rintlist4.Text = get_tekst(196, 0);
             rintlist4.Value = "60";
             rint1ddlist.Items.Add(rintlist4);
-            // The interval is selected only when editing; a new report starts at 5 minutes, the
-            // first entry.
-            if (recordid > 0)
+            // The interval is selected only when editing and when it is in the list; otherwise the
+            // list starts at 5 minutes, the first entry.
+            if (recordid > 0 && rint1ddlist.Items.FindByValue(Convert.ToString(iinterval_in_minutes)) != null)
                 rint1ddlist.SelectedValue = Convert.ToString(iinterval_in_minutes);
             panadmincontenttop.Controls.Add(rint1ddlist);
             // Closes labreportinfod. Only the weekday, execution time and interval fields are
@@ -700,7 +700,7 @@ public partial class adminvg : System.Web.UI.Page
             // Heading text 470 with the name filled in when editing, or text 471 for a new
             // category. The intro below uses 472 or 473 the same way.
             if (recordid > 0)
-                innlab.Text = String.Format("<h1>{0}</h1>", get_tekst(470, 0).Replace("[Name]", sname));
+                innlab.Text = String.Format("<h1>{0}</h1>", get_tekst(470, 0).Replace("[Name]", HttpUtility.HtmlEncode(sname)));
             else
                 innlab.Text = String.Format("<h1>{0}</h1>", get_tekst(471, 0));
             innlab.ID = "lab10008";

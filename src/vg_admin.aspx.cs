@@ -454,7 +454,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
     /// <summary>
     /// Formats only the hour and minute, using 12-hour form with AM/PM when the session language
     /// equals "En" in any letter case. Otherwise it uses 24-hour form. For example, 14:05 gives
-    /// "02:05 PM" in English and "14:05" otherwise, and 00:15 gives "00:15 AM". A missing language
+    /// "02:05 PM" in English and "14:05" otherwise, and 00:15 gives "12:15 AM". A missing language
     /// value becomes an empty string and selects the 24-hour form.
     /// </summary>
     private string place_time_onscreen(DateTime databasetime)
@@ -463,7 +463,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
         try
         {
             if (string.Compare(Convert.ToString(Session["language"]), "En", true) == 0)
-                s = string.Format("{0:00}:{1:00} {2}", (databasetime.Hour % 12), databasetime.Minute, (databasetime.Hour < 12 ? "AM" : "PM"));
+                s = string.Format("{0:00}:{1:00} {2}", (databasetime.Hour + 11) % 12 + 1, databasetime.Minute, (databasetime.Hour < 12 ? "AM" : "PM"));
             else
                 s = string.Format("{0:00}:{1:00}", databasetime.Hour, databasetime.Minute);
         }
@@ -507,8 +507,9 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 
                 if (string.Compare(s, "pm", true) == 0 || string.Compare(s, "am", true) == 0)
                 {
-                    // "pm" adds 12 and "am" leaves the hour as it is.
-                    if (string.Compare(s, "pm", true) == 0) hour = hour + 12;
+                    // "pm" gives 12 to 23 and "am" 0 to 11, so 12 pm is noon and 12 am midnight.
+                    if (string.Compare(s, "pm", true) == 0) hour = hour % 12 + 12;
+                    else hour = hour % 12;
                     continue;
                 }
 

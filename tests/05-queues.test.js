@@ -58,8 +58,8 @@ async function addQueue(page, name, agents) {
 
 const qsql = (name, cols) => sql(`select ${cols} from svg_ta_queuenames where queuename = '${name}' and active = 1`);
 
-test('Add stores a queue with its fields, its PBX user and members, and lists it', () => session(async page => {
-    await addQueue(page, 'Hotline A', ['Carla Dijk', 'Frank Gerrits']);
+test('Add stores a queue with its fields, its PBX user and members, and lists it; its form shows the name as typed', () => session(async page => {
+    await addQueue(page, 'Hotline &amp; A', ['Carla Dijk', 'Frank Gerrits']);
     await page.fill('#waitingtime', '90');
     await page.fill('#ringtime', '25');
     await page.selectOption('#langqueue', '1');
@@ -67,12 +67,14 @@ test('Add stores a queue with its fields, its PBX user and members, and lists it
     await page.fill('#forwardnoagent', '777');
     await page.selectOption(`#genrtabdatadrop_4_${await cellRow(page, 'genrtabdatacell_4_', 'Carla Dijk')}_5`, '3');
     await save(page);
-    assert.ok(Number(qsql('Hotline A', 'swyxuserid')) > 0, 'PBX queue user');
-    assert.strictEqual(qsql('Hotline A', 'maxwaitingtime, ringtime, language, callstrategy, forward_nousernumber'), '90|25|1|2|777');
+    assert.ok(Number(qsql('Hotline &amp; A', 'swyxuserid')) > 0, 'PBX queue user');
+    assert.strictEqual(qsql('Hotline &amp; A', 'maxwaitingtime, ringtime, language, callstrategy, forward_nousernumber'), '90|25|1|2|777');
     assert.strictEqual(sql("select u.name, m.mode, m.priority from svg_ta_queuemembers m join svg_ta_users u on u.userid = m.userid " +
-        "join svg_ta_queuenames q on q.queuenameid = m.queuenameid where q.queuename = 'Hotline A' order by u.name"),
+        "join svg_ta_queuenames q on q.queuenameid = m.queuenameid where q.queuename = 'Hotline &amp; A' order by u.name"),
         'Carla Dijk|100|3\nFrank Gerrits|100|5');
-    assert.strictEqual(await page.textContent(`#admincell4_${await cellRow(page, 'admincell4_', 'Hotline A')}_5`), '2');
+    assert.strictEqual(await page.textContent(`#admincell4_${await cellRow(page, 'admincell4_', 'Hotline &amp; A')}_5`), '2');
+    await open4(page, 'Hotline &amp; A');
+    assert.strictEqual(await page.textContent('#lab10000'), 'Edit queue Hotline &amp; A');
 }));
 
 test('Edit saves changed fields, a new name (also on the PBX) and members, shown again on reopening', () => session(async page => {

@@ -44,7 +44,7 @@ test('SMTP: opening seeds the PBX mail settings, a save without the password is 
     await page.fill('#smtpusername', 'mailer');
     await click(page, '#savesmtp');
     assert.strictEqual(await message(page), 'Please enter the password.');
-    await page.fill('#smtppassword', 'secret');
+    await page.fill('#smtppassword', 'secret'.repeat(60)); // protected, longer than 512 bytes
     await click(page, '#savesmtp');
     assert.strictEqual(await message(page), 'The e-mail settings have been saved.');
     assert.strictEqual(sql("select authorisation || username || instr(password, 'secret') from svg_ta_smtpconfigurations"), '2mailer0');
@@ -55,7 +55,7 @@ test('SMTP: opening seeds the PBX mail settings, a save without the password is 
 }));
 
 test('a report is added with its schedule, recipients and queue, reopens with them, and an edit is stored', () => adminSession(async page => {
-    await addReport(page, 'Daily report', 'Report queue');
+    await addReport(page, 'Daily &amp; report', 'Report queue');
     await page.selectOption('#language', '1');
     await page.fill('#frequencyexecutiontime', '07:15');
     await page.selectOption('#interval_in_minutes', '30');
@@ -63,18 +63,20 @@ test('a report is added with its schedule, recipients and queue, reopens with th
     await page.fill('#ccrecipients', 'cc@example.com');
     await page.check('#userstatistics');
     await save(page, 6);
-    await page.check(`#admincheck6_${await rowOf(page, 'Daily report')}`);
+    await page.check(`#admincheck6_${await rowOf(page, 'Daily &amp; report')}`);
     await click(page, '#butadminedit6');
+    assert.strictEqual(await page.textContent('#lab10008'), 'Edit report Daily &amp; report');
     assert.deepStrictEqual(await inputs(page, ['namereport', 'language', 'frequencytype', 'frequencyexecutiontime', 'interval_in_minutes',
         'starttime_officehours', 'endtime_officehours', 'torecipients', 'ccrecipients', 'bccrecipients']),
-        ['Daily report', '1', '0', '07:15', '30', '09:00', '18:00', 'boss@example.com', 'cc@example.com', '']);
+        ['Daily &amp; report', '1', '0', '07:15', '30', '09:00', '18:00', 'boss@example.com', 'cc@example.com', '']);
     assert.deepStrictEqual(await page.$$eval('[id^=genrtabdatacell_6_][id$=_2]', c => c.filter(x => x.offsetParent).map(x => x.textContent.trim())), ['Report queue']);
     assert.ok(await page.isChecked('#wednesday') && !(await page.isChecked('#tuesday')) && await page.isChecked('#userstatistics'));
 
     await page.selectOption('#frequencytype', '1');
     assert.ok(await page.isVisible('#labreportinfow') && !(await page.isVisible('#labreportinfod')));
+    await page.fill('#endtime_officehours', '12:30 pm');
     await save(page, 6);
-    assert.strictEqual(sql("select frequencytype from svg_ta_reportdefinitions where name = 'Daily report'"), '1');
+    assert.strictEqual(sql("select frequencytype, substr(endtime_officehours, 12, 5) from svg_ta_reportdefinitions where name = 'Daily &amp; report'"), '1|12:30');
 }));
 
 test('delete removes the report and its queue rows', () => adminSession(async page => {
@@ -101,10 +103,10 @@ test('a report request offers the time frames since the queue data began and is 
     await addReport(page, 'Requested report', 'Request queue');
     await save(page, 6);
     const id = sql("select reportid from svg_ta_reportdefinitions where name = 'Requested report'");
-    // svg_ta_queue is written by the queue runtime: one queue start yesterday.
+    // svg_ta_queue is written by the queue runtime: one queue start yesterday evening.
     const day = new Date(Date.now() - 86400000), [y, m, d] = [day.getFullYear(), day.getMonth() + 1, day.getDate()];
     const two = n => String(n).padStart(2, '0');
-    sql(`insert into svg_ta_queue select queuenameid, '${y}-${two(m)}-${two(d)} 08:00:00.000' from svg_ta_queuenames where queuename = 'Request queue'`, true);
+    sql(`insert into svg_ta_queue select queuenameid, '${y}-${two(m)}-${two(d)} 20:00:00.000' from svg_ta_queuenames where queuename = 'Request queue'`, true);
     await mode(page, 8);
     await page.selectOption('#droprep8', id);
     await page.waitForFunction(() => document.getElementById('timeframe8').options.length > 1);

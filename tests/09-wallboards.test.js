@@ -126,10 +126,14 @@ test('a call category is added, renamed and deleted (deactivated)', () => adminS
     await addCategory(page, 'Complaints');
     await pick(page, 14, 'Complaints');
     await click(page, '#butadminedit14');
-    await page.fill('#namecallcat', 'Praise');
+    await page.fill('#namecallcat', 'Praise &amp; thanks');
     await save(page, '#saveedit14');
-    const id = sql("select callcategoryid from svg_ta_callcategories where name = 'Praise' and active = 1");
-    await pick(page, 14, 'Praise');
+    const id = sql("select callcategoryid from svg_ta_callcategories where name = 'Praise &amp; thanks' and active = 1");
+    await pick(page, 14, 'Praise &amp; thanks');
+    await click(page, '#butadminedit14');
+    assert.strictEqual(await page.textContent('#lab10008'), 'Edit call category Praise &amp; thanks');
+    await click(page, '#canceledit14');
+    await pick(page, 14, 'Praise &amp; thanks');
     await page.click('#butadmindelete14');
     await save(page, '#realdel14');
     assert.strictEqual(sql(`select active from svg_ta_callcategories where callcategoryid = ${id}`), '0');

@@ -50,7 +50,7 @@ test('LDAP: the boxes enable their fields, Save stores the settings and the prot
     await page.fill('#ldapport', '389');
     await page.fill('#ldapnode', '(telephoneNumber={0})');
     await page.fill('#ldapusername', 'reader');
-    await page.fill('#ldappassword', 'secret');
+    await page.fill('#ldappassword', 'secret'.repeat(60)); // protected, longer than 512 bytes
     await click(page, '#saveldap');
     assert.strictEqual(await page.textContent('#erroradmin'), 'The directory settings have been saved.');
     assert.deepStrictEqual(['enableldap', 'server', 'port', 'authorisation', 'searchstring', 'username'].map(s => setting(`ldap${s}`)),

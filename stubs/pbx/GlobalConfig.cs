@@ -10,18 +10,16 @@ namespace SWConfigDataClientLib.Proxies.GlobalConfig
     {
         private readonly LibManager owner;
 
-        internal GlobalConfigItems(LibManager owner, int locationId, int adminProfileId, int featureProfileId)
+        internal GlobalConfigItems(LibManager owner, int locationId, int adminProfileId)
         {
             this.owner = owner;
             DefautLocationID = locationId;
             DefaultAdminProfileID = adminProfileId;
-            DefaultFeatureProfileID = featureProfileId;
         }
 
         // Spelled as the callers spell it.
         public int DefautLocationID { get; private set; }
         public int DefaultAdminProfileID { get; private set; }
-        public int DefaultFeatureProfileID { get; private set; }
 
         // The item as a number, or defaultValue when it is missing or not a number.
         public int ReadGlobalConfigIntItem(string section, string key, string name, int defaultValue)

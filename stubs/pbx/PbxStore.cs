@@ -515,7 +515,7 @@ namespace SWConfigDataClientLib
             lock (sync)
             {
                 StoreData d = Store;
-                return new GlobalConfigItems(owner, d.DefaultLocationId, d.DefaultAdminProfileId, d.DefaultFeatureProfileId);
+                return new GlobalConfigItems(owner, d.DefaultLocationId, d.DefaultAdminProfileId);
             }
         }
 
