@@ -95,10 +95,10 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 							{
 								pos = 101;
 								// The encrypted value is copied into a buffer of the column's
-								// length, cut to the bytes read.
+								// length.
 								byte[] clear = new byte[dr.GetBytes(4, 0, null, 0, 0)];
 								pos = 102;
-								Array.Resize(ref clear, (int)dr.GetBytes(4, 0, clear, 0, clear.Length));
+								dr.GetBytes(4, 0, clear, 0, clear.Length);
 								pos = 103;
 								// Decrypts at LocalMachine scope with VGglobal.smtp_entropy, so
 								// the blob can only be recovered on this machine with that same
@@ -435,7 +435,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 											pos = 1020;
 											byte[] clear = new byte[dr.GetBytes(2, 0, null, 0, 0)];
 											pos = 102;
-											Array.Resize(ref clear, (int)dr.GetBytes(2, 0, clear, 0, clear.Length));
+											dr.GetBytes(2, 0, clear, 0, clear.Length);
 											pos = 103;
 											// Decrypts with VGglobal.ldap_entropy at LocalMachine
 											// scope. A failure here jumps to the catch before any

@@ -553,7 +553,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                             if (!reader.IsDBNull(4))
                             {
                                 Byte[] encodedPasswordBytes = new Byte[reader.GetBytes(4, 0, null, 0, 0)];
-                                Array.Resize(ref encodedPasswordBytes, (int)reader.GetBytes(4, 0, encodedPasswordBytes, 0, encodedPasswordBytes.Length));
+                                reader.GetBytes(4, 0, encodedPasswordBytes, 0, encodedPasswordBytes.Length);
                                 encodedPasswordBytes = ProtectedData.Unprotect(encodedPasswordBytes, VGglobal.smtp_entropy, DataProtectionScope.LocalMachine);
 
                                 password = System.Text.Encoding.UTF8.GetString(encodedPasswordBytes);
