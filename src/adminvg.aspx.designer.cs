@@ -1,6 +1,6 @@
 /*
  * Fields for the server controls declared in adminvg.aspx. hiddenrecordsubid is declared in
- * adminvg.9.aspx.cs and therefore not repeated here.
+ * adminvg.doublepanel.cs and therefore not repeated here.
  */
 public partial class adminvg
 {

@@ -1,6 +1,6 @@
 ﻿/*
- * The UI text tables of the admin page. get_tekst (adminvg.15.aspx.cs) and get_tekst_static
- * (admin.5.aspx.cs) index english or deutsch by text number, and only numbers up to MAX_TEXT
+ * The UI text tables of the admin page. get_tekst (adminvg.queuesave.cs) and get_tekst_static
+ * (adminvg.webmethods.cs) index english or deutsch by text number, and only numbers up to MAX_TEXT
  * are looked up; anything higher gets a short "No text" placeholder. Each array has
  * MAX_TEXT + 1 entries with one text per line, and the trailing comment is its index. Numbers
  * that no code reads are left as empty strings. Some texts carry rules set by their callers:

@@ -1,4 +1,4 @@
-// Jobs 1-5: sign in, refusal, sign off, language, licence warning.
+// Sign in, refusal, sign off, language, licence warning.
 const { test } = require('node:test');
 const assert = require('node:assert');
 const { session, click, signIn, signInHome, sql, settle } = require('./page');

@@ -1,4 +1,4 @@
-// Job 6: the setup wizard from the first sign-in (no active queue) to the admin home.
+// The setup wizard from the first sign-in (no active queue) to the admin home.
 const { test } = require('node:test');
 const assert = require('node:assert');
 const { open, click, settle, signIn, sql } = require('./page');

@@ -1,4 +1,4 @@
-// Job 8: the users list, adding users from the PBX (panel 11), editing (panel 3) and deleting.
+// The users list, adding users from the PBX (panel 11), editing (panel 3) and deleting.
 const { test } = require('node:test');
 const assert = require('node:assert');
 const { session, click, signInHome, sql } = require('./page');

@@ -1,4 +1,4 @@
-// Job 9: queues from the menu: add (form, PBX queue user, members), edit, delete, a refused save.
+// Queues from the menu: add (form, PBX queue user, members), edit, delete, a refused save.
 const { test } = require('node:test');
 const assert = require('node:assert');
 const { open, click, settle, signInHome, sql } = require('./page');

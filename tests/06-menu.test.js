@@ -1,4 +1,4 @@
-// Job 7 and the layout: the menu leads to the list screens the refused licence leaves visible, a
+// The menu and the layout: the menu leads to the list screens the refused licence leaves visible, a
 // section header expands and collapses its section, and the screens sit side by side.
 const { test } = require('node:test');
 const assert = require('node:assert');

@@ -1,4 +1,4 @@
-// Job 1 with a user who has only the active-calls role: queuecreator -1.
+// Sign-in with a user who has only the active-calls role: queuecreator -1.
 const { test } = require('node:test');
 const assert = require('node:assert');
 const { session, click, signIn, signInHome, sql } = require('./page');

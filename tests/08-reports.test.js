@@ -1,4 +1,4 @@
-// Jobs 10-12: reports, SMTP settings and report requests. The refused licence hides them from the
+// Reports, SMTP settings and report requests. The refused licence hides them from the
 // menu, so each screen is opened through its menu mode (leftpanel(n) and a refresh postback).
 const { test } = require('node:test');
 const assert = require('node:assert');

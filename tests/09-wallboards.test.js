@@ -1,4 +1,4 @@
-// Jobs 13 and 17: wallboards and call categories. The refused licence hides them from the menu, so
+// Wallboards and call categories. The refused licence hides them from the menu, so
 // the screens are opened through their menu modes (9, 14) as leftpanel(n) would.
 const { test, before } = require('node:test');
 const assert = require('node:assert');

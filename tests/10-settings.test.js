@@ -1,4 +1,4 @@
-// Jobs 14-16: retention, LDAP and default language, from the Settings section of the menu.
+// Retention, LDAP and default language, from the Settings section of the menu.
 const { test } = require('node:test');
 const assert = require('node:assert');
 const { adminSession, click, sql, settle } = require('./page');
