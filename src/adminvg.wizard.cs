@@ -843,7 +843,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 
 
             // Stores the step followed by a minus sign, for example "4-", in HiddenFieldfunction.
-            HiddenFieldfunction.Text = Convert.ToString(Convert.ToInt32(wizardpart)) + "-";
+            HiddenFieldfunction.Text = Convert.ToString(wizardpart) + "-";
          
 
             // Starts Timer1 with a 200-millisecond interval; nothing else is done here.
