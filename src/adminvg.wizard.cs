@@ -930,14 +930,14 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 
 
 
-        System.Web.UI.WebControls.DropDownList theQdrop2 = new System.Web.UI.WebControls.DropDownList();
-        theQdrop2.Style.Add(HtmlTextWriterStyle.MarginLeft, "0px");
+        System.Web.UI.WebControls.DropDownList theskindrop = new System.Web.UI.WebControls.DropDownList();
+        theskindrop.Style.Add(HtmlTextWriterStyle.MarginLeft, "0px");
         // Fills the skin list by calling fill_drop_with_skins with -1 and 2000; the list's ID is
         // skin1 or skin11 depending on the mode.
-        fill_drop_with_skins(theQdrop2,-1,2000);
-        theQdrop2.ID = String.Format("skin{0}", addusermode);
+        fill_drop_with_skins(theskindrop,-1,2000);
+        theskindrop.ID = String.Format("skin{0}", addusermode);
 
-        pan0.Controls.Add(theQdrop2);
+        pan0.Controls.Add(theskindrop);
 
 
 
@@ -961,31 +961,31 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 
         // The after-call-work list offers four choices with values 0 to 3. Their texts come from
         // get_tekst, so the values are what the rest of the page reads.
-        System.Web.UI.WebControls.DropDownList theQdrop3 = new System.Web.UI.WebControls.DropDownList();
-        theQdrop3.ID = String.Format("aftercall{0}", addusermode);
+        System.Web.UI.WebControls.DropDownList theaftercalldrop = new System.Web.UI.WebControls.DropDownList();
+        theaftercalldrop.ID = String.Format("aftercall{0}", addusermode);
         ListItem normalrow = new ListItem();
         normalrow.Text = get_tekst(457);
         normalrow.Value = "0";
-        theQdrop3.Items.Add(normalrow);
+        theaftercalldrop.Items.Add(normalrow);
         ListItem autowrapupon = new ListItem();
         autowrapupon.Text = get_tekst(458);
         autowrapupon.Value = "1";
-        theQdrop3.Items.Add(autowrapupon);
+        theaftercalldrop.Items.Add(autowrapupon);
         ListItem autowrapupoff = new ListItem();
         autowrapupoff.Text = get_tekst(459);
         autowrapupoff.Value = "2";
-        theQdrop3.Items.Add(autowrapupoff);
+        theaftercalldrop.Items.Add(autowrapupoff);
 
         ListItem autowrapupwide = new ListItem();
         autowrapupwide.Text = get_tekst(498);
         autowrapupwide.Value = "3";
-        theQdrop3.Items.Add(autowrapupwide);
+        theaftercalldrop.Items.Add(autowrapupwide);
 
 
         // Index 1 is preselected, so a new assignment defaults to the option with value "1".
-        theQdrop3.SelectedIndex = 1;
+        theaftercalldrop.SelectedIndex = 1;
 
-        pan0.Controls.Add(theQdrop3);
+        pan0.Controls.Add(theaftercalldrop);
 
 
 
