@@ -49,21 +49,21 @@ public partial class adminvg : System.Web.UI.Page
 
         try
         {
-            WebControl webEv = (WebControl)sender;
-            VGglobal.global_log_to_file("admin", String.Format("Object sending {0}", webEv.ID), 11000, 4);
+            WebControl sendercontrol = (WebControl)sender;
+            VGglobal.global_log_to_file("admin", String.Format("Object sending {0}", sendercontrol.ID), 11000, 4);
 
             // A control whose ID contains "search" is treated as a TextBox and is only logged.
             // Every other sender must be a Button, or the cast throws and the catch below logs it.
-            if (webEv.ID.IndexOf("search") < 0)
+            if (sendercontrol.ID.IndexOf("search") < 0)
             {
-                Button NextButton = (Button)sender;
+                Button movebutton = (Button)sender;
                 // The panel number is everything after the seventh character of the ID. For
                 // example, right1_3 gives "3", so paneltype is 3. A non-numeric tail makes
                 // Convert.ToInt32 throw, and the catch logs it with nothing moved.
-                string x = NextButton.ID.Substring(7);
+                string x = movebutton.ID.Substring(7);
                 int paneltype = Convert.ToInt32(x);
 
-                VGglobal.global_log_to_file("admin", String.Format("nextwiz for sender {0} and paneltype {1}", NextButton.ID, paneltype), 555, 4);
+                VGglobal.global_log_to_file("admin", String.Format("nextwiz for sender {0} and paneltype {1}", movebutton.ID, paneltype), 555, 4);
 
                 string teller = String.Format("gentab0_{0}", paneltype);
                 Table curgentab = (Table)this.Page.FindControl(teller);
@@ -89,7 +89,7 @@ public partial class adminvg : System.Web.UI.Page
                         // The first six characters of the ID pick the action. right1 and leftt1
                         // move only rows ticked in list 0 or list 1. right2 and leftt2 move every
                         // row that is_genrowvisible reports as visible in that list.
-                        if (NextButton.ID.Substring(0, 6) == "right1")
+                        if (movebutton.ID.Substring(0, 6) == "right1")
                         {
                             string checkboxname = String.Format("gencheck0_{0}_{1}", paneltype, i);
                             CheckBox cb = (CheckBox)this.Page.FindControl(checkboxname);
@@ -118,7 +118,7 @@ public partial class adminvg : System.Web.UI.Page
                         // This mirrors right1. A ticked row in list 1 is unassigned, and its
                         // change flag is still set to true, because the flag records a move, not a
                         // direction.
-                        if (NextButton.ID.Substring(0, 6) == "leftt1")
+                        if (movebutton.ID.Substring(0, 6) == "leftt1")
                         {
                             string checkboxname = String.Format("gencheck1_{0}_{1}", paneltype, i);
                             CheckBox cb = (CheckBox)this.Page.FindControl(checkboxname);
@@ -145,7 +145,7 @@ public partial class adminvg : System.Web.UI.Page
 
                         // This moves all visible rows of list 0 at once, without looking at their
                         // tick boxes.
-                        if (NextButton.ID.Substring(0, 6) == "right2" && is_genrowvisible(0, paneltype, i, "right2"))
+                        if (movebutton.ID.Substring(0, 6) == "right2" && is_genrowvisible(0, paneltype, i, "right2"))
                         {
                             teller = String.Format("genassignedvis{0}_{1}", paneltype, i);
                             CheckBox asvis = (CheckBox)this.Page.FindControl(teller);
@@ -158,7 +158,7 @@ public partial class adminvg : System.Web.UI.Page
                                 asvisch.Checked = true;
                         }
 
-                        if (NextButton.ID.Substring(0, 6) == "leftt2" && is_genrowvisible(1, paneltype, i, "left2"))
+                        if (movebutton.ID.Substring(0, 6) == "leftt2" && is_genrowvisible(1, paneltype, i, "left2"))
                         {
                             teller = String.Format("genassignedvis{0}_{1}", paneltype, i);
                             CheckBox asvis = (CheckBox)this.Page.FindControl(teller);
@@ -188,8 +188,8 @@ public partial class adminvg : System.Web.UI.Page
             }
             else
             {
-                TextBox SearchButton = (TextBox)sender;
-                VGglobal.global_log_to_file("admin", String.Format("Textbox with {0}", SearchButton.ID), 11003, 4);
+                TextBox searchbox = (TextBox)sender;
+                VGglobal.global_log_to_file("admin", String.Format("Textbox with {0}", searchbox.ID), 11003, 4);
             }
             VGglobal.global_log_to_file("admin", "ending nextwiz55", 555, 4);
         }
@@ -206,14 +206,14 @@ public partial class adminvg : System.Web.UI.Page
     private void Butsave_Click(object sender, EventArgs e)
     {
 
-        Button NextButton = (Button)sender;
+        Button savebutton = (Button)sender;
 
         try
         {
-            string x = NextButton.ID.Substring(4);
+            string x = savebutton.ID.Substring(4);
             int paneltype = Convert.ToInt32(x);
 
-            VGglobal.global_log_to_file("admin", String.Format("saving  for sender {0} and paneltype {1}", NextButton.ID, paneltype), 555, 4);
+            VGglobal.global_log_to_file("admin", String.Format("saving  for sender {0} and paneltype {1}", savebutton.ID, paneltype), 555, 4);
             savequeueuserwizard(paneltype);
         }
         catch (Exception ex)
@@ -351,19 +351,19 @@ public partial class adminvg : System.Web.UI.Page
     {
 
 
-        // nnqueuewrites counts the queue rows inserted. axvch becomes 1 when creating any queue
+        // nnqueuewrites counts the queue rows inserted. createfailed becomes 1 when creating any queue
         // account fails. errorqueue holds the latest step result, and it starts at 0, so a step
         // that writes nothing still counts as success.
         int nnqueuewrites = 0;
 
-        int axvch = 0;
+        int createfailed = 0;
         int errorqueue = 0;
         string errormessage = String.Empty;
         try
         {
             Button NextButton = (Button)sender;
             // Only the single character at index 6 is used, so steps above 9 cannot be expressed.
-            string x = NextButton.ID.Substring(6, 1);
+            string wizardpart = NextButton.ID.Substring(6, 1);
 
             string connectionString_admin = VGglobal.get_registry_generalconnectionstring("admin");
 
@@ -371,7 +371,7 @@ public partial class adminvg : System.Web.UI.Page
             {
                 conn.Open();
 
-                if (x == "3")
+                if (wizardpart == "3")
                 {
                     Table curqueuetab = (Table)this.Page.FindControl("tablequeue");
                     if (curqueuetab != null)
@@ -499,7 +499,7 @@ public partial class adminvg : System.Web.UI.Page
                                 else
                                 {
                                     // Only -4, an existing account, and -6, a failed creation,
-                                    // produce a message. Any other failure code just sets axvch,
+                                    // produce a message. Any other failure code just sets createfailed,
                                     // and the loop goes on to the next name.
                                     if (errorqueue == -4)
                                     {
@@ -511,7 +511,7 @@ public partial class adminvg : System.Web.UI.Page
                                         create_wizarderrormessage(get_tekst(259));
                                         Session["wizardqueueerror"] = get_tekst(259);
                                     }
-                                    axvch = 1;
+                                    createfailed = 1;
 
                                 }
                             }
@@ -519,16 +519,16 @@ public partial class adminvg : System.Web.UI.Page
                     }
                 }
 
-                if (x == "4")
+                if (wizardpart == "4")
                 {
                     savequeueuserwizard(1);
                     errorqueue = 0;
                 }
 
-                if (x == "6")
+                if (wizardpart == "6")
                     errorqueue = check_and_save_smtp_data(conn);
 
-                if (x == "5")
+                if (wizardpart == "5")
                     errorqueue = check_and_save_report_data(conn);
 
             }
@@ -536,9 +536,9 @@ public partial class adminvg : System.Web.UI.Page
             // 3 writes "2+". Otherwise, on success or when any row was written, it gets the
             // current step, such as "3+". Timer1 then posts back after 200 ms. When neither case
             // holds, the page is left unchanged.
-            if (axvch == 1)
+            if (createfailed == 1)
             {
-                this.HiddenFieldfunction.Text = Convert.ToString(Convert.ToInt32(x) - 1) + "+";
+                this.HiddenFieldfunction.Text = Convert.ToString(Convert.ToInt32(wizardpart) - 1) + "+";
                 this.UpdatePanel1.Update();
                 Timer1.Interval = 200;
                 Timer1.Enabled = true;
@@ -546,7 +546,7 @@ public partial class adminvg : System.Web.UI.Page
             else
                 if (nnqueuewrites > 0 || errorqueue == 0)
                 {
-                    this.HiddenFieldfunction.Text = Convert.ToString(Convert.ToInt32(x)) + "+";
+                    this.HiddenFieldfunction.Text = Convert.ToString(Convert.ToInt32(wizardpart)) + "+";
                     this.UpdatePanel1.Update();
                     Timer1.Interval = 200;
                     Timer1.Enabled = true;
@@ -792,23 +792,23 @@ public partial class adminvg : System.Web.UI.Page
 
                 VGglobal.global_log_to_file("admin", String.Format("Upload files from installation map: {0}", installationmap), 77, 4);
 
-                FilesFacade c = libManager.GetFilesFacade();
+                FilesFacade filesfacade = libManager.GetFilesFacade();
 
                 // EnumerateFiles lists only the top level of the folder, so files in subfolders
                 // are never uploaded.
                 foreach (string filepath in Directory.EnumerateFiles(installationmap))
                 {
                     VGglobal.global_log_to_file("admin", String.Format("Trying to upload file {0}", filepath), 78, 4);
-                    // postcode is the index just after the last backslash, so Substring(postcode)
+                    // namestart is the index just after the last backslash, so Substring(namestart)
                     // is the bare file name. For example, D:\App\Ecr\a.vbs gives a.vbs.
-                    int postcode = filepath.LastIndexOf(@"\") + 1;
+                    int namestart = filepath.LastIndexOf(@"\") + 1;
                     // The file-name comparison ignores case, so RULEVISUALGROUPS.VBS also counts
                     // as a script file during a script-version update.
-                    if (!updatescriptversion || String.Compare(filepath.Substring(postcode), "ruleVisualgroups.rse", true) == 0 || String.Compare(filepath.Substring(postcode), "ruleVisualgroups.vbs", true) == 0)
+                    if (!updatescriptversion || String.Compare(filepath.Substring(namestart), "ruleVisualgroups.rse", true) == 0 || String.Compare(filepath.Substring(namestart), "ruleVisualgroups.vbs", true) == 0)
                     {
                         VGglobal.global_log_to_file("admin", String.Format("Actually trying to upload file {0}", filepath), 78, 4);
                         byte[] data = File.ReadAllBytes(filepath);
-                        c.AddIpPbxFile(filepath.Substring(postcode), FileScope.LocalFile, PreDefinedFileCategory.Scripting, curuserid, false, false, @"scripting file", false, false, "", data, true);
+                        filesfacade.AddIpPbxFile(filepath.Substring(namestart), FileScope.LocalFile, PreDefinedFileCategory.Scripting, curuserid, false, false, @"scripting file", false, false, "", data, true);
                     }
 
 
