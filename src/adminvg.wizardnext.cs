@@ -60,8 +60,7 @@ public partial class adminvg : System.Web.UI.Page
                 // The panel number is everything after the seventh character of the ID. For
                 // example, right1_3 gives "3", so paneltype is 3. A non-numeric tail makes
                 // Convert.ToInt32 throw, and the catch logs it with nothing moved.
-                string x = movebutton.ID.Substring(7);
-                int paneltype = Convert.ToInt32(x);
+                int paneltype = Convert.ToInt32(movebutton.ID.Substring(7));
 
                 VGglobal.global_log_to_file("admin", String.Format("nextwiz for sender {0} and paneltype {1}", movebutton.ID, paneltype), 555, 4);
 
@@ -210,8 +209,7 @@ public partial class adminvg : System.Web.UI.Page
 
         try
         {
-            string x = savebutton.ID.Substring(4);
-            int paneltype = Convert.ToInt32(x);
+            int paneltype = Convert.ToInt32(savebutton.ID.Substring(4));
 
             VGglobal.global_log_to_file("admin", String.Format("saving  for sender {0} and paneltype {1}", savebutton.ID, paneltype), 555, 4);
             savequeueuserwizard(paneltype);
@@ -333,8 +331,7 @@ public partial class adminvg : System.Web.UI.Page
         }
         catch (Exception e)
         {
-            string errormessage = String.Format("Error fill_queuetext_already_existin {0}", e.Message);
-            VGglobal.global_log_to_file("admin", errormessage, 10411, 0);
+            VGglobal.global_log_to_file("admin", String.Format("Error fill_queuetext_already_existin {0}", e.Message), 10411, 0);
 
         }
     }
@@ -555,8 +552,7 @@ public partial class adminvg : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            string errormessage2 = String.Format("Error Nextwizard {0}", ex.Message);
-            VGglobal.global_log_to_file("admin", errormessage2, 10412, 0);
+            VGglobal.global_log_to_file("admin", String.Format("Error Nextwizard {0}", ex.Message), 10412, 0);
         }
 
     }
@@ -609,7 +605,7 @@ public partial class adminvg : System.Web.UI.Page
             ue1.SetDefaultValues();
 
             errorpoint = 1012;
-            ue1.Name = @queuename;
+            ue1.Name = queuename;
 
             errorpoint = 1013;
             ue1.ShortName = @"visgroup";
