@@ -191,11 +191,7 @@ public partial class adminvg : System.Web.UI.Page
                         // statement, and a blank field leaves any stored password untouched.
                         if (smtppassword.Text.Trim().Length > 0)
                         {
-                            byte[] mybytearray = new byte[512];
-
-                            mybytearray = System.Text.Encoding.UTF8.GetBytes(smtppassword.Text.Trim());
-
-                            cryptedpassword = ProtectedData.Protect(mybytearray, VGglobal.smtp_entropy, DataProtectionScope.LocalMachine);
+                            cryptedpassword = ProtectedData.Protect(System.Text.Encoding.UTF8.GetBytes(smtppassword.Text.Trim()), VGglobal.smtp_entropy, DataProtectionScope.LocalMachine);
                             passwordentered = true;
 
                         }
@@ -402,8 +398,7 @@ public partial class adminvg : System.Web.UI.Page
         }
         catch (Exception e)
         {
-            string sqlstring = string.Format("Error writing to cds {0}", e.Message, 0);
-            VGglobal.global_log_to_file("admin", sqlstring, 10412, 0);
+            VGglobal.global_log_to_file("admin", string.Format("Error writing to cds {0}", e.Message), 10412, 0);
         }
     }
 
