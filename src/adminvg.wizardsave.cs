@@ -149,10 +149,10 @@ public partial class adminvg : System.Web.UI.Page
                         return -1;
                     }
 
-                    bool was_existing = false;
+                    bool newsmtpconfig = false;
                     // An id below 1 later selects an insert instead of an update. The same id is
                     // passed to check_passwd.
-                    int id = get_smtpsconfigurationid(con, ref was_existing);
+                    int id = get_smtpsconfigurationid(con, ref newsmtpconfig);
                     // With authentication on, a user name is required. A password must be typed
                     // unless check_passwd returns true for this id, in which case a blank password
                     // field is accepted.
@@ -413,7 +413,7 @@ public partial class adminvg : System.Web.UI.Page
         string sqlstring = string.Empty;
         int mystatus = 0;
         int id = 0;
-        bool was_existing = false;
+        bool newsmtpconfig = false;
         // Written as interval_in_minutes on every definition, inserted or updated.
         int reportgranularity = 15;
         bool alloff = false;
@@ -656,8 +656,8 @@ public partial class adminvg : System.Web.UI.Page
                                 // smtpconfigurationid.
                                 if (id < 1)
                                 {
-                                    was_existing = false;
-                                    int smtpid = get_smtpsconfigurationid(con, ref was_existing);
+                                    newsmtpconfig = false;
+                                    int smtpid = get_smtpsconfigurationid(con, ref newsmtpconfig);
 
                                     // frequencydaysofweek is the day mask for daily, a fixed 32
                                     // (the Friday bit) for weekly and 0 for monthly. The
@@ -926,8 +926,8 @@ public partial class adminvg : System.Web.UI.Page
         {
             System.Net.Mail.MailAddress address = new System.Net.Mail.MailAddress(emailaddress);
             int posat = emailaddress.IndexOf("@");
-            int posot = emailaddress.LastIndexOf(".");
-            if (posot > posat)
+            int posdot = emailaddress.LastIndexOf(".");
+            if (posdot > posat)
                 return true;
 
             return false;
@@ -943,7 +943,7 @@ public partial class adminvg : System.Web.UI.Page
     }
 
 
-    private bool istime_ok(string stringtimestring)
+    private bool istime_ok(string timestring)
     {
         try
         {
@@ -957,7 +957,7 @@ public partial class adminvg : System.Web.UI.Page
                 System.Text.RegularExpressions.RegexOptions.IgnoreCase
                 );
 
-            System.Text.RegularExpressions.Match mc = re.Match(stringtimestring);
+            System.Text.RegularExpressions.Match mc = re.Match(timestring);
 
             return (mc.Success);
         }
@@ -971,14 +971,14 @@ public partial class adminvg : System.Web.UI.Page
     /// Convert.ToInt32 parses the text and false on FormatException or OverflowException, so "12"
     /// passes and "12a" fails.
     /// </summary>
-    private bool isint_ok(string stringtimestring, bool empty_allowed)
+    private bool isint_ok(string numberstring, bool empty_allowed)
     {
 
-        if ((empty_allowed) && (stringtimestring.Trim().Length == 0)) return true;
+        if ((empty_allowed) && (numberstring.Trim().Length == 0)) return true;
 
         try
         {
-            int i = System.Convert.ToInt32(stringtimestring);
+            int i = System.Convert.ToInt32(numberstring);
 
             return true;
         }
