@@ -43,10 +43,10 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
         // or its column is null.
         int frequencyDaysOfWeek = 0;
         int language = 0;
-        // wizDaily stays true while the start office-hour column is null, and wizMonthly while the
+        // nostarttime stays true while the start office-hour column is null, and noendtime while the
         // end column is null. When true, the start and end text boxes fall back to 08:00 and
         // 18:00.
-        bool wizDaily = true, wizMonthly = true;
+        bool nostarttime = true, noendtime = true;
         DateTime wizStartTime = System.DateTime.Now;
         DateTime wizEndTime = System.DateTime.Now;
         // Stage marker that is written into the error log, so a logged failure shows how far the
@@ -108,12 +108,12 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                                             language = reader.GetInt32(5);
                                         if (!reader.IsDBNull(6))
                                         {
-                                            wizDaily = false;
+                                            nostarttime = false;
                                             wizStartTime = reader.GetDateTime(6);
                                         }
                                         if (!reader.IsDBNull(7))
                                         {
-                                            wizMonthly = false;
+                                            noendtime = false;
                                             wizEndTime = reader.GetDateTime(7);
                                         }
                                         if (!reader.IsDBNull(8))
@@ -413,7 +413,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                 myTb5.Width = 200;
                 // A null start column gives the fixed 08:00 default. Otherwise the stored time is
                 // formatted by place_time_onscreen.
-                if (wizDaily)
+                if (nostarttime)
                     myTb5.Text = place_time_onscreen(new DateTime(2017, 1, 1, 8, 0, 0)); // new format
                 else
                     myTb5.Text = place_time_onscreen(wizStartTime); // new format
@@ -435,7 +435,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                 myTb6.Width = 200;
                 // The end time follows the same rule as the start time, with 18:00 as the default
                 // when the column is null.
-                if (wizMonthly)
+                if (noendtime)
                     myTb6.Text = place_time_onscreen(new DateTime(2017, 1, 1, 18, 0, 0)); // new format
                 else
                     myTb6.Text = place_time_onscreen(wizEndTime); // new format
@@ -518,7 +518,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
         string password = string.Empty;
         string emailaddress = string.Empty;
         int smtpconfigurationid = 0;
-        Boolean needsorganisationselection = false;
+        Boolean newsmtpconfig = false;
 
         try
         {
@@ -526,9 +526,9 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
             using (SqlConnection dbConnection = new SqlConnection(connectionstring))
             {
                 dbConnection.Open();
-                // The lookup also sets needsorganisationselection by reference. Only an id greater
+                // The lookup also sets newsmtpconfig by reference. Only an id greater
                 // than 0 leads to a query.
-                smtpconfigurationid = get_smtpsconfigurationid(dbConnection, ref needsorganisationselection);
+                smtpconfigurationid = get_smtpsconfigurationid(dbConnection, ref newsmtpconfig);
 
                 if (smtpconfigurationid > 0)
                 {
@@ -826,23 +826,23 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 
         if (cb != null)
         {
-            // The locals keep the smtp names, but they hold the LDAP login boxes.
-            TextBox smtpusername = (TextBox)Page.FindControl("ldapusername");
-            TextBox smtppassword = (TextBox)Page.FindControl("ldappassword");
+            // These locals hold the LDAP login boxes.
+            TextBox ldapusername = (TextBox)Page.FindControl("ldapusername");
+            TextBox ldappassword = (TextBox)Page.FindControl("ldappassword");
 
-            if (smtpusername != null && smtppassword != null)
+            if (ldapusername != null && ldappassword != null)
             {
                 if (cb.Checked)
                 {
                     VGglobal.global_log_to_file("admin", "Enabauth_CheckedChanged: enabled", 7135, 4);
-                    smtpusername.Enabled = true;
-                    smtppassword.Enabled = true;
+                    ldapusername.Enabled = true;
+                    ldappassword.Enabled = true;
                 }
                 else
                 {
                     VGglobal.global_log_to_file("admin", "Enabauth_CheckedChanged: disabled", 7135, 4);
-                    smtpusername.Enabled = false;
-                    smtppassword.Enabled = false;
+                    ldapusername.Enabled = false;
+                    ldappassword.Enabled = false;
                 }
             }
             else
