@@ -499,8 +499,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
             // Logs the query text, then the message prefixed with the stage number. Controls added
             // before the failure stay in pan0.
             VGglobal.global_log_to_file("admin", sqlstr, 54);
-            string errstr = string.Format("{1} Error fill_report_data {0}", exc.Message, sstep);
-            VGglobal.global_log_to_file("admin", errstr, 10411);
+            VGglobal.global_log_to_file("admin", string.Format("{1} Error fill_report_data {0}", exc.Message, sstep), 10411);
         }
     }
     /// <summary>
@@ -774,8 +773,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
             // Same logging as in fill_report_data but without a stage number. Controls added
             // before the failure stay in pan0.
             VGglobal.global_log_to_file("admin", sqlstr, 54);
-            string errstr = string.Format("Error fill_smtp_data {0}", exc.Message);
-            VGglobal.global_log_to_file("admin", errstr, 10411);
+            VGglobal.global_log_to_file("admin", string.Format("Error fill_smtp_data {0}", exc.Message), 10411);
         }
     }
     /// <summary>
