@@ -64,8 +64,8 @@ public partial class adminvg : System.Web.UI.Page
 
                 VGglobal.global_log_to_file("admin", String.Format("nextwiz for sender {0} and paneltype {1}", movebutton.ID, paneltype), 555, 4);
 
-                string teller = String.Format("gentab0_{0}", paneltype);
-                Table curgentab = (Table)this.Page.FindControl(teller);
+                string controlname = String.Format("gentab0_{0}", paneltype);
+                Table curgentab = (Table)this.Page.FindControl(controlname);
 
                 if (curgentab != null)
                 {
@@ -78,9 +78,9 @@ public partial class adminvg : System.Web.UI.Page
                     // rows move.
                     for (int i = 1; i <= maxrow; i++)
                     {
-                        string cellb1 = String.Format("genrecid3_{0}_{1}", paneltype, i);
-                        Label resb1 = (Label)this.Page.FindControl(cellb1);
-                        VGglobal.global_log_to_file("admin", String.Format("IMPSORTSWYXBATUSERID = {0}, teller{1} ", resb1.Text, i), 3322, 4);
+                        string recidname = String.Format("genrecid3_{0}_{1}", paneltype, i);
+                        Label recidlabel = (Label)this.Page.FindControl(recidname);
+                        VGglobal.global_log_to_file("admin", String.Format("IMPSORTSWYXBATUSERID = {0}, teller{1} ", recidlabel.Text, i), 3322, 4);
                     }
 
                     for (int i = 1; i <= maxrow; i++)
@@ -98,13 +98,13 @@ public partial class adminvg : System.Web.UI.Page
                             if (cb != null)
                                 if (cb.Checked)
                                 {
-                                    teller = String.Format("genassignedvis{0}_{1}", paneltype, i);
-                                    CheckBox asvis = (CheckBox)this.Page.FindControl(teller);
+                                    controlname = String.Format("genassignedvis{0}_{1}", paneltype, i);
+                                    CheckBox asvis = (CheckBox)this.Page.FindControl(controlname);
                                     if (asvis != null)
                                         asvis.Checked = true;
 
-                                    teller = String.Format("genassignedvischange{0}_{1}", paneltype, i);
-                                    CheckBox asvisch = (CheckBox)this.Page.FindControl(teller);
+                                    controlname = String.Format("genassignedvischange{0}_{1}", paneltype, i);
+                                    CheckBox asvisch = (CheckBox)this.Page.FindControl(controlname);
                                     if (asvisch != null)
                                         asvisch.Checked = true;
                                 }
@@ -126,13 +126,13 @@ public partial class adminvg : System.Web.UI.Page
                                 if (cb.Checked)
                                 {
                                     VGglobal.global_log_to_file("admin", String.Format("Moving {0} to left", i), 443, 4);
-                                    teller = String.Format("genassignedvis{0}_{1}", paneltype, i);
-                                    CheckBox asvis = (CheckBox)this.Page.FindControl(teller);
+                                    controlname = String.Format("genassignedvis{0}_{1}", paneltype, i);
+                                    CheckBox asvis = (CheckBox)this.Page.FindControl(controlname);
                                     if (asvis != null)
                                         asvis.Checked = false;
 
-                                    teller = String.Format("genassignedvischange{0}_{1}", paneltype, i);
-                                    CheckBox asvisch = (CheckBox)this.Page.FindControl(teller);
+                                    controlname = String.Format("genassignedvischange{0}_{1}", paneltype, i);
+                                    CheckBox asvisch = (CheckBox)this.Page.FindControl(controlname);
                                     if (asvisch != null)
                                         asvisch.Checked = true;
                                 }
@@ -146,26 +146,26 @@ public partial class adminvg : System.Web.UI.Page
                         // tick boxes.
                         if (movebutton.ID.Substring(0, 6) == "right2" && is_genrowvisible(0, paneltype, i, "right2"))
                         {
-                            teller = String.Format("genassignedvis{0}_{1}", paneltype, i);
-                            CheckBox asvis = (CheckBox)this.Page.FindControl(teller);
+                            controlname = String.Format("genassignedvis{0}_{1}", paneltype, i);
+                            CheckBox asvis = (CheckBox)this.Page.FindControl(controlname);
                             if (asvis != null)
                                 asvis.Checked = true;
 
-                            teller = String.Format("genassignedvischange{0}_{1}", paneltype, i);
-                            CheckBox asvisch = (CheckBox)this.Page.FindControl(teller);
+                            controlname = String.Format("genassignedvischange{0}_{1}", paneltype, i);
+                            CheckBox asvisch = (CheckBox)this.Page.FindControl(controlname);
                             if (asvisch != null)
                                 asvisch.Checked = true;
                         }
 
                         if (movebutton.ID.Substring(0, 6) == "leftt2" && is_genrowvisible(1, paneltype, i, "left2"))
                         {
-                            teller = String.Format("genassignedvis{0}_{1}", paneltype, i);
-                            CheckBox asvis = (CheckBox)this.Page.FindControl(teller);
+                            controlname = String.Format("genassignedvis{0}_{1}", paneltype, i);
+                            CheckBox asvis = (CheckBox)this.Page.FindControl(controlname);
                             if (asvis != null)
                                 asvis.Checked = false;
 
-                            teller = String.Format("genassignedvischange{0}_{1}", paneltype, i);
-                            CheckBox asvisch = (CheckBox)this.Page.FindControl(teller);
+                            controlname = String.Format("genassignedvischange{0}_{1}", paneltype, i);
+                            CheckBox asvisch = (CheckBox)this.Page.FindControl(controlname);
                             if (asvisch != null)
                                 asvisch.Checked = true;
                         }
@@ -183,7 +183,7 @@ public partial class adminvg : System.Web.UI.Page
                     this.UpdatePanel1.Update();
                 }
                 else
-                    VGglobal.global_log_to_file("admin", String.Format("Table with id {0} not found", teller), 666, 0);
+                    VGglobal.global_log_to_file("admin", String.Format("Table with id {0} not found", controlname), 666, 0);
             }
             else
             {
