@@ -108,22 +108,22 @@ public partial class adminvg : System.Web.UI.Page
                     // breaks and the double panel below still are.
                     if (SQLReader.Read())
                     {
-                        Label label29 = new Label();
+                        Label labtitle = new Label();
                         if (!SQLReader.IsDBNull(0))
-                            label29.Text = String.Format("<h1>{0}</h1>", get_tekst(92).Replace("[Name]", HttpUtility.HtmlEncode(SQLReader.GetString(0))));
+                            labtitle.Text = String.Format("<h1>{0}</h1>", get_tekst(92).Replace("[Name]", HttpUtility.HtmlEncode(SQLReader.GetString(0))));
                         else
-                            label29.Text = String.Format("<h1>Edit User '{0}'</h1>", "");
-                        label29.ID = "edit31";
-                        label29.EnableViewState = false;
-                        panadmincontenttop.Controls.Add(label29);
+                            labtitle.Text = String.Format("<h1>Edit User '{0}'</h1>", "");
+                        labtitle.ID = "edit31";
+                        labtitle.EnableViewState = false;
+                        panadmincontenttop.Controls.Add(labtitle);
                         add_breaks(panadmincontenttop, 2);
 
-                        Label label30 = new Label();
+                        Label labintro = new Label();
 
-                        label30.Text = get_tekst(93);
-                        label30.ID = "edit32";
+                        labintro.Text = get_tekst(93);
+                        labintro.ID = "edit32";
 
-                        panadmincontenttop.Controls.Add(label30);
+                        panadmincontenttop.Controls.Add(labintro);
                         add_breaks(panadmincontenttop, 2);
 
                         int queuecreator = 0;
@@ -139,33 +139,33 @@ public partial class adminvg : System.Web.UI.Page
                         }
                         
 
-                        Label label31 = new Label();
+                        Label labskin = new Label();
 
-                        label31.Text = get_tekst(30);
-                        label31.ID = "edit33";
-                        label31.Width = 250;
-                        label31.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
-                        label31.EnableViewState = false;
+                        labskin.Text = get_tekst(30);
+                        labskin.ID = "edit33";
+                        labskin.Width = 250;
+                        labskin.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
+                        labskin.EnableViewState = false;
                         if (queuecreator == -1)
-                            label31.Style.Add("display", "none");
-                        panadmincontenttop.Controls.Add(label31);
+                            labskin.Style.Add("display", "none");
+                        panadmincontenttop.Controls.Add(labskin);
                         if (!SQLReader.IsDBNull(1))
                             skinid = SQLReader.GetInt32(1);
                         if (!SQLReader.IsDBNull(2))
                             aftercalltimemode = SQLReader.GetInt32(2);
                         
-                        DropDownList skineedit = new DropDownList();
+                        DropDownList dropskin = new DropDownList();
                         // When hidden, the dropdown is left empty but still added, so a control
                         // with ID skinedit3 is always present.
                         if (queuecreator != -1)
-                            fill_drop_with_skins(skineedit, skinid, 161);
-                        skineedit.ID = "skinedit3";
-                        skineedit.EnableViewState = false;
+                            fill_drop_with_skins(dropskin, skinid, 161);
+                        dropskin.ID = "skinedit3";
+                        dropskin.EnableViewState = false;
 
                         if (queuecreator == -1)
-                            skineedit.Style.Add("display", "none");
+                            dropskin.Style.Add("display", "none");
 
-                        panadmincontenttop.Controls.Add(skineedit);
+                        panadmincontenttop.Controls.Add(dropskin);
                         add_breaks(panadmincontenttop, 2);
                         
                         //after call time mode
