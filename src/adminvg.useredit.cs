@@ -83,9 +83,9 @@ public partial class adminvg : System.Web.UI.Page
 
     private void create_edit_user(Panel panadmincontenttop, int recordid)
     {
-        // newlinecount marks progress (0, then 1034 once the command exists, then 2000 once the
+        // pos marks progress (0, then 1034 once the command exists, then 2000 once the
         // reader is open), so the logged exception shows how far the method got.
-        int newlinecount = 0;
+        int pos = 0;
         // These defaults stay in place when the matching columns are NULL.
         int skinid = -1;
         int aftercalltimemode = 0;
@@ -100,10 +100,10 @@ public partial class adminvg : System.Web.UI.Page
                 VGglobal.global_log_to_file("admin", String.Format("Executing {0} in create_edit_user {1} ", strSQL, recordid), 8948, 4);
                 using (SqlCommand SQLCmd = new SqlCommand(strSQL, SQLConn))
                 {
-                    newlinecount = 1034;
+                    pos = 1034;
                     SQLCmd.CommandType = CommandType.Text;
                     SqlDataReader SQLReader = SQLCmd.ExecuteReader();
-                    newlinecount = 2000;
+                    pos = 2000;
                     // Only the first row is used. With no row, no form controls are added, but the
                     // breaks and the double panel below still are.
                     if (SQLReader.Read())
@@ -221,7 +221,7 @@ public partial class adminvg : System.Web.UI.Page
         catch (Exception exc)
         {
             // The progress marker comes first in the message, before the exception text.
-            VGglobal.global_log_to_file("admin", String.Format("{1} exception error in create_edit_user: {0}", exc.Message, newlinecount), 55552);
+            VGglobal.global_log_to_file("admin", String.Format("{1} exception error in create_edit_user: {0}", exc.Message, pos), 55552);
         }
     }
 }
