@@ -69,7 +69,7 @@ public partial class adminvg : System.Web.UI.Page
 
         string strSQL = string.Empty;
 
-        VGglobal.global_log_to_file("admin", string.Format("create_edit_queue {0}", recordid),888,(long)(int)VGglobal.LoggingLevel.Debug);
+        VGglobal.global_log_to_file("admin", string.Format("create_edit_queue {0}", recordid),888,(int)VGglobal.LoggingLevel.Debug);
         // One try covers both the database work and the control building, so a failure anywhere
         // ends at the single catch at the bottom of the method.
         try {
