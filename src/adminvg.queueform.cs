@@ -45,7 +45,7 @@ public partial class adminvg : System.Web.UI.Page
         // wrapped in a hidden div.
         get_licenses_loc(3, -1, ref license_enhanced_queue,ref license_maxqueues,ref license_allowshow,ref license_qmanager);
         // Load from database
-        int wrapuptimetoo = 0;
+        int wrapuptime = 0;
         string forward_nousernumber = string.Empty;
         string waitingtimeexc = string.Empty;
         int maxwaitingtime = 0;
@@ -132,11 +132,11 @@ public partial class adminvg : System.Web.UI.Page
 
                             if (!myReader1.IsDBNull(2))
                                 forward_nousernumber = myReader1.GetString(2);
-                            // The wrap-up time goes into wrapuptimetoo. The value -9999 is treated
+                            // The wrap-up time goes into wrapuptime. The value -9999 is treated
                             // further down as the second wrap-up mode rather than as a number of
                             // seconds.
                             if (!myReader1.IsDBNull(3))
-                                wrapuptimetoo = myReader1.GetInt32(3);
+                                wrapuptime = myReader1.GetInt32(3);
                             if (!myReader1.IsDBNull(4))
                                 queuename = myReader1.GetString(4);
 
@@ -333,7 +333,7 @@ public partial class adminvg : System.Web.UI.Page
 
             ddwrapupmode.Attributes.Add("onchange", string.Format("return chg_wrap();"));
             // Old modes...
-            if (recordid>0 && wrapuptimetoo==-9999)
+            if (recordid>0 && wrapuptime==-9999)
                 ddwrapupmode.SelectedValue = "2";
 
             panadmincontenttop.Controls.Add(ddwrapupmode);
@@ -343,7 +343,7 @@ public partial class adminvg : System.Web.UI.Page
             // unseen for the marker and inlineblock otherwise. A stored 25 gives mode '1' and a
             // visible box, while a stored -9999 gives mode '2' and a hidden one. The div is closed
             // by the literal added after label 129.
-            if (wrapuptimetoo == -9999)
+            if (wrapuptime == -9999)
                 alit01.Text = "<div id=\"wrapsecdiv\" class=\"unseen\">";
             else
                 alit01.Text = "<div id=\"wrapsecdiv\" class=\"inlineblock\">";
@@ -359,7 +359,7 @@ public partial class adminvg : System.Web.UI.Page
             wrapuptop051.Style.Add(HtmlTextWriterStyle.MarginBottom, "0px");
             wrapuptop051.Style.Add(HtmlTextWriterStyle.MarginLeft, "5px");
             if (recordid > 0)
-                wrapuptop051.Text = Convert.ToString(wrapuptimetoo);
+                wrapuptop051.Text = Convert.ToString(wrapuptime);
             else
                 wrapuptop051.Text = Convert.ToString(10);
      
@@ -376,8 +376,8 @@ public partial class adminvg : System.Web.UI.Page
            
             wrapuptop051bu.CssClass = "unseen";
             if (recordid > 0)
-                if (wrapuptimetoo != -9999)
-                    wrapuptop051bu.Text = Convert.ToString(wrapuptimetoo);
+                if (wrapuptime != -9999)
+                    wrapuptop051bu.Text = Convert.ToString(wrapuptime);
                 else
                     wrapuptop051bu.Text = Convert.ToString(10);
             else
