@@ -406,25 +406,25 @@ public partial class adminvg : System.Web.UI.Page
            // For an edit, the ring time box shows the stored value, which is 15 when the column
            // was NULL or the row was missing. A new queue also gets 15. The same text 129 follows
            // as after the wrap-up box.
-           System.Web.UI.WebControls.TextBox box101 = new System.Web.UI.WebControls.TextBox();
-            box101.ID = "ringtime";
-            box101.Width = 50;
-            box101.Style.Add(HtmlTextWriterStyle.MarginBottom, "0px");
-            box101.Style.Add(HtmlTextWriterStyle.MarginLeft, "5px");
+           System.Web.UI.WebControls.TextBox txtringtime = new System.Web.UI.WebControls.TextBox();
+            txtringtime.ID = "ringtime";
+            txtringtime.Width = 50;
+            txtringtime.Style.Add(HtmlTextWriterStyle.MarginBottom, "0px");
+            txtringtime.Style.Add(HtmlTextWriterStyle.MarginLeft, "5px");
             if (recordid > 0)
-                box101.Text = Convert.ToString(ringtime);
+                txtringtime.Text = Convert.ToString(ringtime);
             else
-                box101.Text = Convert.ToString(15);
+                txtringtime.Text = Convert.ToString(15);
     
            
-            panadmincontenttop.Controls.Add(box101);
+            panadmincontenttop.Controls.Add(txtringtime);
            
-            System.Web.UI.WebControls.Label box102 = new System.Web.UI.WebControls.Label();
-            box102.Text =get_tekst(129) + ".";
-            box102.ID = "lab11005";
-            box102.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
-            box102.Style.Add(HtmlTextWriterStyle.MarginLeft, "5px");
-            panadmincontenttop.Controls.Add(box102);
+            System.Web.UI.WebControls.Label labringtimeseconds = new System.Web.UI.WebControls.Label();
+            labringtimeseconds.Text =get_tekst(129) + ".";
+            labringtimeseconds.ID = "lab11005";
+            labringtimeseconds.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
+            labringtimeseconds.Style.Add(HtmlTextWriterStyle.MarginLeft, "5px");
+            panadmincontenttop.Controls.Add(labringtimeseconds);
             add_breaks(panadmincontenttop, 1);
 
             System.Web.UI.WebControls.Label lstopl02 = new System.Web.UI.WebControls.Label();
@@ -456,18 +456,18 @@ public partial class adminvg : System.Web.UI.Page
           // The checkbox is checked for a new queue. For an edit it is checked when the stored bit
           // was true or NULL, since NULL leaves the default true, and it stays unchecked only for
           // a stored false.
-          System.Web.UI.WebControls.CheckBox top30 = new System.Web.UI.WebControls.CheckBox();
-            top30.Text = " ";
-            top30.ID = "allowusers";
+          System.Web.UI.WebControls.CheckBox chkallowusers = new System.Web.UI.WebControls.CheckBox();
+            chkallowusers.Text = " ";
+            chkallowusers.ID = "allowusers";
             if (recordid > 0)
             {
                 if (allowusers)
-                    top30.Checked = true;
+                    chkallowusers.Checked = true;
             }
             else
-                top30.Checked = true;
+                chkallowusers.Checked = true;
             
-            panadmincontenttop.Controls.Add(top30);
+            panadmincontenttop.Controls.Add(chkallowusers);
             add_breaks(panadmincontenttop, 2);
 
             System.Web.UI.WebControls.Label lstopl05 = new System.Web.UI.WebControls.Label();
