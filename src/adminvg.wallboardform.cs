@@ -54,13 +54,13 @@ public partial class adminvg : System.Web.UI.Page
 
         // Pixel width shared by every field label, so the inputs after the labels start at the
         // same horizontal position.
-        int waitvisible = 150;
+        int labwidth = 150;
 
         // Writes a start entry to the admin log before any database work begins.
         VGglobal.global_log_to_file("admin", "Create edit wallboard() starting", 9234, 04);
 
-        if (get_language() == 0) waitvisible = 140;
-        else waitvisible = 140; 
+        if (get_language() == 0) labwidth = 140;
+        else labwidth = 140; 
 
         
 
@@ -177,14 +177,14 @@ public partial class adminvg : System.Web.UI.Page
 
             add_breaks(panadmincontenttop, 2);
 
-            // Name row: the label is waitvisible wide and the text box is offset 32px, a pattern
+            // Name row: the label is labwidth wide and the text box is offset 32px, a pattern
             // every field row below repeats.
             Label labname = new Label();
 
             labname.Text = get_tekst(371);
 
             labname.ID = "lab511";
-            labname.Width = waitvisible;
+            labname.Width = labwidth;
             labname.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
             panadmincontenttop.Controls.Add(labname);
@@ -209,7 +209,7 @@ public partial class adminvg : System.Web.UI.Page
             labname2.Text = get_tekst(372);
 
             labname2.ID = "lab5111";
-            labname2.Width = waitvisible;
+            labname2.Width = labwidth;
             labname2.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
             // No break comes before this label, so the 117px left margin keeps the display-name
             // field on the same line as the name box.
@@ -236,7 +236,7 @@ public partial class adminvg : System.Web.UI.Page
             laballbcast.Text = get_tekst(430);
 
             laballbcast.ID = "lab2252";
-            laballbcast.Width = waitvisible;
+            laballbcast.Width = labwidth;
             laballbcast.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
             panadmincontenttop.Controls.Add(laballbcast);
@@ -278,7 +278,7 @@ public partial class adminvg : System.Web.UI.Page
             auth.Text = get_tekst(433);
 
             auth.ID = "lab221511";
-            auth.Width = waitvisible;
+            auth.Width = labwidth;
             auth.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
             // The 171px margin puts the access field beside the type dropdown on the same row.
             auth.Style.Add(HtmlTextWriterStyle.MarginLeft, "171px");
@@ -318,7 +318,7 @@ public partial class adminvg : System.Web.UI.Page
             lablanguage.Text = get_tekst(173);
 
             lablanguage.ID = "lab52";
-            lablanguage.Width = waitvisible;
+            lablanguage.Width = labwidth;
             lablanguage.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
             panadmincontenttop.Controls.Add(lablanguage);
@@ -362,7 +362,7 @@ public partial class adminvg : System.Web.UI.Page
             disl.Text = get_tekst(373);
 
             disl.ID = "lab1511";
-            disl.Width = waitvisible;
+            disl.Width = labwidth;
             disl.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
             disl.Style.Add(HtmlTextWriterStyle.MarginLeft, "171px");
 
@@ -399,7 +399,7 @@ public partial class adminvg : System.Web.UI.Page
             lab.Text = get_tekst(376);
 
             lab.ID = "lab1512";
-            lab.Width = waitvisible;
+            lab.Width = labwidth;
             lab.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
             panadmincontenttop.Controls.Add(lab);
@@ -430,7 +430,7 @@ public partial class adminvg : System.Web.UI.Page
             labdesign.Text = get_tekst(377);
 
             labdesign.ID = "lab1513";
-            labdesign.Width = waitvisible;
+            labdesign.Width = labwidth;
             labdesign.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
             panadmincontenttop.Controls.Add(labdesign);
@@ -443,7 +443,7 @@ public partial class adminvg : System.Web.UI.Page
             labled.Text = get_tekst(378);
 
             labled.ID = "lab1514";
-            labled.Width = waitvisible;
+            labled.Width = labwidth;
             labled.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
             panadmincontenttop.Controls.Add(labled);
@@ -511,7 +511,7 @@ public partial class adminvg : System.Web.UI.Page
             labled2.Text = get_tekst(379);
 
             labled2.ID = "lab1515";
-            labled2.Width = waitvisible;
+            labled2.Width = labwidth;
             labled2.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
             // No break precedes this label, so the 60px margin places the agents-busy row on the
             // same line as waiting.
@@ -568,7 +568,7 @@ public partial class adminvg : System.Web.UI.Page
             labled3.Text = get_tekst(380);
 
             labled3.ID = "lab1516";
-            labled3.Width = waitvisible;
+            labled3.Width = labwidth;
             labled3.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
             panadmincontenttop.Controls.Add(labled3);
@@ -633,7 +633,7 @@ public partial class adminvg : System.Web.UI.Page
             labled5.Text = get_tekst(381);
 
             labled5.ID = "lab1517";
-            labled5.Width = waitvisible;
+            labled5.Width = labwidth;
             labled5.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
             labled5.Style.Add(HtmlTextWriterStyle.MarginLeft, "60px");
 
@@ -694,7 +694,7 @@ public partial class adminvg : System.Web.UI.Page
             labled7.Text = get_tekst(382);
 
             labled7.ID = "lab1518";
-            labled7.Width = waitvisible;
+            labled7.Width = labwidth;
             labled7.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
             panadmincontenttop.Controls.Add(labled7);
@@ -754,7 +754,7 @@ public partial class adminvg : System.Web.UI.Page
             labled9.Text = get_tekst(383);
 
             labled9.ID = "lab1519";
-            labled9.Width = waitvisible;
+            labled9.Width = labwidth;
             labled9.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
             labled9.Style.Add(HtmlTextWriterStyle.MarginLeft, "60px");
 
@@ -935,7 +935,7 @@ public partial class adminvg : System.Web.UI.Page
                                     // lab1514_ plus it, so code looking this label up must use
                                     // this form.
                                     labledsub.ID = "lab151_" + queue_id;
-                                    labledsub.Width = waitvisible;
+                                    labledsub.Width = labwidth;
                                     labledsub.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
                                     panadmincontenttop.Controls.Add(labledsub);
@@ -996,7 +996,7 @@ public partial class adminvg : System.Web.UI.Page
                                     labled2sub.Text = get_tekst(379);
 
                                     labled2sub.ID = "lab1515_" + queue_id;
-                                    labled2sub.Width = waitvisible;
+                                    labled2sub.Width = labwidth;
                                     labled2sub.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
                                     labled2sub.Style.Add(HtmlTextWriterStyle.MarginLeft, "60px");
 
@@ -1053,7 +1053,7 @@ public partial class adminvg : System.Web.UI.Page
                                     labled3sub.Text = get_tekst(380);
 
                                     labled3sub.ID = "lab1516_" + queue_id;
-                                    labled3sub.Width = waitvisible;
+                                    labled3sub.Width = labwidth;
                                     labled3sub.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
                                     panadmincontenttop.Controls.Add(labled3sub);
@@ -1114,7 +1114,7 @@ public partial class adminvg : System.Web.UI.Page
                                     labled5sub.Text = get_tekst(381);
 
                                     labled5sub.ID = "lab1517_" + queue_id;
-                                    labled5sub.Width = waitvisible;
+                                    labled5sub.Width = labwidth;
                                     labled5sub.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
                                     labled5sub.Style.Add(HtmlTextWriterStyle.MarginLeft, "60px");
 
@@ -1172,7 +1172,7 @@ public partial class adminvg : System.Web.UI.Page
                                     labled7sub.Text = get_tekst(382);
 
                                     labled7sub.ID = "lab1518_" + queue_id;
-                                    labled7sub.Width = waitvisible;
+                                    labled7sub.Width = labwidth;
                                     labled7sub.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
                                     panadmincontenttop.Controls.Add(labled7sub);
@@ -1228,7 +1228,7 @@ public partial class adminvg : System.Web.UI.Page
                                     labled9sub.Text = get_tekst(383);
 
                                     labled9sub.ID = "lab1519_" + queue_id;
-                                    labled9sub.Width = waitvisible;
+                                    labled9sub.Width = labwidth;
                                     labled9sub.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
                                     labled9sub.Style.Add(HtmlTextWriterStyle.MarginLeft, "60px");
 
