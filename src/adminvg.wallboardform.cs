@@ -68,7 +68,7 @@ public partial class adminvg : System.Web.UI.Page
         {
             // The same connection string serves both the configuration query and the queue query
             // further down.
-            string connetionString = VGglobal.get_registry_generalconnectionstring("admin");
+            string connectionstring = VGglobal.get_registry_generalconnectionstring("admin");
             string sqlQuery1;
             SqlDataReader myReader;
 
@@ -76,7 +76,7 @@ public partial class adminvg : System.Web.UI.Page
 
             // The using block closes the connection before any control is built, so all saved
             // values are already in locals by then.
-            using (SqlConnection con1 = new SqlConnection(connetionString))
+            using (SqlConnection con1 = new SqlConnection(connectionstring))
             {
                 con1.Open();
 
@@ -841,14 +841,14 @@ public partial class adminvg : System.Web.UI.Page
 
             // Declared outside the loop, so a NULL queue id or name on a row keeps the previous
             // row's value.
-            string attachzonename = string.Empty;
+            string queuename = string.Empty;
             int queue_id = 0;
 
             // A separate try means a failure in the queue section does not skip the closing div or
             // the startup scripts below.
             try
             {
-                using (SqlConnection con = new SqlConnection(connetionString))
+                using (SqlConnection con = new SqlConnection(connectionstring))
                 {
                     // A new connection is opened for the queue query, since the first one closed
                     // with its using block.
@@ -890,7 +890,7 @@ public partial class adminvg : System.Web.UI.Page
                                 if (showit)
                                 {
                                     if (!myReader.IsDBNull(0)) queue_id = myReader.GetInt32(0);
-                                    if (!myReader.IsDBNull(1)) attachzonename = myReader.GetString(1);
+                                    if (!myReader.IsDBNull(1)) queuename = myReader.GetString(1);
                                     // Worked case: a queue with no saved row for this wallboard
                                     // gets NULL in columns 2 to 7, so all six values become -9999
                                     // and its inputs render empty.
@@ -915,7 +915,7 @@ public partial class adminvg : System.Web.UI.Page
 
                                     // The queue name is HTML-encoded because it is appended to
                                     // label text that is rendered as raw HTML.
-                                    labdesignsub.Text = get_tekst(377) + " (" + HttpUtility.HtmlEncode(attachzonename) + ")";
+                                    labdesignsub.Text = get_tekst(377) + " (" + HttpUtility.HtmlEncode(queuename) + ")";
 
                                     // The overall heading uses lab1513, so the per-queue heading
                                     // id differs only by the underscore and queue-id suffix.
@@ -1282,7 +1282,7 @@ public partial class adminvg : System.Web.UI.Page
                                     // encoded queue name. It is always unchecked when built.
                                     CheckBox changeallbox = new CheckBox();
                                     changeallbox.ID = "changeall_" + queue_id;
-                                    changeallbox.Text = get_tekst(437).Replace("[queuename]", HttpUtility.HtmlEncode(attachzonename));
+                                    changeallbox.Text = get_tekst(437).Replace("[queuename]", HttpUtility.HtmlEncode(queuename));
                                     panadmincontenttop.Controls.Add(changeallbox);
 
                                     add_breaks(panadmincontenttop, 1);
