@@ -325,37 +325,37 @@ public partial class adminvg : System.Web.UI.Page
 
             // Language list with values 0 to 4, in the order of get_tekst ids 174 to 178. A stored
             // language above 4 has no matching item.
-            DropDownList lord = new DropDownList();
-            lord.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
-            lord.Style.Add(HtmlTextWriterStyle.MarginTop, "5px");
-            lord.ID = "language";
-            lord.Width = 150;
+            DropDownList droplanguage = new DropDownList();
+            droplanguage.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
+            droplanguage.Style.Add(HtmlTextWriterStyle.MarginTop, "5px");
+            droplanguage.ID = "language";
+            droplanguage.Width = 150;
 
             ListItem len = new ListItem();
             len.Text = get_tekst(174);
             len.Value = "0";
-            lord.Items.Add(len);
+            droplanguage.Items.Add(len);
             ListItem lpl = new ListItem();
             lpl.Text = get_tekst(175);
             lpl.Value = "1";
-            lord.Items.Add(lpl);
+            droplanguage.Items.Add(lpl);
             ListItem ldk = new ListItem();
             ldk.Text = get_tekst(176);
             ldk.Value = "2";
-            lord.Items.Add(ldk);
+            droplanguage.Items.Add(ldk);
             ListItem lde = new ListItem();
             lde.Text = get_tekst(177);
             lde.Value = "3";
-            lord.Items.Add(lde);
+            droplanguage.Items.Add(lde);
             ListItem lpt = new ListItem();
             lpt.Text = get_tekst(178);
             lpt.Value = "4";
-            lord.Items.Add(lpt);
+            droplanguage.Items.Add(lpt);
 
             if (recordid > 0)
-                lord.SelectedValue = Convert.ToString(lanvalue);
+                droplanguage.SelectedValue = Convert.ToString(lanvalue);
 
-            panadmincontenttop.Controls.Add(lord);
+            panadmincontenttop.Controls.Add(droplanguage);
 
             Label disl = new Label();
 
@@ -369,24 +369,24 @@ public partial class adminvg : System.Web.UI.Page
             panadmincontenttop.Controls.Add(disl);
 
             // Design list with only values 0 and 1, so only those stored designs can be preset.
-            DropDownList opt = new DropDownList();
-            opt.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
-            opt.ID = "design";
-            opt.Width = 150;
+            DropDownList dropdesign = new DropDownList();
+            dropdesign.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
+            dropdesign.ID = "design";
+            dropdesign.Width = 150;
 
             ListItem option1 = new ListItem();
             option1.Text = get_tekst(374);
             option1.Value = "0";
-            opt.Items.Add(option1);
+            dropdesign.Items.Add(option1);
             ListItem option2 = new ListItem();
             option2.Text = get_tekst(375);
             option2.Value = "1";
-            opt.Items.Add(option2);
+            dropdesign.Items.Add(option2);
 
             if (recordid > 0)
-                opt.SelectedValue = Convert.ToString(desvalue);
+                dropdesign.SelectedValue = Convert.ToString(desvalue);
             
-            panadmincontenttop.Controls.Add(opt);
+            panadmincontenttop.Controls.Add(dropdesign);
 
             add_breaks(panadmincontenttop, 1);    
 
