@@ -57,7 +57,7 @@ public partial class adminvg : System.Web.UI.Page
         int labwidth = 150;
 
         // Writes a start entry to the admin log before any database work begins.
-        VGglobal.global_log_to_file("admin", "Create edit wallboard() starting", 9234, 04);
+        VGglobal.global_log_to_file("admin", "Create edit wallboard() starting", 9234, 4);
 
         if (get_language() == 0) labwidth = 140;
         else labwidth = 140; 
