@@ -1319,17 +1319,15 @@ public partial class adminvg : System.Web.UI.Page
             // Startup scripts run in the browser after the form markup, so the elements with the
             // ids above exist. check_all_formulae(-1) is the load-time call, distinct from the 0
             // to 5 indices the key-up handlers pass.
-            string formulaex1 = string.Format("check_all_formulae(-1);");
             // The type and key pair identifies the registration. A second registration with the
             // same pair during the request is ignored, and true makes the framework add the script
             // tags.
-            ScriptManager.RegisterStartupScript(this.Page, typeof(StringArrayConverter), "clientScriptLength", formulaex1, true);
+            ScriptManager.RegisterStartupScript(this.Page, typeof(StringArrayConverter), "clientScriptLength", string.Format("check_all_formulae(-1);"), true);
 
-            string formulaex3 = string.Format("make_formulae_visible(1,0);");
             // A different type and key keep this registration separate from the one above.
             // make_formulae_visible(1,0) is the load-time counterpart of the type list's onchange
             // call.
-            ScriptManager.RegisterStartupScript(this.Page, typeof(ulong), "formulae_vis", formulaex3, true);
+            ScriptManager.RegisterStartupScript(this.Page, typeof(ulong), "formulae_vis", string.Format("make_formulae_visible(1,0);"), true);
 
         }
         catch (Exception ex)
