@@ -336,8 +336,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
         txtsearch.Style.Add(HtmlTextWriterStyle.MarginBottom, "5px");
         txtsearch.Style.Add(HtmlTextWriterStyle.MarginLeft, "0px");
 
-        string strkeyupjava = String.Format("return adminkeyup({0});", admintype);
-        txtsearch.Attributes.Add("onkeyup", strkeyupjava);  //please notice ajax datapostback will not do! because of speed
+        txtsearch.Attributes.Add("onkeyup", String.Format("return adminkeyup({0});", admintype));  //please notice ajax datapostback will not do! because of speed
         panadmincontenttop.Controls.Add(txtsearch);
 
         //append blank space table headers remain visible with scrolling table below
