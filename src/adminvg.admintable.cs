@@ -625,7 +625,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                                         else
                                             heartbeat = myReader.GetInt32(5);
                                         VGglobal.global_log_to_file("admin", string.Format("Userid {0} state = {1} heartbeat = {2}", myReader.GetInt32(0), state, heartbeat), 5888, 4);
-                                         // Trace: state 4 with a heartbeat 30s old gives a flag of
+                                         // For example, state 4 with a heartbeat 30s old gives a flag of
                                          // 1 and text 297. The same state with a heartbeat 90s old
                                          // gives a flag of 0 and text 299.
                                          if (heartbeat == 1)
