@@ -335,22 +335,22 @@ public partial class adminvg : System.Web.UI.Page
             len.Text = get_tekst(174);
             len.Value = "0";
             droplanguage.Items.Add(len);
-            ListItem lpl = new ListItem();
-            lpl.Text = get_tekst(175);
-            lpl.Value = "1";
-            droplanguage.Items.Add(lpl);
+            ListItem lde = new ListItem();
+            lde.Text = get_tekst(175);
+            lde.Value = "1";
+            droplanguage.Items.Add(lde);
             ListItem ldk = new ListItem();
             ldk.Text = get_tekst(176);
             ldk.Value = "2";
             droplanguage.Items.Add(ldk);
-            ListItem lde = new ListItem();
-            lde.Text = get_tekst(177);
-            lde.Value = "3";
-            droplanguage.Items.Add(lde);
-            ListItem lpt = new ListItem();
-            lpt.Text = get_tekst(178);
-            lpt.Value = "4";
-            droplanguage.Items.Add(lpt);
+            ListItem lno = new ListItem();
+            lno.Text = get_tekst(177);
+            lno.Value = "3";
+            droplanguage.Items.Add(lno);
+            ListItem lit = new ListItem();
+            lit.Text = get_tekst(178);
+            lit.Value = "4";
+            droplanguage.Items.Add(lit);
 
             if (recordid > 0)
                 droplanguage.SelectedValue = Convert.ToString(lanvalue);
