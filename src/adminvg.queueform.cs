@@ -45,7 +45,7 @@ public partial class adminvg : System.Web.UI.Page
         // wrapped in a hidden div.
         get_licenses_loc(3, -1, ref license_enhanced_queue,ref license_maxqueues,ref license_allowshow,ref license_qmanager);
         // Load from database
-        int wrapuptimetoo = 0;
+        int wrapuptime = 0;
         string forward_nousernumber = string.Empty;
         string waitingtimeexc = string.Empty;
         int maxwaitingtime = 0;
@@ -69,7 +69,7 @@ public partial class adminvg : System.Web.UI.Page
 
         string strSQL = string.Empty;
 
-        VGglobal.global_log_to_file("admin", string.Format("create_edit_queue {0}", recordid),888,(long)(int)VGglobal.LoggingLevel.Debug);
+        VGglobal.global_log_to_file("admin", string.Format("create_edit_queue {0}", recordid),888,(int)VGglobal.LoggingLevel.Debug);
         // One try covers both the database work and the control building, so a failure anywhere
         // ends at the single catch at the bottom of the method.
         try {
@@ -132,11 +132,11 @@ public partial class adminvg : System.Web.UI.Page
 
                             if (!myReader1.IsDBNull(2))
                                 forward_nousernumber = myReader1.GetString(2);
-                            // The wrap-up time goes into wrapuptimetoo. The value -9999 is treated
+                            // The wrap-up time goes into wrapuptime. The value -9999 is treated
                             // further down as the second wrap-up mode rather than as a number of
                             // seconds.
                             if (!myReader1.IsDBNull(3))
-                                wrapuptimetoo = myReader1.GetInt32(3);
+                                wrapuptime = myReader1.GetInt32(3);
                             if (!myReader1.IsDBNull(4))
                                 queuename = myReader1.GetString(4);
 
@@ -333,7 +333,7 @@ public partial class adminvg : System.Web.UI.Page
 
             ddwrapupmode.Attributes.Add("onchange", string.Format("return chg_wrap();"));
             // Old modes...
-            if (recordid>0 && wrapuptimetoo==-9999)
+            if (recordid>0 && wrapuptime==-9999)
                 ddwrapupmode.SelectedValue = "2";
 
             panadmincontenttop.Controls.Add(ddwrapupmode);
@@ -343,7 +343,7 @@ public partial class adminvg : System.Web.UI.Page
             // unseen for the marker and inlineblock otherwise. A stored 25 gives mode '1' and a
             // visible box, while a stored -9999 gives mode '2' and a hidden one. The div is closed
             // by the literal added after label 129.
-            if (wrapuptimetoo == -9999)
+            if (wrapuptime == -9999)
                 alit01.Text = "<div id=\"wrapsecdiv\" class=\"unseen\">";
             else
                 alit01.Text = "<div id=\"wrapsecdiv\" class=\"inlineblock\">";
@@ -359,7 +359,7 @@ public partial class adminvg : System.Web.UI.Page
             wrapuptop051.Style.Add(HtmlTextWriterStyle.MarginBottom, "0px");
             wrapuptop051.Style.Add(HtmlTextWriterStyle.MarginLeft, "5px");
             if (recordid > 0)
-                wrapuptop051.Text = Convert.ToString(wrapuptimetoo);
+                wrapuptop051.Text = Convert.ToString(wrapuptime);
             else
                 wrapuptop051.Text = Convert.ToString(10);
      
@@ -376,8 +376,8 @@ public partial class adminvg : System.Web.UI.Page
            
             wrapuptop051bu.CssClass = "unseen";
             if (recordid > 0)
-                if (wrapuptimetoo != -9999)
-                    wrapuptop051bu.Text = Convert.ToString(wrapuptimetoo);
+                if (wrapuptime != -9999)
+                    wrapuptop051bu.Text = Convert.ToString(wrapuptime);
                 else
                     wrapuptop051bu.Text = Convert.ToString(10);
             else
@@ -406,25 +406,25 @@ public partial class adminvg : System.Web.UI.Page
            // For an edit, the ring time box shows the stored value, which is 15 when the column
            // was NULL or the row was missing. A new queue also gets 15. The same text 129 follows
            // as after the wrap-up box.
-           System.Web.UI.WebControls.TextBox box101 = new System.Web.UI.WebControls.TextBox();
-            box101.ID = "ringtime";
-            box101.Width = 50;
-            box101.Style.Add(HtmlTextWriterStyle.MarginBottom, "0px");
-            box101.Style.Add(HtmlTextWriterStyle.MarginLeft, "5px");
+           System.Web.UI.WebControls.TextBox txtringtime = new System.Web.UI.WebControls.TextBox();
+            txtringtime.ID = "ringtime";
+            txtringtime.Width = 50;
+            txtringtime.Style.Add(HtmlTextWriterStyle.MarginBottom, "0px");
+            txtringtime.Style.Add(HtmlTextWriterStyle.MarginLeft, "5px");
             if (recordid > 0)
-                box101.Text = Convert.ToString(ringtime);
+                txtringtime.Text = Convert.ToString(ringtime);
             else
-                box101.Text = Convert.ToString(15);
+                txtringtime.Text = Convert.ToString(15);
     
            
-            panadmincontenttop.Controls.Add(box101);
+            panadmincontenttop.Controls.Add(txtringtime);
            
-            System.Web.UI.WebControls.Label box102 = new System.Web.UI.WebControls.Label();
-            box102.Text =get_tekst(129) + ".";
-            box102.ID = "lab11005";
-            box102.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
-            box102.Style.Add(HtmlTextWriterStyle.MarginLeft, "5px");
-            panadmincontenttop.Controls.Add(box102);
+            System.Web.UI.WebControls.Label labringtimeseconds = new System.Web.UI.WebControls.Label();
+            labringtimeseconds.Text =get_tekst(129) + ".";
+            labringtimeseconds.ID = "lab11005";
+            labringtimeseconds.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
+            labringtimeseconds.Style.Add(HtmlTextWriterStyle.MarginLeft, "5px");
+            panadmincontenttop.Controls.Add(labringtimeseconds);
             add_breaks(panadmincontenttop, 1);
 
             System.Web.UI.WebControls.Label lstopl02 = new System.Web.UI.WebControls.Label();
@@ -456,18 +456,18 @@ public partial class adminvg : System.Web.UI.Page
           // The checkbox is checked for a new queue. For an edit it is checked when the stored bit
           // was true or NULL, since NULL leaves the default true, and it stays unchecked only for
           // a stored false.
-          System.Web.UI.WebControls.CheckBox top30 = new System.Web.UI.WebControls.CheckBox();
-            top30.Text = " ";
-            top30.ID = "allowusers";
+          System.Web.UI.WebControls.CheckBox chkallowusers = new System.Web.UI.WebControls.CheckBox();
+            chkallowusers.Text = " ";
+            chkallowusers.ID = "allowusers";
             if (recordid > 0)
             {
                 if (allowusers)
-                    top30.Checked = true;
+                    chkallowusers.Checked = true;
             }
             else
-                top30.Checked = true;
+                chkallowusers.Checked = true;
             
-            panadmincontenttop.Controls.Add(top30);
+            panadmincontenttop.Controls.Add(chkallowusers);
             add_breaks(panadmincontenttop, 2);
 
             System.Web.UI.WebControls.Label lstopl05 = new System.Web.UI.WebControls.Label();
@@ -834,10 +834,9 @@ public partial class adminvg : System.Web.UI.Page
           add_breaks(panadmincontenttop, 2);
             //"Other users - as virtual group members, who 
             //can recieve calls directly when approved  (in queue or not)
-            int q1pos = 4; // generic (old queue)
             // The first member panel is placed outside any hidden div, so it is always shown.
             // create_doublepanel receives position 4 and the queue id.
-            create_doublepanel(panadmincontenttop, q1pos,recordid);
+            create_doublepanel(panadmincontenttop, 4,recordid); // generic (old queue)
             
             add_breaks(panadmincontenttop, 2);
 
@@ -906,10 +905,9 @@ public partial class adminvg : System.Web.UI.Page
 
            // "Other users - as virtual group members, who 
             //can recieve calls directly when approved  (in queue or not)
-           int q3pos = 104; // SPEC  level 1
             // The second member panel, with position 104, sits inside catsecdiv, so it is visible
             // only when categorize is Yes. It is built either way.
-            create_doublepanel(panadmincontenttop, q3pos,recordid);
+            create_doublepanel(panadmincontenttop, 104,recordid); // SPEC  level 1
             // This closes catsecdiv first, then closes enhancediv if one was opened. Reversing the
             // two closing literals would break the div nesting.
             Literal alit02 = new Literal();

@@ -83,9 +83,9 @@ public partial class adminvg : System.Web.UI.Page
 
     private void create_edit_user(Panel panadmincontenttop, int recordid)
     {
-        // newlinecount marks progress (0, then 1034 once the command exists, then 2000 once the
+        // pos marks progress (0, then 1034 once the command exists, then 2000 once the
         // reader is open), so the logged exception shows how far the method got.
-        int newlinecount = 0;
+        int pos = 0;
         // These defaults stay in place when the matching columns are NULL.
         int skinid = -1;
         int aftercalltimemode = 0;
@@ -100,30 +100,30 @@ public partial class adminvg : System.Web.UI.Page
                 VGglobal.global_log_to_file("admin", String.Format("Executing {0} in create_edit_user {1} ", strSQL, recordid), 8948, 4);
                 using (SqlCommand SQLCmd = new SqlCommand(strSQL, SQLConn))
                 {
-                    newlinecount = 1034;
+                    pos = 1034;
                     SQLCmd.CommandType = CommandType.Text;
                     SqlDataReader SQLReader = SQLCmd.ExecuteReader();
-                    newlinecount = 2000;
+                    pos = 2000;
                     // Only the first row is used. With no row, no form controls are added, but the
                     // breaks and the double panel below still are.
                     if (SQLReader.Read())
                     {
-                        Label label29 = new Label();
+                        Label labtitle = new Label();
                         if (!SQLReader.IsDBNull(0))
-                            label29.Text = String.Format("<h1>{0}</h1>", get_tekst(92).Replace("[Name]", HttpUtility.HtmlEncode(SQLReader.GetString(0))));
+                            labtitle.Text = String.Format("<h1>{0}</h1>", get_tekst(92).Replace("[Name]", HttpUtility.HtmlEncode(SQLReader.GetString(0))));
                         else
-                            label29.Text = String.Format("<h1>Edit User '{0}'</h1>", "");
-                        label29.ID = "edit31";
-                        label29.EnableViewState = false;
-                        panadmincontenttop.Controls.Add(label29);
+                            labtitle.Text = String.Format("<h1>Edit User '{0}'</h1>", "");
+                        labtitle.ID = "edit31";
+                        labtitle.EnableViewState = false;
+                        panadmincontenttop.Controls.Add(labtitle);
                         add_breaks(panadmincontenttop, 2);
 
-                        Label label30 = new Label();
+                        Label labintro = new Label();
 
-                        label30.Text = get_tekst(93);
-                        label30.ID = "edit32";
+                        labintro.Text = get_tekst(93);
+                        labintro.ID = "edit32";
 
-                        panadmincontenttop.Controls.Add(label30);
+                        panadmincontenttop.Controls.Add(labintro);
                         add_breaks(panadmincontenttop, 2);
 
                         int queuecreator = 0;
@@ -139,33 +139,33 @@ public partial class adminvg : System.Web.UI.Page
                         }
                         
 
-                        Label label31 = new Label();
+                        Label labskin = new Label();
 
-                        label31.Text = get_tekst(30);
-                        label31.ID = "edit33";
-                        label31.Width = 250;
-                        label31.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
-                        label31.EnableViewState = false;
+                        labskin.Text = get_tekst(30);
+                        labskin.ID = "edit33";
+                        labskin.Width = 250;
+                        labskin.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
+                        labskin.EnableViewState = false;
                         if (queuecreator == -1)
-                            label31.Style.Add("display", "none");
-                        panadmincontenttop.Controls.Add(label31);
+                            labskin.Style.Add("display", "none");
+                        panadmincontenttop.Controls.Add(labskin);
                         if (!SQLReader.IsDBNull(1))
                             skinid = SQLReader.GetInt32(1);
                         if (!SQLReader.IsDBNull(2))
                             aftercalltimemode = SQLReader.GetInt32(2);
                         
-                        DropDownList skineedit = new DropDownList();
+                        DropDownList dropskin = new DropDownList();
                         // When hidden, the dropdown is left empty but still added, so a control
                         // with ID skinedit3 is always present.
                         if (queuecreator != -1)
-                            fill_drop_with_skins(skineedit, skinid, 161);
-                        skineedit.ID = "skinedit3";
-                        skineedit.EnableViewState = false;
+                            fill_drop_with_skins(dropskin, skinid, 161);
+                        dropskin.ID = "skinedit3";
+                        dropskin.EnableViewState = false;
 
                         if (queuecreator == -1)
-                            skineedit.Style.Add("display", "none");
+                            dropskin.Style.Add("display", "none");
 
-                        panadmincontenttop.Controls.Add(skineedit);
+                        panadmincontenttop.Controls.Add(dropskin);
                         add_breaks(panadmincontenttop, 2);
                         
                         //after call time mode
@@ -221,7 +221,7 @@ public partial class adminvg : System.Web.UI.Page
         catch (Exception exc)
         {
             // The progress marker comes first in the message, before the exception text.
-            VGglobal.global_log_to_file("admin", String.Format("{1} exception error in create_edit_user: {0}", exc.Message, newlinecount), 55552);
+            VGglobal.global_log_to_file("admin", String.Format("{1} exception error in create_edit_user: {0}", exc.Message, pos), 55552);
         }
     }
 }

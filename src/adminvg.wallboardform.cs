@@ -54,13 +54,13 @@ public partial class adminvg : System.Web.UI.Page
 
         // Pixel width shared by every field label, so the inputs after the labels start at the
         // same horizontal position.
-        int waitvisible = 150;
+        int labwidth = 150;
 
         // Writes a start entry to the admin log before any database work begins.
-        VGglobal.global_log_to_file("admin", "Create edit wallboard() starting", 9234, 04);
+        VGglobal.global_log_to_file("admin", "Create edit wallboard() starting", 9234, 4);
 
-        if (get_language() == 0) waitvisible = 140;
-        else waitvisible = 140; 
+        if (get_language() == 0) labwidth = 140;
+        else labwidth = 140; 
 
         
 
@@ -68,7 +68,7 @@ public partial class adminvg : System.Web.UI.Page
         {
             // The same connection string serves both the configuration query and the queue query
             // further down.
-            string connetionString = VGglobal.get_registry_generalconnectionstring("admin");
+            string connectionstring = VGglobal.get_registry_generalconnectionstring("admin");
             string sqlQuery1;
             SqlDataReader myReader;
 
@@ -76,7 +76,7 @@ public partial class adminvg : System.Web.UI.Page
 
             // The using block closes the connection before any control is built, so all saved
             // values are already in locals by then.
-            using (SqlConnection con1 = new SqlConnection(connetionString))
+            using (SqlConnection con1 = new SqlConnection(connectionstring))
             {
                 con1.Open();
 
@@ -177,14 +177,14 @@ public partial class adminvg : System.Web.UI.Page
 
             add_breaks(panadmincontenttop, 2);
 
-            // Name row: the label is waitvisible wide and the text box is offset 32px, a pattern
+            // Name row: the label is labwidth wide and the text box is offset 32px, a pattern
             // every field row below repeats.
             Label labname = new Label();
 
             labname.Text = get_tekst(371);
 
             labname.ID = "lab511";
-            labname.Width = waitvisible;
+            labname.Width = labwidth;
             labname.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
             panadmincontenttop.Controls.Add(labname);
@@ -209,7 +209,7 @@ public partial class adminvg : System.Web.UI.Page
             labname2.Text = get_tekst(372);
 
             labname2.ID = "lab5111";
-            labname2.Width = waitvisible;
+            labname2.Width = labwidth;
             labname2.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
             // No break comes before this label, so the 117px left margin keeps the display-name
             // field on the same line as the name box.
@@ -236,7 +236,7 @@ public partial class adminvg : System.Web.UI.Page
             laballbcast.Text = get_tekst(430);
 
             laballbcast.ID = "lab2252";
-            laballbcast.Width = waitvisible;
+            laballbcast.Width = labwidth;
             laballbcast.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
             panadmincontenttop.Controls.Add(laballbcast);
@@ -278,7 +278,7 @@ public partial class adminvg : System.Web.UI.Page
             auth.Text = get_tekst(433);
 
             auth.ID = "lab221511";
-            auth.Width = waitvisible;
+            auth.Width = labwidth;
             auth.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
             // The 171px margin puts the access field beside the type dropdown on the same row.
             auth.Style.Add(HtmlTextWriterStyle.MarginLeft, "171px");
@@ -318,75 +318,75 @@ public partial class adminvg : System.Web.UI.Page
             lablanguage.Text = get_tekst(173);
 
             lablanguage.ID = "lab52";
-            lablanguage.Width = waitvisible;
+            lablanguage.Width = labwidth;
             lablanguage.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
             panadmincontenttop.Controls.Add(lablanguage);
 
             // Language list with values 0 to 4, in the order of get_tekst ids 174 to 178. A stored
             // language above 4 has no matching item.
-            DropDownList lord = new DropDownList();
-            lord.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
-            lord.Style.Add(HtmlTextWriterStyle.MarginTop, "5px");
-            lord.ID = "language";
-            lord.Width = 150;
+            DropDownList droplanguage = new DropDownList();
+            droplanguage.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
+            droplanguage.Style.Add(HtmlTextWriterStyle.MarginTop, "5px");
+            droplanguage.ID = "language";
+            droplanguage.Width = 150;
 
             ListItem len = new ListItem();
             len.Text = get_tekst(174);
             len.Value = "0";
-            lord.Items.Add(len);
-            ListItem lpl = new ListItem();
-            lpl.Text = get_tekst(175);
-            lpl.Value = "1";
-            lord.Items.Add(lpl);
+            droplanguage.Items.Add(len);
+            ListItem lde = new ListItem();
+            lde.Text = get_tekst(175);
+            lde.Value = "1";
+            droplanguage.Items.Add(lde);
             ListItem ldk = new ListItem();
             ldk.Text = get_tekst(176);
             ldk.Value = "2";
-            lord.Items.Add(ldk);
-            ListItem lde = new ListItem();
-            lde.Text = get_tekst(177);
-            lde.Value = "3";
-            lord.Items.Add(lde);
-            ListItem lpt = new ListItem();
-            lpt.Text = get_tekst(178);
-            lpt.Value = "4";
-            lord.Items.Add(lpt);
+            droplanguage.Items.Add(ldk);
+            ListItem lno = new ListItem();
+            lno.Text = get_tekst(177);
+            lno.Value = "3";
+            droplanguage.Items.Add(lno);
+            ListItem lit = new ListItem();
+            lit.Text = get_tekst(178);
+            lit.Value = "4";
+            droplanguage.Items.Add(lit);
 
             if (recordid > 0)
-                lord.SelectedValue = Convert.ToString(lanvalue);
+                droplanguage.SelectedValue = Convert.ToString(lanvalue);
 
-            panadmincontenttop.Controls.Add(lord);
+            panadmincontenttop.Controls.Add(droplanguage);
 
             Label disl = new Label();
 
             disl.Text = get_tekst(373);
 
             disl.ID = "lab1511";
-            disl.Width = waitvisible;
+            disl.Width = labwidth;
             disl.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
             disl.Style.Add(HtmlTextWriterStyle.MarginLeft, "171px");
 
             panadmincontenttop.Controls.Add(disl);
 
             // Design list with only values 0 and 1, so only those stored designs can be preset.
-            DropDownList opt = new DropDownList();
-            opt.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
-            opt.ID = "design";
-            opt.Width = 150;
+            DropDownList dropdesign = new DropDownList();
+            dropdesign.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
+            dropdesign.ID = "design";
+            dropdesign.Width = 150;
 
             ListItem option1 = new ListItem();
             option1.Text = get_tekst(374);
             option1.Value = "0";
-            opt.Items.Add(option1);
+            dropdesign.Items.Add(option1);
             ListItem option2 = new ListItem();
             option2.Text = get_tekst(375);
             option2.Value = "1";
-            opt.Items.Add(option2);
+            dropdesign.Items.Add(option2);
 
             if (recordid > 0)
-                opt.SelectedValue = Convert.ToString(desvalue);
+                dropdesign.SelectedValue = Convert.ToString(desvalue);
             
-            panadmincontenttop.Controls.Add(opt);
+            panadmincontenttop.Controls.Add(dropdesign);
 
             add_breaks(panadmincontenttop, 1);    
 
@@ -399,7 +399,7 @@ public partial class adminvg : System.Web.UI.Page
             lab.Text = get_tekst(376);
 
             lab.ID = "lab1512";
-            lab.Width = waitvisible;
+            lab.Width = labwidth;
             lab.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
             panadmincontenttop.Controls.Add(lab);
@@ -430,7 +430,7 @@ public partial class adminvg : System.Web.UI.Page
             labdesign.Text = get_tekst(377);
 
             labdesign.ID = "lab1513";
-            labdesign.Width = waitvisible;
+            labdesign.Width = labwidth;
             labdesign.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
             panadmincontenttop.Controls.Add(labdesign);
@@ -443,7 +443,7 @@ public partial class adminvg : System.Web.UI.Page
             labled.Text = get_tekst(378);
 
             labled.ID = "lab1514";
-            labled.Width = waitvisible;
+            labled.Width = labwidth;
             labled.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
             panadmincontenttop.Controls.Add(labled);
@@ -511,7 +511,7 @@ public partial class adminvg : System.Web.UI.Page
             labled2.Text = get_tekst(379);
 
             labled2.ID = "lab1515";
-            labled2.Width = waitvisible;
+            labled2.Width = labwidth;
             labled2.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
             // No break precedes this label, so the 60px margin places the agents-busy row on the
             // same line as waiting.
@@ -568,7 +568,7 @@ public partial class adminvg : System.Web.UI.Page
             labled3.Text = get_tekst(380);
 
             labled3.ID = "lab1516";
-            labled3.Width = waitvisible;
+            labled3.Width = labwidth;
             labled3.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
             panadmincontenttop.Controls.Add(labled3);
@@ -633,7 +633,7 @@ public partial class adminvg : System.Web.UI.Page
             labled5.Text = get_tekst(381);
 
             labled5.ID = "lab1517";
-            labled5.Width = waitvisible;
+            labled5.Width = labwidth;
             labled5.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
             labled5.Style.Add(HtmlTextWriterStyle.MarginLeft, "60px");
 
@@ -694,7 +694,7 @@ public partial class adminvg : System.Web.UI.Page
             labled7.Text = get_tekst(382);
 
             labled7.ID = "lab1518";
-            labled7.Width = waitvisible;
+            labled7.Width = labwidth;
             labled7.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
             panadmincontenttop.Controls.Add(labled7);
@@ -754,7 +754,7 @@ public partial class adminvg : System.Web.UI.Page
             labled9.Text = get_tekst(383);
 
             labled9.ID = "lab1519";
-            labled9.Width = waitvisible;
+            labled9.Width = labwidth;
             labled9.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
             labled9.Style.Add(HtmlTextWriterStyle.MarginLeft, "60px");
 
@@ -841,14 +841,14 @@ public partial class adminvg : System.Web.UI.Page
 
             // Declared outside the loop, so a NULL queue id or name on a row keeps the previous
             // row's value.
-            string attachzonename = string.Empty;
+            string queuename = string.Empty;
             int queue_id = 0;
 
             // A separate try means a failure in the queue section does not skip the closing div or
             // the startup scripts below.
             try
             {
-                using (SqlConnection con = new SqlConnection(connetionString))
+                using (SqlConnection con = new SqlConnection(connectionstring))
                 {
                     // A new connection is opened for the queue query, since the first one closed
                     // with its using block.
@@ -890,7 +890,7 @@ public partial class adminvg : System.Web.UI.Page
                                 if (showit)
                                 {
                                     if (!myReader.IsDBNull(0)) queue_id = myReader.GetInt32(0);
-                                    if (!myReader.IsDBNull(1)) attachzonename = myReader.GetString(1);
+                                    if (!myReader.IsDBNull(1)) queuename = myReader.GetString(1);
                                     // Worked case: a queue with no saved row for this wallboard
                                     // gets NULL in columns 2 to 7, so all six values become -9999
                                     // and its inputs render empty.
@@ -915,7 +915,7 @@ public partial class adminvg : System.Web.UI.Page
 
                                     // The queue name is HTML-encoded because it is appended to
                                     // label text that is rendered as raw HTML.
-                                    labdesignsub.Text = get_tekst(377) + " (" + HttpUtility.HtmlEncode(attachzonename) + ")";
+                                    labdesignsub.Text = get_tekst(377) + " (" + HttpUtility.HtmlEncode(queuename) + ")";
 
                                     // The overall heading uses lab1513, so the per-queue heading
                                     // id differs only by the underscore and queue-id suffix.
@@ -935,7 +935,7 @@ public partial class adminvg : System.Web.UI.Page
                                     // lab1514_ plus it, so code looking this label up must use
                                     // this form.
                                     labledsub.ID = "lab151_" + queue_id;
-                                    labledsub.Width = waitvisible;
+                                    labledsub.Width = labwidth;
                                     labledsub.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
                                     panadmincontenttop.Controls.Add(labledsub);
@@ -996,7 +996,7 @@ public partial class adminvg : System.Web.UI.Page
                                     labled2sub.Text = get_tekst(379);
 
                                     labled2sub.ID = "lab1515_" + queue_id;
-                                    labled2sub.Width = waitvisible;
+                                    labled2sub.Width = labwidth;
                                     labled2sub.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
                                     labled2sub.Style.Add(HtmlTextWriterStyle.MarginLeft, "60px");
 
@@ -1053,7 +1053,7 @@ public partial class adminvg : System.Web.UI.Page
                                     labled3sub.Text = get_tekst(380);
 
                                     labled3sub.ID = "lab1516_" + queue_id;
-                                    labled3sub.Width = waitvisible;
+                                    labled3sub.Width = labwidth;
                                     labled3sub.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
                                     panadmincontenttop.Controls.Add(labled3sub);
@@ -1114,7 +1114,7 @@ public partial class adminvg : System.Web.UI.Page
                                     labled5sub.Text = get_tekst(381);
 
                                     labled5sub.ID = "lab1517_" + queue_id;
-                                    labled5sub.Width = waitvisible;
+                                    labled5sub.Width = labwidth;
                                     labled5sub.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
                                     labled5sub.Style.Add(HtmlTextWriterStyle.MarginLeft, "60px");
 
@@ -1172,7 +1172,7 @@ public partial class adminvg : System.Web.UI.Page
                                     labled7sub.Text = get_tekst(382);
 
                                     labled7sub.ID = "lab1518_" + queue_id;
-                                    labled7sub.Width = waitvisible;
+                                    labled7sub.Width = labwidth;
                                     labled7sub.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
 
                                     panadmincontenttop.Controls.Add(labled7sub);
@@ -1228,7 +1228,7 @@ public partial class adminvg : System.Web.UI.Page
                                     labled9sub.Text = get_tekst(383);
 
                                     labled9sub.ID = "lab1519_" + queue_id;
-                                    labled9sub.Width = waitvisible;
+                                    labled9sub.Width = labwidth;
                                     labled9sub.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
                                     labled9sub.Style.Add(HtmlTextWriterStyle.MarginLeft, "60px");
 
@@ -1282,7 +1282,7 @@ public partial class adminvg : System.Web.UI.Page
                                     // encoded queue name. It is always unchecked when built.
                                     CheckBox changeallbox = new CheckBox();
                                     changeallbox.ID = "changeall_" + queue_id;
-                                    changeallbox.Text = get_tekst(437).Replace("[queuename]", HttpUtility.HtmlEncode(attachzonename));
+                                    changeallbox.Text = get_tekst(437).Replace("[queuename]", HttpUtility.HtmlEncode(queuename));
                                     panadmincontenttop.Controls.Add(changeallbox);
 
                                     add_breaks(panadmincontenttop, 1);
@@ -1319,17 +1319,15 @@ public partial class adminvg : System.Web.UI.Page
             // Startup scripts run in the browser after the form markup, so the elements with the
             // ids above exist. check_all_formulae(-1) is the load-time call, distinct from the 0
             // to 5 indices the key-up handlers pass.
-            string formulaex1 = string.Format("check_all_formulae(-1);");
             // The type and key pair identifies the registration. A second registration with the
             // same pair during the request is ignored, and true makes the framework add the script
             // tags.
-            ScriptManager.RegisterStartupScript(this.Page, typeof(StringArrayConverter), "clientScriptLength", formulaex1, true);
+            ScriptManager.RegisterStartupScript(this.Page, typeof(StringArrayConverter), "clientScriptLength", string.Format("check_all_formulae(-1);"), true);
 
-            string formulaex3 = string.Format("make_formulae_visible(1,0);");
             // A different type and key keep this registration separate from the one above.
             // make_formulae_visible(1,0) is the load-time counterpart of the type list's onchange
             // call.
-            ScriptManager.RegisterStartupScript(this.Page, typeof(ulong), "formulae_vis", formulaex3, true);
+            ScriptManager.RegisterStartupScript(this.Page, typeof(ulong), "formulae_vis", string.Format("make_formulae_visible(1,0);"), true);
 
         }
         catch (Exception ex)
