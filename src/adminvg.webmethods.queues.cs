@@ -46,7 +46,7 @@ public partial class adminvg : System.Web.UI.Page
         try
         {
 
-            VGglobal.global_log_to_file("admin", string.Format("12 add_or_save_queue {0} {1} {2} {3} {4} {5} {6} {7} {8} {9} {10} {11} {12} {13} {14}", queuenameid, queuename, waitingtime, waitingtimenumber, forwardnoagentnumber, wrapuptime , language, ringtime, allowuserchanges, holdmusic, callstrategy, offercallback, callvalidminseconds, categorizemode, announcemode), 19123, (long)(int)VGglobal.LoggingLevel.Debug);
+            VGglobal.global_log_to_file("admin", string.Format("12 add_or_save_queue {0} {1} {2} {3} {4} {5} {6} {7} {8} {9} {10} {11} {12} {13} {14}", queuenameid, queuename, waitingtime, waitingtimenumber, forwardnoagentnumber, wrapuptime , language, ringtime, allowuserchanges, holdmusic, callstrategy, offercallback, callvalidminseconds, categorizemode, announcemode), 19123, (long)VGglobal.LoggingLevel.Debug);
 
             string connectionString = VGglobal.get_registry_generalconnectionstring("admin");
             // check whether this queuename does not exist yet ...
@@ -60,7 +60,7 @@ public partial class adminvg : System.Web.UI.Page
                 {
                     // create a queueuser
                     if (VGglobal.get_registry_swyxapiuserdomain("admin", true) == string.Empty)
-                        success = adminvg.create_swyx_queueuser_static((SWConfigDataClientLib.LibManager)null, queuename.Trim(), ref errormessage, ref userid);
+                        success = adminvg.create_swyx_queueuser_static(null, queuename.Trim(), ref errormessage, ref userid);
                     else
                     {
                         serviceusername = System.Convert.ToString(HttpContext.Current.Session["username"]);
@@ -75,7 +75,7 @@ public partial class adminvg : System.Web.UI.Page
 
                     if (success < 0)
                     {
-                        VGglobal.global_log_to_file("admin", string.Format("create_swyx_user returned error {0} : message {1}", success , errormessage), 239, (long)(int)VGglobal.LoggingLevel.Debug);
+                        VGglobal.global_log_to_file("admin", string.Format("create_swyx_user returned error {0} : message {1}", success , errormessage), 239, (long)VGglobal.LoggingLevel.Debug);
                         if (success == -4)
                             return string.Format("-1:{0}", get_tekst_static(258).Replace("{0}", queuename.Trim()));
 
@@ -88,12 +88,12 @@ public partial class adminvg : System.Web.UI.Page
                 {
                     // find userid from queuename...
                     sql = string.Format("SELECT swyxuserid from svg_ta_queuenames where queuenameid = {0} ", queuenameid);
-                    VGglobal.global_log_to_file("admin", sql, 8888, (long)(int)VGglobal.LoggingLevel.Debug);
+                    VGglobal.global_log_to_file("admin", sql, 8888, (long)VGglobal.LoggingLevel.Debug);
 
                     using (SqlCommand command = new SqlCommand(sql, con))
                     {
                         userid =  System.Convert.ToInt32(command.ExecuteScalar());
-                        VGglobal.global_log_to_file("admin", string.Format("Found swyxuserid {0}", userid), 239, (long)(int)VGglobal.LoggingLevel.Debug);
+                        VGglobal.global_log_to_file("admin", string.Format("Found swyxuserid {0}", userid), 239, (long)VGglobal.LoggingLevel.Debug);
                     }
 
                     int queuecreator = 0;
@@ -103,18 +103,18 @@ public partial class adminvg : System.Web.UI.Page
                     }
                     catch (Exception ex)
                     {
-                        VGglobal.global_log_to_file("admin", string.Format("Error defining rights to create queue {0}", ex.Message), 733, (long)(int)VGglobal.LoggingLevel.Errors);
+                        VGglobal.global_log_to_file("admin", string.Format("Error defining rights to create queue {0}", ex.Message), 733, (long)VGglobal.LoggingLevel.Errors);
                         queuecreator = 0;
 
 
                     } // unspecified => viewer...
 
                     if (queuecreator != -1 && queuecreator != -2) //only in cds when rights are not global 
-                        success = adminvg.swyx_currentqueueuser_newname_static((SWConfigDataClientLib.LibManager)null, queuename.Trim(), ref errormessage, userid);
+                        success = adminvg.swyx_currentqueueuser_newname_static(null, queuename.Trim(), ref errormessage, userid);
                     else
                         success = 0; //nothing to change ...
 
-                    VGglobal.global_log_to_file("admin", string.Format("swyx_currentqueueuser_newname_static returned {0} message {1}", success,errormessage), 8888, (long)(int)VGglobal.LoggingLevel.Debug);
+                    VGglobal.global_log_to_file("admin", string.Format("swyx_currentqueueuser_newname_static returned {0} message {1}", success,errormessage), 8888, (long)VGglobal.LoggingLevel.Debug);
 
                     if (success < 0)
                     {
@@ -135,7 +135,7 @@ public partial class adminvg : System.Web.UI.Page
                     if (new_queue)
                     {
                         sql = string.Format("SELECT count(*) from svg_ta_queuenames where queuename = '{0}' and active = 0 ", queuename.Trim().Replace("'", "''"));
-                        VGglobal.global_log_to_file("admin", sql, 8888, (long)(int)VGglobal.LoggingLevel.Debug);
+                        VGglobal.global_log_to_file("admin", sql, 8888, (long)VGglobal.LoggingLevel.Debug);
 
                         using (SqlCommand command = new SqlCommand(sql, con))
                         {
@@ -150,7 +150,7 @@ public partial class adminvg : System.Web.UI.Page
                         if (numexisting == 1)
                         {
                             sql = string.Format("SELECT queuenameid from svg_ta_queuenames where queuename = '{0}' and active = 0 ", queuename.Trim().Replace("'", "''"));
-                            VGglobal.global_log_to_file("admin", sql, 8888, (long)(int)VGglobal.LoggingLevel.Debug);
+                            VGglobal.global_log_to_file("admin", sql, 8888, (long)VGglobal.LoggingLevel.Debug);
 
                             using (SqlCommand command = new SqlCommand(sql, con))
                             {
@@ -199,7 +199,7 @@ public partial class adminvg : System.Web.UI.Page
                          , holdmusic.Trim().Length > 0 ? "'" : "", callstrategy, lastusermode, callwithinseconds, callwaitingforuser, offercallback
                         , callvalidminseconds, categorizemode, announcemode, categorizemode == 1 ? "'true' = 'true'" : "'true'='false'");
 
-                    VGglobal.global_log_to_file("admin", sql, 953, (long)(int)VGglobal.LoggingLevel.Debug);
+                    VGglobal.global_log_to_file("admin", sql, 953, (long)VGglobal.LoggingLevel.Debug);
 
                     using (SqlCommand command = new SqlCommand(sql, con))
                     {
@@ -221,7 +221,7 @@ public partial class adminvg : System.Web.UI.Page
 
                         {
                             sql = string.Format("SELECT CAST(@@IDENTITY AS INT)");
-                            VGglobal.global_log_to_file("admin", sql, 8888, (long)(int)VGglobal.LoggingLevel.Debug);
+                            VGglobal.global_log_to_file("admin", sql, 8888, (long)VGglobal.LoggingLevel.Debug);
 
                             using (SqlCommand command = new SqlCommand(sql, con))
                             {
@@ -242,7 +242,7 @@ public partial class adminvg : System.Web.UI.Page
         catch (Exception ex)
         {
             string message = string.Format("Error in webmethod  add_or_save_queue for recordid {0}  error: {1}", queuenameid, ex.Message);
-            VGglobal.global_log_to_file("admin", message, 11041, (long)(int)VGglobal.LoggingLevel.Errors);                           
+            VGglobal.global_log_to_file("admin", message, 11041, (long)VGglobal.LoggingLevel.Errors);                           
             return string.Format("-1:{0}", get_tekst_static(265));
         }
 
@@ -262,7 +262,7 @@ public partial class adminvg : System.Web.UI.Page
         {
 
             string message = string.Format("add_or_save_report: {0} {1} ", callcategoryid, name);
-            VGglobal.global_log_to_file("admin", message, 10010, (long)(int)VGglobal.LoggingLevel.Debug);
+            VGglobal.global_log_to_file("admin", message, 10010, (long)VGglobal.LoggingLevel.Debug);
             sql = VGglobal.get_registry_generalconnectionstring("admin");
             using (SqlConnection con = new SqlConnection(sql))
             {
@@ -275,7 +275,7 @@ public partial class adminvg : System.Web.UI.Page
                 else
                     queriestring = string.Format("update dbo.svg_ta_callcategories set [name] = '{0}' where callcategoryid = {1}", name.Trim().Replace("'", "''"), callcategoryid);
 
-                VGglobal.global_log_to_file("admin", queriestring, 7206, (long)(int)VGglobal.LoggingLevel.Debug);
+                VGglobal.global_log_to_file("admin", queriestring, 7206, (long)VGglobal.LoggingLevel.Debug);
                 // execute sql...
 
 
@@ -290,7 +290,7 @@ public partial class adminvg : System.Web.UI.Page
                 if (callcategoryid < 0)
                 {
                     queriestring = string.Format("SELECT CAST(@@IDENTITY AS INT)");
-                    VGglobal.global_log_to_file("admin", queriestring, 8888, (long)(int)VGglobal.LoggingLevel.Debug);
+                    VGglobal.global_log_to_file("admin", queriestring, 8888, (long)VGglobal.LoggingLevel.Debug);
 
                     using (SqlCommand command = new SqlCommand(queriestring, con))
                     {
@@ -305,7 +305,7 @@ public partial class adminvg : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            VGglobal.global_log_to_file("admin", string.Format("Error in add_or_save_callcategory: {0}", ex.Message), 10020, (long)(int)VGglobal.LoggingLevel.Errors);
+            VGglobal.global_log_to_file("admin", string.Format("Error in add_or_save_callcategory: {0}", ex.Message), 10020, (long)VGglobal.LoggingLevel.Errors);
             return string.Format("-1:{0}", "Error in add_or_save_callcategory");
 
         }
@@ -331,7 +331,7 @@ public partial class adminvg : System.Web.UI.Page
         catch (Exception ex)
         {
             string message = string.Format("Error in getting registryvalue installationpath error {0}", ex.Message);
-            VGglobal.global_log_to_file("admin", message, 1039, (long)(int)VGglobal.LoggingLevel.Errors);
+            VGglobal.global_log_to_file("admin", message, 1039, (long)VGglobal.LoggingLevel.Errors);
         }
         return installationpath;
 
@@ -368,11 +368,11 @@ public partial class adminvg : System.Web.UI.Page
             }
             step = 1008;
             SWConfigDataClientLib.Proxies.Users.UserEnum userEnum = (libManager.GetUserEnum());
-            VGglobal.global_log_to_file("admin", string.Format("Execute for swyxusernumber: {0} to swyxname {1}", curuserid, queuename), 83, (long)(int)VGglobal.LoggingLevel.Debug);
+            VGglobal.global_log_to_file("admin", string.Format("Execute for swyxusernumber: {0} to swyxname {1}", curuserid, queuename), 83, (long)VGglobal.LoggingLevel.Debug);
             userEnum.ExecuteIDFilter(curuserid);
             foreach (SWConfigDataClientLib.Proxies.Users.UserEntry libUserEntry in userEnum.PrimaryCollection)
             {
-                VGglobal.global_log_to_file("admin", string.Format("Updating: {0} {1} to {2}", libUserEntry.UserID, libUserEntry.Name, queuename), 83, (long)(int)VGglobal.LoggingLevel.Debug);
+                VGglobal.global_log_to_file("admin", string.Format("Updating: {0} {1} to {2}", libUserEntry.UserID, libUserEntry.Name, queuename), 83, (long)VGglobal.LoggingLevel.Debug);
                 //as we found the one user that the name exists at, we don't need to test whether it is in use elswhere ... it was not the name before, so 
                 // rename it ...
 
@@ -385,7 +385,7 @@ public partial class adminvg : System.Web.UI.Page
         catch (Exception ex)
         {
             errormessage = string.Format("Error in swyx_currentqueueuser_newname {0}.", ex.Message);
-            VGglobal.global_log_to_file("admin", string.Format("{2} Error in swyx_currentqueueuser_newname {1}: {0}", ex.Message, queuename, step), 82, (long)(int)VGglobal.LoggingLevel.Errors);
+            VGglobal.global_log_to_file("admin", string.Format("{2} Error in swyx_currentqueueuser_newname {1}: {0}", ex.Message, queuename, step), 82, (long)VGglobal.LoggingLevel.Errors);
 
             if (ex.Message.IndexOf("Violation of UNIQUE KEY constraint") >= 0)
             {
@@ -393,7 +393,7 @@ public partial class adminvg : System.Web.UI.Page
             }
             else functionresult = -6;
         }
-        VGglobal.global_log_to_file("admin", string.Format("Returning from swyx_currentqueueuser_newname: {0}", functionresult), 83, (long)(int)VGglobal.LoggingLevel.Debug);
+        VGglobal.global_log_to_file("admin", string.Format("Returning from swyx_currentqueueuser_newname: {0}", functionresult), 83, (long)VGglobal.LoggingLevel.Debug);
         return functionresult;
 
 
@@ -420,7 +420,7 @@ public partial class adminvg : System.Web.UI.Page
         catch (Exception ex)
         {
             string message = string.Format("Error writing to cds {0}", ex.Message, 0);
-            VGglobal.global_log_to_file("admin", message, 10412, (long)(int)VGglobal.LoggingLevel.Errors);
+            VGglobal.global_log_to_file("admin", message, 10412, (long)VGglobal.LoggingLevel.Errors);
         }
     }
 
@@ -451,7 +451,7 @@ public partial class adminvg : System.Web.UI.Page
         catch (Exception ex)
         {
             string message = string.Format("Error in getting registryvalue queuegeneralcon pos {0} error {1}", step, ex.Message);
-            VGglobal.global_log_to_file("admin", message, 1039, (long)(int)VGglobal.LoggingLevel.Errors);
+            VGglobal.global_log_to_file("admin", message, 1039, (long)VGglobal.LoggingLevel.Errors);
         }
         return queuegeneralcon;
 
@@ -462,7 +462,7 @@ public partial class adminvg : System.Web.UI.Page
     [System.Web.Services.WebMethod]
     public static void log_to_file(string message)
     {
-        VGglobal.global_log_to_file("admin", message, 99999, (long)(int)VGglobal.LoggingLevel.Debug);
+        VGglobal.global_log_to_file("admin", message, 99999, (long)VGglobal.LoggingLevel.Debug);
     }
 
     [System.Web.Services.WebMethod]
@@ -473,7 +473,7 @@ public partial class adminvg : System.Web.UI.Page
         int periodfrequency;//0: days, 1: weeks, 4: maand
         int numperiods = 1;
         string sql = string.Empty;
-        VGglobal.global_log_to_file("admin", string.Format("gettimeframes for reportid {0}", reportid), 99999, (long)(int)VGglobal.LoggingLevel.Debug);
+        VGglobal.global_log_to_file("admin", string.Format("gettimeframes for reportid {0}", reportid), 99999, (long)VGglobal.LoggingLevel.Debug);
 
         try
         {
@@ -485,7 +485,7 @@ public partial class adminvg : System.Web.UI.Page
                 con.Open();
                 // find the earliest queue ...
                 sql = string.Format("SELECT isnull(min(starttime), dateadd(year, 2, getdate())) from svg_ta_queue where queuenameid in (select queuenameid from svg_ta_reportqueues where reportid = {0})", reportid);
-                VGglobal.global_log_to_file("admin", sql, 99999, (long)(int)VGglobal.LoggingLevel.Debug);
+                VGglobal.global_log_to_file("admin", sql, 99999, (long)VGglobal.LoggingLevel.Debug);
 
                 using (SqlCommand command = new SqlCommand(sql, con))
                 {
@@ -493,7 +493,7 @@ public partial class adminvg : System.Web.UI.Page
 
                 }
 
-                VGglobal.global_log_to_file("admin", string.Format("mindate for reportid {0} : {1}", reportid, mindate), 99999, (long)(int)VGglobal.LoggingLevel.Debug);
+                VGglobal.global_log_to_file("admin", string.Format("mindate for reportid {0} : {1}", reportid, mindate), 99999, (long)VGglobal.LoggingLevel.Debug);
 
                 if (mindate.Year > now.Year)
                     returnvalue = string.Format("{{\"timeframes\":[{{\"text\":\"{0}\",\"value\":\"-2\"}}],\"count\":\"1\"}}", get_tekst_static(406)); // no queues yet
@@ -501,7 +501,7 @@ public partial class adminvg : System.Web.UI.Page
                 {
 
                     sql = string.Format("SELECT frequencytype  from svg_ta_reportdefinitions where reportid = {0} ", reportid);
-                    VGglobal.global_log_to_file("admin", sql, 99999, (long)(int)VGglobal.LoggingLevel.Debug);
+                    VGglobal.global_log_to_file("admin", sql, 99999, (long)VGglobal.LoggingLevel.Debug);
 
                     using (SqlCommand command = new SqlCommand(sql, con))
                     {
@@ -519,7 +519,7 @@ public partial class adminvg : System.Web.UI.Page
                     if (periodfrequency == 1) // from monday to monday 
                     {
                         DateTime upper = now.AddHours(12 - now.Hour);
-                        examineddate = upper.AddDays(Convert.ToDouble((DayOfWeek)((int)now.DayOfWeek > 0 ? 7 - (int)now.DayOfWeek : 0))); // so the 'last' sunday is always completed , whichever time is given 
+                        examineddate = upper.AddDays(Convert.ToDouble((int)now.DayOfWeek > 0 ? 7 - (int)now.DayOfWeek : 0)); // so the 'last' sunday is always completed , whichever time is given 
                         firstdate = examineddate.AddDays(-7);
                     }
                     if (periodfrequency == 4) // from first of month until last....
@@ -549,15 +549,15 @@ public partial class adminvg : System.Web.UI.Page
 
                 }
             }
-            VGglobal.global_log_to_file("admin", string.Format("gettimeframes for reportid {0} -> mindate {1}", reportid, mindate), 99999, (long)(int)VGglobal.LoggingLevel.Debug);
+            VGglobal.global_log_to_file("admin", string.Format("gettimeframes for reportid {0} -> mindate {1}", reportid, mindate), 99999, (long)VGglobal.LoggingLevel.Debug);
 
-            VGglobal.global_log_to_file("admin", returnvalue, 99999, (long)(int)VGglobal.LoggingLevel.Debug);
-            VGglobal.global_log_to_file("admin", string.Format("gettimeframes for reportid {0} -> mindate {1}", reportid, mindate), 99999, (long)(int)VGglobal.LoggingLevel.Debug);
+            VGglobal.global_log_to_file("admin", returnvalue, 99999, (long)VGglobal.LoggingLevel.Debug);
+            VGglobal.global_log_to_file("admin", string.Format("gettimeframes for reportid {0} -> mindate {1}", reportid, mindate), 99999, (long)VGglobal.LoggingLevel.Debug);
 
         }
         catch (Exception ex)
         {
-            VGglobal.global_log_to_file("admin", string.Format("Error in gettimeframes {0}", ex.Message), 67, (long)(int)VGglobal.LoggingLevel.Debug);
+            VGglobal.global_log_to_file("admin", string.Format("Error in gettimeframes {0}", ex.Message), 67, (long)VGglobal.LoggingLevel.Debug);
         }
 
 
@@ -580,8 +580,8 @@ public partial class adminvg : System.Web.UI.Page
                 con.Open();
                 // insert the request ...
                 sql = "insert into svg_ta_reportrequests (reportid, request) values (@reportid, @request)";
-                VGglobal.global_log_to_file("admin", string.Format("requestreport: {0}", sql), 68, (long)(int)VGglobal.LoggingLevel.Debug);
-                VGglobal.global_log_to_file("admin", sql, 99999, (long)(int)VGglobal.LoggingLevel.Debug);
+                VGglobal.global_log_to_file("admin", string.Format("requestreport: {0}", sql), 68, (long)VGglobal.LoggingLevel.Debug);
+                VGglobal.global_log_to_file("admin", sql, 99999, (long)VGglobal.LoggingLevel.Debug);
 
                 using (SqlCommand command = new SqlCommand(sql, con))
                 {
@@ -599,7 +599,7 @@ public partial class adminvg : System.Web.UI.Page
         catch (Exception ex)
         {
             returnvalue = string.Format("-1:{0}", get_tekst_static(409));
-            VGglobal.global_log_to_file("admin", string.Format("Error in requestreport {0}", ex.Message), 67, (long)(int)VGglobal.LoggingLevel.Debug);
+            VGglobal.global_log_to_file("admin", string.Format("Error in requestreport {0}", ex.Message), 67, (long)VGglobal.LoggingLevel.Debug);
         }
 
 
@@ -640,7 +640,7 @@ public partial class adminvg : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            VGglobal.global_log_to_file("admin", string.Format("Could not transform time {0} in Datetime error: {1}", toanalyse, ex.Message), 76, (long)(int)VGglobal.LoggingLevel.Errors);
+            VGglobal.global_log_to_file("admin", string.Format("Could not transform time {0} in Datetime error: {1}", toanalyse, ex.Message), 76, (long)VGglobal.LoggingLevel.Errors);
             return false;
         }
     }
@@ -678,7 +678,7 @@ public partial class adminvg : System.Web.UI.Page
             if (retvalue > 0)
             {
 
-                VGglobal.global_log_to_file("admin", string.Format("get_smtpsconfigurationid smtp id found = {0} ", retvalue), 22, (long)(int)VGglobal.LoggingLevel.Debug);
+                VGglobal.global_log_to_file("admin", string.Format("get_smtpsconfigurationid smtp id found = {0} ", retvalue), 22, (long)VGglobal.LoggingLevel.Debug);
                 return retvalue;
 
             }
@@ -727,7 +727,7 @@ public partial class adminvg : System.Web.UI.Page
                 }
                 catch (Exception ex)
                 {
-                    VGglobal.global_log_to_file("admin", string.Format("Error in retrieving SMTP information from Swyxware: {0}", ex.Message), 4581, (long)(int)VGglobal.LoggingLevel.Errors);
+                    VGglobal.global_log_to_file("admin", string.Format("Error in retrieving SMTP information from Swyxware: {0}", ex.Message), 4581, (long)VGglobal.LoggingLevel.Errors);
 
 
                 }
@@ -773,7 +773,7 @@ public partial class adminvg : System.Web.UI.Page
 
                 }
                 chquery = string.Format("SELECT CAST(@@IDENTITY AS INT)");
-                VGglobal.global_log_to_file("admin", chquery, 8888, (long)(int)VGglobal.LoggingLevel.Debug);
+                VGglobal.global_log_to_file("admin", chquery, 8888, (long)VGglobal.LoggingLevel.Debug);
 
                 using (SqlCommand command = new SqlCommand(chquery, con))
                 {
@@ -785,9 +785,9 @@ public partial class adminvg : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            VGglobal.global_log_to_file("admin", string.Format("Error in creating smtp configuration: {0} ", ex.Message), 1039, (long)(int)VGglobal.LoggingLevel.Errors);
+            VGglobal.global_log_to_file("admin", string.Format("Error in creating smtp configuration: {0} ", ex.Message), 1039, (long)VGglobal.LoggingLevel.Errors);
         }
-        VGglobal.global_log_to_file("admin", string.Format("get_smtpsconfigurationid smtp created with id  = {0} ", retvalue), 22, (long)(int)VGglobal.LoggingLevel.Debug);
+        VGglobal.global_log_to_file("admin", string.Format("get_smtpsconfigurationid smtp created with id  = {0} ", retvalue), 22, (long)VGglobal.LoggingLevel.Debug);
 
         return retvalue;
 
