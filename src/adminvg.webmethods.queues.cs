@@ -609,8 +609,8 @@ public partial class adminvg : System.Web.UI.Page
 
     private static bool analyse_time_onscreen_static(string toanalyse, ref int selhour, ref int selminute)
     {
-        int curval = -1;
-        int curval2 = -1;
+        int hour = -1;
+        int minute = -1;
 
         try
         {
@@ -620,21 +620,21 @@ public partial class adminvg : System.Web.UI.Page
 
             foreach (string valuesplitted in onscreentime)
             {
-                if (curval == -1)
-                    curval = Convert.ToInt32(valuesplitted);
+                if (hour == -1)
+                    hour = Convert.ToInt32(valuesplitted);
                 else
                     if (string.Compare(valuesplitted, "pm", true) == 0 || string.Compare(valuesplitted, "am", true) == 0) // am or pm 
                 {
-                    if (string.Compare(valuesplitted, "pm", true) == 0) curval = curval % 12 + 12;
-                    else curval = curval % 12;
+                    if (string.Compare(valuesplitted, "pm", true) == 0) hour = hour % 12 + 12;
+                    else hour = hour % 12;
 
                 }
                 else
-                    curval2 = Convert.ToInt32(valuesplitted);
+                    minute = Convert.ToInt32(valuesplitted);
 
             }
-            selhour = curval % 24;
-            selminute = curval2;
+            selhour = hour % 24;
+            selminute = minute;
             return true;
 
         }
@@ -651,10 +651,10 @@ public partial class adminvg : System.Web.UI.Page
         string chquery = string.Empty;
         string servername = string.Empty;
         int portvalue = 0;
-        bool secure = true;
+        bool authentication_isnull = true;
         bool portnull = true;
         bool servernamenull = true;
-        bool servernotnull = true;
+        bool addressfrom_isnull = true;
         bool secured = false;
         bool usetls = false;
         bool username_isnull = true;
@@ -710,8 +710,8 @@ public partial class adminvg : System.Web.UI.Page
                     if (!username_isnull)
                         username = globalConfigEntry.SMTPUser;
 
-                    secure = globalConfigEntry.IsUseSMTPAuthenticationNull;
-                    if (!secure)
+                    authentication_isnull = globalConfigEntry.IsUseSMTPAuthenticationNull;
+                    if (!authentication_isnull)
                         secured = globalConfigEntry.UseSMTPAuthentication;
 
                     if (!globalConfigEntry.IsSmtpWithTlsNull)
@@ -719,8 +719,8 @@ public partial class adminvg : System.Web.UI.Page
 
 
 
-                    servernotnull = globalConfigEntry.IsVoiceMailSenderAddressNull;
-                    if (!servernotnull)
+                    addressfrom_isnull = globalConfigEntry.IsVoiceMailSenderAddressNull;
+                    if (!addressfrom_isnull)
                         addressfrom = globalConfigEntry.VoiceMailSenderAddress;
 
 
@@ -746,7 +746,7 @@ public partial class adminvg : System.Web.UI.Page
                     chquery += string.Format(", [port]");
                     chquery2 += string.Format(", '{0}'", portvalue);
                 }
-                if (!secure)
+                if (!authentication_isnull)
                 {
                     chquery += string.Format(", [authorisation]");
                     chquery2 += string.Format(", '{0}'", (secured ? 2 * 1 : 0) + (usetls ? 1 : 0));
@@ -756,7 +756,7 @@ public partial class adminvg : System.Web.UI.Page
                     chquery += string.Format(", [username]");
                     chquery2 += string.Format(", '{0}'", username.Trim().Replace("'", "''"));
                 }
-                if (!servernotnull)
+                if (!addressfrom_isnull)
                 {
                     chquery += string.Format(", [from]");
                     chquery2 += string.Format(", '{0}'", addressfrom.Trim().Replace("'", "''"));
