@@ -310,7 +310,7 @@ public partial class adminvg : System.Web.UI.Page
                 startline = 1002;
                 libManager = new SWConfigDataClientLib.LibManager();
                 startline = 1003;
-                libManager.AuthenticationMode = (SWConfigDataClientLib.SProxyObject.AuthenticationMode)(int)VGglobal.authenticationmode.authentication_restapi_swyx;
+                libManager.AuthenticationMode = (SWConfigDataClientLib.SProxyObject.AuthenticationMode)VGglobal.authenticationmode.authentication_restapi_swyx;
                 startline = 1004;
                 libManager.WSBaseUrl = VGglobal.get_registry_swyxadmin("admin");
                 startline = 1005;
@@ -339,18 +339,18 @@ public partial class adminvg : System.Web.UI.Page
             startline = 1016;
             newswxuserentry.ProfileID = gci.ReadGlobalConfigIntItem("Setup", "AccessProfile", "AllCallsId", -1);
             startline = 1017;
-            int Smartgroupenhancedprofileid = 0;
-            startline = 1018;
             int Smartgroupstandardprofileid = 0;
+            startline = 1018;
+            int Smartgroupenhancedprofileid = 0;
             startline = 1019;
             int Profileiddeactivated = 0;
-            if (GetSmartGroupFeatureProfileIDs(libManager, ref Smartgroupenhancedprofileid, ref Smartgroupstandardprofileid, ref Profileiddeactivated, ref errormessage) < 0)
+            if (GetSmartGroupFeatureProfileIDs(libManager, ref Smartgroupstandardprofileid, ref Smartgroupenhancedprofileid, ref Profileiddeactivated, ref errormessage) < 0)
             {
                 VGglobal.global_log_to_file("admin", string.Format("GetSmartGroupFeatureProfileIDs for queuename {0} returned {1}", queuename, errormessage), 72, 0);
                 return -1;
             }
             startline = 1020;
-            if (Smartgroupenhancedprofileid == 0 && Smartgroupstandardprofileid == 0 && Profileiddeactivated == 0)
+            if (Smartgroupstandardprofileid == 0 && Smartgroupenhancedprofileid == 0 && Profileiddeactivated == 0)
             {
                 startline = 1080;
                 errormessage = string.Format("Featureprofiles not found (\"VisualGroups Standard\" or \"VisualGroups Enhanced\" or \"Deactivated\"");
@@ -359,16 +359,16 @@ public partial class adminvg : System.Web.UI.Page
                 startline = 1082;
                 return -2;
             }
-            else if (Smartgroupstandardprofileid != 0)
-            {
-                startline = 1083;
-                newswxuserentry.FeatureProfileID = Smartgroupstandardprofileid;
-                startline = 1084;
-            }
             else if (Smartgroupenhancedprofileid != 0)
             {
-                startline = 1085;
+                startline = 1083;
                 newswxuserentry.FeatureProfileID = Smartgroupenhancedprofileid;
+                startline = 1084;
+            }
+            else if (Smartgroupstandardprofileid != 0)
+            {
+                startline = 1085;
+                newswxuserentry.FeatureProfileID = Smartgroupstandardprofileid;
             }
             else
             {
