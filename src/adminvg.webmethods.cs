@@ -458,10 +458,10 @@ public partial class adminvg : System.Web.UI.Page
         try
         {
             // log entry
-            string theNecessity = string.Format("add_or_save_report: {0} {1} {2} {3} {4} {5} {6} {7} {8} {9} {10} {11}",
+            string logmessage = string.Format("add_or_save_report: {0} {1} {2} {3} {4} {5} {6} {7} {8} {9} {10} {11}",
                                                        reportid, reportname, language, frequencytype, frequencydaysofweek, starthours, 
                                                        endhours, executiontime, torecipients, ccrecipients, bccrecipients, userstatistics);
-            VGglobal.global_log_to_file("admin", theNecessity, 10010, 4);
+            VGglobal.global_log_to_file("admin", logmessage, 10010, 4);
 
             analyse_time_onscreen_static(starthours.Trim(), ref startHH, ref startMM);
             analyse_time_onscreen_static(endhours.Trim(), ref endHH, ref endMM);
@@ -479,8 +479,8 @@ public partial class adminvg : System.Web.UI.Page
 
                 if (reportid < 1)
                 {
-                    bool error = false;
-                    smtpconfigurationid = get_smtpsconfigurationid_static(con, ref error);
+                    bool newconfig = false;
+                    smtpconfigurationid = get_smtpsconfigurationid_static(con, ref newconfig);
                     executestring = "insert into dbo.svg_ta_reportdefinitions ([name], [language], [frequencytype], [frequencydaysofweek], [starttime_officehours], [endtime_officehours], [interval_in_minutes], [frequencyexecutiontime], [torecipients], [smtpconfigurationid], [userstatistics]";
                     executestring2 = string.Format("Values ('{0}', '{1}', '{2}', '{3}', '{4}', '{5}', '{6}', '{7}', '{8}' , '{9}', '{10}'",
                                                    reportname.Trim().Replace("'", "''"), language, frequencytype, frequencydaysofweek,
