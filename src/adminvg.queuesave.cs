@@ -43,7 +43,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
         try
         {
             // Fixed control id, also used in the error log when the control is missing.
-            string testid = "skinedit3";
+            string skin_ctrlid = "skinedit3";
             SqlDataReader reader;
             string conn_string = VGglobal.get_registry_generalconnectionstring("admin");
             using (SqlConnection conn = new SqlConnection(conn_string))
@@ -68,7 +68,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
             // remote config calls.
             if (curswyxuserid > 0)
             {
-                DropDownList skin = ((DropDownList)this.Page.FindControl(testid));
+                DropDownList skin = ((DropDownList)this.Page.FindControl(skin_ctrlid));
                 // An empty selection changes nothing and logs nothing; only a missing control
                 // reaches the else branch.
                 if (skin != null) { if (skin.SelectedValue != "") {
@@ -105,7 +105,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                 {
                     // This runs only when the drop-down is missing, not when its selection is
                     // empty.
-                    string errormessage = String.Format("Error in setting  skin element {0} not found for swyxuserid {1}", testid, curswyxuserid);
+                    string errormessage = String.Format("Error in setting  skin element {0} not found for swyxuserid {1}", skin_ctrlid, curswyxuserid);
                     VGglobal.global_log_to_file("admin", errormessage, 11041, 0);
                 }
             }
@@ -131,7 +131,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
         string command = string.Empty;
         string mess = string.Empty;
         int count = 0;
-        int createmfa = 0;
+        int createresult = 0;
         string createmessage = string.Empty;
         int createdswyxuser = -1;
         // Starts as the caller's id, so an update returns the id it was given.
@@ -249,19 +249,19 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                     // the rename branch and looks up queuenameid 0.
                     if (recordid < 0)
                     {
-                        createmfa = create_swyx_queueuser(null, queuename.Text.Trim(), ref createmessage, ref createdswyxuser);
-                        if (createmfa < 0)
+                        createresult = create_swyx_queueuser(null, queuename.Text.Trim(), ref createmessage, ref createdswyxuser);
+                        if (createresult < 0)
                         {
-                            VGglobal.global_log_to_file("admin", String.Format("create_swyx_user returned error {0} : message {1}", createmfa, createmessage), 239, 4);
+                            VGglobal.global_log_to_file("admin", String.Format("create_swyx_user returned error {0} : message {1}", createresult, createmessage), 239, 4);
                             // Only codes -4 and -6 get their own text here, with {0} in text 258
                             // replaced by the queue name. Other negative codes fall through and
                             // are reported below through createmessage.
-                            if (createmfa == -4)
+                            if (createresult == -4)
                             {
                                 create_adminerrormessage(get_tekst(258).Replace("{0}", queuename.Text.Trim()));
                                 return -1;
                             }
-                            if (createmfa == -6)
+                            if (createresult == -6)
                             {
                                 create_adminerrormessage(get_tekst(259));
                                 return -1;
@@ -282,16 +282,16 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                         // Renames the existing phone user to the new queue name. A failure other
                         // than -4 or -6 still lets the table update below run, because recordid is
                         // positive.
-                        createmfa = swyx_currentqueueuser_newname(null, queuename.Text.Trim(), ref createmessage, createdswyxuser);
-                        if (createmfa < 0)
+                        createresult = swyx_currentqueueuser_newname(null, queuename.Text.Trim(), ref createmessage, createdswyxuser);
+                        if (createresult < 0)
                         {
-                            VGglobal.global_log_to_file("admin", String.Format("create_swyx_user returned error {0} : message {1}", createmfa, createmessage), 239, 4);
-                            if (createmfa == -4)
+                            VGglobal.global_log_to_file("admin", String.Format("create_swyx_user returned error {0} : message {1}", createresult, createmessage), 239, 4);
+                            if (createresult == -4)
                             {
                                 create_adminerrormessage(get_tekst(258).Replace("{0}", queuename.Text.Trim()));
                                 return -1;
                             }
-                            if (createmfa == -6)
+                            if (createresult == -6)
                             {
                                 create_adminerrormessage(get_tekst(259));
                                 return -1;
@@ -302,7 +302,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 
                     // A new queue is written only when user creation returned 0; an existing queue
                     // is always written.
-                    if (createmfa == 0 || recordid > 0)
+                    if (createresult == 0 || recordid > 0)
                     {
                         count = 0;
 
@@ -365,7 +365,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                     // Only new and reactivated queues reach this step. A failed creation shows
                     // createmessage, which catches codes other than -4 and -6.
                     if (recordid < 0 || reactivate)
-                        if (createmfa == 0)
+                        if (createresult == 0)
                         {
                             if (!reactivate)
                             {
@@ -385,7 +385,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                         }
                         else
                         {
-                            // Reached only when createmfa is non-zero.
+                            // Reached only when createresult is non-zero.
                             create_adminerrormessage(createmessage);
                             return -1;
                         }
@@ -656,8 +656,8 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
             VGglobal.global_log_to_file("admin", String.Format("saving  for  paneltype {0}", paneltype), 555, 4);
             // The control id follows the panel number: paneltype 3 looks up "queue3".
             string theid = String.Format("queue{0}", paneltype);
-            DropDownList deletegrp = (DropDownList)this.Page.FindControl(theid);
-            if (deletegrp != null)
+            DropDownList queuelist = (DropDownList)this.Page.FindControl(theid);
+            if (queuelist != null)
             {
                 // A value in hiddenrecordsubid takes priority over the list. If it is not numeric,
                 // the outer catch logs the error and nothing is saved.
@@ -671,7 +671,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 
                         // Falls back to the first list entry; an empty list or a non-numeric value
                         // gives -1.
-                        selectedqueueid = Convert.ToInt32(deletegrp.Items[0].Value);
+                        selectedqueueid = Convert.ToInt32(queuelist.Items[0].Value);
                     }
                     catch (Exception) { selectedqueueid = -1; }
 
