@@ -708,12 +708,12 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
             langstring = "Geen tekst";
             try
             {
-                if (get_language() == 1)
+                if (get_language() == (int)national_language.english)
                 {
                     langstring = "No text";
 
                 }
-                else if (get_language() == 0)
+                else if (get_language() == (int)national_language.deutsch)
                 {
                     langstring = "Keine text";
                 }
@@ -731,11 +731,11 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
             // including one from the English lookup.
             try
             {
-                if (get_language() == 1)
+                if (get_language() == (int)national_language.english)
                 {
                     return english[nr];
                 }
-                else if (get_language() == 0)
+                else if (get_language() == (int)national_language.deutsch)
                 {
                     return deutsch[nr];
                 }
