@@ -215,12 +215,12 @@ public partial class adminvg :  System.Web.UI.Page, System.Web.SessionState.IReq
 
     string get_swyxserver_registry_LM()
     {
-        string language = string.Empty;
+        string swyxserver = string.Empty;
         try
         {
             RegistryKey key = Registry.LocalMachine;
             RegistryKey key2 = key.OpenSubKey(@"SOFTWARE\Swyx\VisualGroups", RegistryKeyPermissionCheck.ReadSubTree);
-            language = (string)key2.GetValue("swyxserver", "");
+            swyxserver = (string)key2.GetValue("swyxserver", "");
             key2.Close();
             key.Close();
         }
@@ -229,7 +229,7 @@ public partial class adminvg :  System.Web.UI.Page, System.Web.SessionState.IReq
             VGglobal.global_log_to_file("admin", string.Format("Error in get_language {0}", exx.Message), 576, 4);
         }
 
-        return language;
+        return swyxserver;
     }
 
 
@@ -240,8 +240,8 @@ public partial class adminvg :  System.Web.UI.Page, System.Web.SessionState.IReq
         {
             RegistryKey key = Registry.LocalMachine;
             RegistryKey key2 = key.OpenSubKey(@"SOFTWARE\Swyx\VisualGroups", RegistryKeyPermissionCheck.ReadSubTree);
-            object ret2 = key2.GetValue("swyxserver");
-            if (ret2 != null) ok = true;
+            object swyxserver = key2.GetValue("swyxserver");
+            if (swyxserver != null) ok = true;
             key2.Close();
             key.Close();
         }
@@ -290,9 +290,9 @@ public partial class adminvg :  System.Web.UI.Page, System.Web.SessionState.IReq
                 conn.Open();
 
                 executestring = string.Format("SELECT count(*) from svg_ta_queuenames where active = 1");
-                using (SqlCommand insertCommand = new SqlCommand(executestring, conn))
+                using (SqlCommand command = new SqlCommand(executestring, conn))
                 {
-                    retvalue = Convert.ToInt32(insertCommand.ExecuteScalar());
+                    retvalue = Convert.ToInt32(command.ExecuteScalar());
                 }
             }
         }
@@ -348,10 +348,10 @@ public partial class adminvg :  System.Web.UI.Page, System.Web.SessionState.IReq
 
                     SqlDataReader rdr;
 
-                    using (SqlCommand insertCommand = new SqlCommand(executestring, conn))
+                    using (SqlCommand command = new SqlCommand(executestring, conn))
                     {
-                        insertCommand.CommandType = CommandType.Text;
-                        rdr = insertCommand.ExecuteReader();
+                        command.CommandType = CommandType.Text;
+                        rdr = command.ExecuteReader();
                         if (rdr.Read())
                         {
                             do
@@ -415,11 +415,11 @@ public partial class adminvg :  System.Web.UI.Page, System.Web.SessionState.IReq
             SWConfigDataClientLib.Proxies.Users.UserEnum usEnum = libManager.GetUserEnum();
             VGglobal.global_log_to_file("admin", string.Format("Execute for swyxusernumber: {0} to swyxname {1}", curuserid, queuename), 83, 4);
             usEnum.ExecuteIDFilter(curuserid);
-            foreach (SWConfigDataClientLib.Proxies.Users.UserEntry user1 in usEnum.PrimaryCollection)
+            foreach (SWConfigDataClientLib.Proxies.Users.UserEntry userentry in usEnum.PrimaryCollection)
             {
-                VGglobal.global_log_to_file("admin", string.Format("Updating: {0} {1} to {2}", user1.UserID, user1.Name, queuename), 83, 4);
-                user1.Name = queuename;
-                user1.Update(true);
+                VGglobal.global_log_to_file("admin", string.Format("Updating: {0} {1} to {2}", userentry.UserID, userentry.Name, queuename), 83, 4);
+                userentry.Name = queuename;
+                userentry.Update(true);
             }
         }
         catch (Exception exx)
@@ -625,8 +625,8 @@ public partial class adminvg :  System.Web.UI.Page, System.Web.SessionState.IReq
     public static void save_skin_for_userid(int curuserid, string skin)
     {
         int callID = 0;
-        string ret = string.Format("setting skin to {0} for userid {1}", skin, curuserid);
-        VGglobal.global_log_to_file("admin", ret, 453, 4);
+        string logmessage = string.Format("setting skin to {0} for userid {1}", skin, curuserid);
+        VGglobal.global_log_to_file("admin", logmessage, 453, 4);
         try
         {
             LibManager libManager = new LibManager();
@@ -655,8 +655,8 @@ public partial class adminvg :  System.Web.UI.Page, System.Web.SessionState.IReq
         }
         catch (Exception exx)
         {
-            ret = string.Format("{1} Error in GetUserEnum on CDS  error {0}", exx.Message, callID);
-            VGglobal.global_log_to_file("admin", ret, 1041);
+            logmessage = string.Format("{1} Error in GetUserEnum on CDS  error {0}", exx.Message, callID);
+            VGglobal.global_log_to_file("admin", logmessage, 1041);
         }
     }
 
