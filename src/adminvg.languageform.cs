@@ -12,7 +12,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
 {
     private void create_admin_language(Panel panadmincontenttop)
     {
-        string medtekst = string.Empty;
+        string strsql = string.Empty;
         int deflan = 0;
         int pos = 100;
         try
@@ -21,9 +21,9 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
             using (SqlConnection sqlconn = new SqlConnection(constring))
             {
                 sqlconn.Open();
-                medtekst = string.Format("select case when [settingvalue] is null then '0' else [settingvalue] end from " +
+                strsql = string.Format("select case when [settingvalue] is null then '0' else [settingvalue] end from " +
                                                         "svg_ta_globalsettings where settingname = 'default_vg_language'");
-                using (SqlCommand cmd = new SqlCommand(medtekst, sqlconn))
+                using (SqlCommand cmd = new SqlCommand(strsql, sqlconn))
                 {
                     cmd.CommandType = CommandType.Text;
                     deflan = Convert.ToInt32(cmd.ExecuteScalar());
@@ -103,7 +103,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
         catch (Exception e)
         {
             create_adminerrormessage(e.Message);
-            VGglobal.global_log_to_file("admin", medtekst, 45);
+            VGglobal.global_log_to_file("admin", strsql, 45);
             VGglobal.global_log_to_file("admin", string.Format("On pos {0} message {1} ", pos, e.Message), 44);
         }
     }
@@ -123,13 +123,13 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                 {
                     sqlconn.Open();
                     strsql = "select count(*) from svg_ta_globalsettings where settingname = 'default_vg_language'";
-                    int antal = 0;
+                    int count = 0;
                     using (SqlCommand cmd = new SqlCommand(strsql, sqlconn))
                     {
                         VGglobal.global_log_to_file("admin", strsql, 344, VGglobal.APPLICATION_LOGLEVEL_ID);
-                        antal = (int)cmd.ExecuteScalar();
+                        count = (int)cmd.ExecuteScalar();
                     }
-                    if (antal == 0)
+                    if (count == 0)
                     {
                         strsql = "Insert into svg_ta_globalsettings ([settingname], [settingvalue]) values ('default_vg_language', @settingvalue)";
                     }
@@ -169,8 +169,8 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
         int swyxuserid = 0;
         string strSQl = string.Empty;
         SWConfigDataClientLib.LibManager libManager = null;
-        string lstring = VGglobal.get_registry_generalconnectionstring("admin");
-        using (SqlConnection sqlconn = new SqlConnection(lstring))
+        string constring = VGglobal.get_registry_generalconnectionstring("admin");
+        using (SqlConnection sqlconn = new SqlConnection(constring))
         {
             sqlconn.Open();
 
@@ -397,8 +397,8 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                                             888, VGglobal.APPLICATION_LOGLEVEL_ID);
         try
         {
-            string lstring = VGglobal.get_registry_generalconnectionstring("admin");
-            using (SqlConnection sqlconn = new SqlConnection(lstring))
+            string constring = VGglobal.get_registry_generalconnectionstring("admin");
+            using (SqlConnection sqlconn = new SqlConnection(constring))
             {
                 sqlconn.Open();
 
@@ -439,8 +439,8 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                                             888, VGglobal.APPLICATION_LOGLEVEL_ID);
         try
         {
-            string lstring = VGglobal.get_registry_generalconnectionstring("admin");
-            using (SqlConnection sqlconn = new SqlConnection(lstring))
+            string constring = VGglobal.get_registry_generalconnectionstring("admin");
+            using (SqlConnection sqlconn = new SqlConnection(constring))
             {
                 sqlconn.Open();
                 strsql = string.Format("select swyxuserid from  dbo.svg_ta_users where userid = {0}", curuserid);
@@ -461,15 +461,15 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                 libManager.WSBaseUrl = VGglobal.get_registry_swyxadmin("admin");
                 libManager.Username = Convert.ToString(HttpContext.Current.Session["Username"]);
                 libManager.Password = Convert.ToString(HttpContext.Current.Session["Password"]);
-                SWConfigDataClientLib.Proxies.Users.UserEnum odproxy = libManager.GetUserEnum();
-                odproxy.ExecuteIDFilter(curswyxuserid);
-                foreach (SWConfigDataClientLib.Proxies.Users.UserEntry ode in odproxy.PrimaryCollection)
+                SWConfigDataClientLib.Proxies.Users.UserEnum userenum = libManager.GetUserEnum();
+                userenum.ExecuteIDFilter(curswyxuserid);
+                foreach (SWConfigDataClientLib.Proxies.Users.UserEntry userentry in userenum.PrimaryCollection)
                 {
-                    byte[] ud = ode.GetUserConfigData();
-                    var iud = new IpPbxBLOB.UserSettings();
-                    iud.SetBLOB(ud);
-                    iud.m_szSkinName = skinname;
-                    ode.SetUserConfigData(iud.GetBLOB());
+                    byte[] userconfigdata = userentry.GetUserConfigData();
+                    var usersettings = new IpPbxBLOB.UserSettings();
+                    usersettings.SetBLOB(userconfigdata);
+                    usersettings.m_szSkinName = skinname;
+                    userentry.SetUserConfigData(usersettings.GetBLOB());
                 }
             }
         }
@@ -493,8 +493,8 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
             VGglobal.global_log_to_file("admin", string.Format("12 update_wallboard_subsettings {0} {1} {2} {3} {4} {5} {6} {7} {8}",
                                         wallboardid, queuenameid, waiting, agentsbusy, agav, avwa, sele, missed, changeall),
                                         19123, VGglobal.APPLICATION_LOGLEVEL_ID);
-            string lstring = VGglobal.get_registry_generalconnectionstring("admin");
-            using (SqlConnection sqlconn = new SqlConnection(lstring))
+            string constring = VGglobal.get_registry_generalconnectionstring("admin");
+            using (SqlConnection sqlconn = new SqlConnection(constring))
             {
                 sqlconn.Open();
 
@@ -590,8 +590,8 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
             }
             if (curuserid > 0)
             {
-                SWConfigDataClientLib.Proxies.Users.UserEnum odproxy = libManager.GetUserEnum();
-                odproxy.DeleteUserEntry(curuserid);
+                SWConfigDataClientLib.Proxies.Users.UserEnum userenum = libManager.GetUserEnum();
+                userenum.DeleteUserEntry(curuserid);
             }
 
         }
