@@ -274,9 +274,9 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                         cmd.ExecuteNonQuery();
                     }
                 }
-                catch (Exception ede14)
+                catch (Exception e2)
                 {
-                    VGglobal.global_log_to_file("admin", string.Format("SQL: {0} error: {1}", strSQl, ede14.Message), 7324);
+                    VGglobal.global_log_to_file("admin", string.Format("SQL: {0} error: {1}", strSQl, e2.Message), 7324);
                 }
                 try
                 {
@@ -332,9 +332,9 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                         cmd.ExecuteNonQuery();
                     }
                 }
-                catch (Exception ede14)
+                catch (Exception e2)
                 {
-                    VGglobal.global_log_to_file("admin", string.Format("SQL: {0} error: {1}", strSQl, ede14.Message), 7324);
+                    VGglobal.global_log_to_file("admin", string.Format("SQL: {0} error: {1}", strSQl, e2.Message), 7324);
                 }
 
 
@@ -379,9 +379,9 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                         cmd.ExecuteNonQuery();
                     }
                 }
-                catch (Exception ede14)
+                catch (Exception e2)
                 {
-                    VGglobal.global_log_to_file("admin", string.Format("SQL: {0} error: {1}", strSQl, ede14.Message), 7324);
+                    VGglobal.global_log_to_file("admin", string.Format("SQL: {0} error: {1}", strSQl, e2.Message), 7324);
                 }
             }   // if paneltype 14
         } // Connection
