@@ -83,7 +83,7 @@ public partial class adminvg : System.Web.UI.Page
         // other languages (200), so the input fields line up after longer label texts.
         int li_textsize_set = 150;
 
-        VGglobal.global_log_to_file("admin", "Create edit report() starting",9234, (long)VGglobal.verbosity_level);
+        VGglobal.global_log_to_file("admin", "Create edit report() starting",9234, VGglobal.verbosity_level);
 
 
         if (get_language() == 0) 
@@ -188,7 +188,7 @@ public partial class adminvg : System.Web.UI.Page
             }
             
             // Read value in session and use it when not empty.
-            VGglobal.global_log_to_file("admin", String.Format("Getting reporttypevar Session is {0}",Session["reporttypevar"]),593, (long)VGglobal.verbosity_level);        
+            VGglobal.global_log_to_file("admin", String.Format("Getting reporttypevar Session is {0}",Session["reporttypevar"]),593, VGglobal.verbosity_level);        
             
             // A missing session key makes ToString() throw a NullReferenceException. It is caught
             // here and logged, and the frequency from the database is left unchanged.
@@ -205,7 +205,7 @@ public partial class adminvg : System.Web.UI.Page
                     catch (Exception ex)
                     {
                         ifrequencytypevar = ireporttype;
-                        VGglobal.global_log_to_file("admin", String.Format("Error in converting session {0}",ex.Message),199, (long)VGglobal.verbosity_level);
+                        VGglobal.global_log_to_file("admin", String.Format("Error in converting session {0}",ex.Message),199, VGglobal.verbosity_level);
                     }
 
                     // A valid session value overrides the stored frequency. This keeps the
@@ -216,7 +216,7 @@ public partial class adminvg : System.Web.UI.Page
             }
             catch (Exception ex)
             {
-                VGglobal.global_log_to_file("admin", String.Format("Error in converting session {0}", ex.Message), 200, (long)VGglobal.verbosity_level);
+                VGglobal.global_log_to_file("admin", String.Format("Error in converting session {0}", ex.Message), 200, VGglobal.verbosity_level);
             }
                 
             Label innlab = new Label();
@@ -492,7 +492,7 @@ public partial class adminvg : System.Web.UI.Page
             // inside it; office hours and recipients are outside.
             panadmincontenttop.Controls.Add(new LiteralControl("</div>"));
             // HTML info label
-            VGglobal.global_log_to_file("admin", String.Format("going to textmode for recordid {0} and frequencytypevar {1}", recordid, ireporttype),820, (long)VGglobal.verbosity_level);
+            VGglobal.global_log_to_file("admin", String.Format("going to textmode for recordid {0} and frequencytypevar {1}", recordid, ireporttype),820, VGglobal.verbosity_level);
             // Two further divs, labreportinfow and labreportinfom, hold the texts 300 and 301.
             // These are the same two texts the frequency handler chooses between for values 1 and
             // other non-zero values.
@@ -654,7 +654,7 @@ public partial class adminvg : System.Web.UI.Page
 
         int li_textsize_set = 150;
 
-        VGglobal.global_log_to_file("admin", "Create edit callcategory() starting", 9234, (long)VGglobal.verbosity_level);
+        VGglobal.global_log_to_file("admin", "Create edit callcategory() starting", 9234, VGglobal.verbosity_level);
         
         // Same label width rule as the report form: 260 for language 0, otherwise 200.
         if (get_language() == 0)
@@ -775,7 +775,7 @@ public partial class adminvg : System.Web.UI.Page
         // it neither writes the session nor changes visibility.
         if (monday != null && tuesday != null && wednesday != null && thursday != null && friday != null && saturday != null && sunday != null && interval != null && exec != null && linforeport != null && office_time1 != null && int2lab2 != null && office_time2 != null) 
         {
-            VGglobal.global_log_to_file("admin", string.Format("Received value {0} and setting session", tmpddl.SelectedValue),055, (long)VGglobal.verbosity_level);
+            VGglobal.global_log_to_file("admin", string.Format("Received value {0} and setting session", tmpddl.SelectedValue),055, VGglobal.verbosity_level);
             // Storing the choice lets create_edit_report preselect it when it rebuilds the form,
             // as long as it is editing an existing record.
             Session["reporttypevar"] = tmpddl.SelectedValue;
