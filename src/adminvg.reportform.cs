@@ -765,15 +765,15 @@ public partial class adminvg : System.Web.UI.Page
         TextBox exec = (TextBox)Page.FindControl("frequencyexecutiontime");
         DropDownList interval = (DropDownList)Page.FindControl("interval_in_minutes");
         Label linforeport = (Label)Page.FindControl("labreportinfo");
-        // Despite the variable names, lab54 is the weekday label, lab56 the interval label and
-        // lab153 the execution time label, as set by the report form.
-        Label office_time1 = (Label)Page.FindControl("lab54");
-        Label office_time2 = (Label)Page.FindControl("lab56");
-        Label int2lab2 = (Label)Page.FindControl("lab153");
+        // lab54 is the weekday label, lab56 the interval label and lab153 the execution time
+        // label, as set by the report form.
+        Label weekdaylab = (Label)Page.FindControl("lab54");
+        Label intervallab = (Label)Page.FindControl("lab56");
+        Label exectimelab = (Label)Page.FindControl("lab153");
 
         // All looked-up controls must exist. If any lookup returns null, the handler does nothing:
         // it neither writes the session nor changes visibility.
-        if (monday != null && tuesday != null && wednesday != null && thursday != null && friday != null && saturday != null && sunday != null && interval != null && exec != null && linforeport != null && office_time1 != null && int2lab2 != null && office_time2 != null) 
+        if (monday != null && tuesday != null && wednesday != null && thursday != null && friday != null && saturday != null && sunday != null && interval != null && exec != null && linforeport != null && weekdaylab != null && exectimelab != null && intervallab != null) 
         {
             VGglobal.global_log_to_file("admin", string.Format("Received value {0} and setting session", tmpddl.SelectedValue),055, VGglobal.verbosity_level);
             // Storing the choice lets create_edit_report preselect it when it rebuilds the form,
@@ -792,9 +792,9 @@ public partial class adminvg : System.Web.UI.Page
                 sunday.Style.Add("display", "inline-block");
                 interval.Style.Add("display", "inline-block");
                 exec.Style.Add("display", "inline-block");
-                office_time1.Style.Add("display", "inline-block");
-                office_time2.Style.Add("display", "inline-block");
-                int2lab2.Style.Add("display", "inline-block");
+                weekdaylab.Style.Add("display", "inline-block");
+                intervallab.Style.Add("display", "inline-block");
+                exectimelab.Style.Add("display", "inline-block");
                 linforeport.Style.Add("display", "none");
             }
             else
@@ -808,9 +808,9 @@ public partial class adminvg : System.Web.UI.Page
                 sunday.Style.Add("display", "none");
                 interval.Style.Add("display", "none");
                 exec.Style.Add("display", "none");
-                office_time1.Style.Add("display", "none");
-                office_time2.Style.Add("display", "none");
-                int2lab2.Style.Add("display", "none");
+                weekdaylab.Style.Add("display", "none");
+                intervallab.Style.Add("display", "none");
+                exectimelab.Style.Add("display", "none");
 
                 // Value 1 shows text 300; every other non-zero value, such as 4, shows text 301.
                 // The label is then displayed as a block.
