@@ -567,14 +567,14 @@ public partial class adminvg : System.Web.UI.Page
             csvclab1.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
             panadmincontenttop.Controls.Add(csvclab1);
 
-            TextBox swtb = new TextBox();
-            swtb.ID = "torecipients";
-            swtb.Width = 400;
-            swtb.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
+            TextBox totb = new TextBox();
+            totb.ID = "torecipients";
+            totb.Width = 400;
+            totb.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
             // Recipient fields hold the stored strings as they are, and are empty for a new report
             // or for null columns.
-            swtb.Text = storrecipients;
-            panadmincontenttop.Controls.Add(swtb);
+            totb.Text = storrecipients;
+            panadmincontenttop.Controls.Add(totb);
 
             panadmincontenttop.Controls.Add(new LiteralControl("<br />"));
 
@@ -584,12 +584,12 @@ public partial class adminvg : System.Web.UI.Page
             csvclab2.Width = li_textsize_set;
             panadmincontenttop.Controls.Add(csvclab2);
 
-            TextBox sottb = new TextBox();
-            sottb.ID = "ccrecipients";
-            sottb.Width = 400;
-            sottb.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
-            sottb.Text = storccrecipients;
-            panadmincontenttop.Controls.Add(sottb);
+            TextBox cctb = new TextBox();
+            cctb.ID = "ccrecipients";
+            cctb.Width = 400;
+            cctb.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
+            cctb.Text = storccrecipients;
+            panadmincontenttop.Controls.Add(cctb);
 
             panadmincontenttop.Controls.Add(new LiteralControl("<br />"));
             
@@ -599,12 +599,12 @@ public partial class adminvg : System.Web.UI.Page
             csvclab3.Width = li_textsize_set;
             panadmincontenttop.Controls.Add(csvclab3);
 
-            TextBox swtb1 = new TextBox();
-            swtb1.ID = "bccrecipients";
-            swtb1.Width = 400;
-            swtb1.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
-            swtb1.Text = storbccrecipients;
-            panadmincontenttop.Controls.Add(swtb1);
+            TextBox bcctb = new TextBox();
+            bcctb.ID = "bccrecipients";
+            bcctb.Width = 400;
+            bcctb.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
+            bcctb.Text = storbccrecipients;
+            panadmincontenttop.Controls.Add(bcctb);
             add_breaks(panadmincontenttop, 2);
 
             Label ustatlab1 = new Label();
@@ -613,14 +613,14 @@ public partial class adminvg : System.Web.UI.Page
             ustatlab1.Width = li_textsize_set;
             panadmincontenttop.Controls.Add(ustatlab1);
 
-            CheckBox swtcb1 = new CheckBox();
-            swtcb1.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
-            swtcb1.Text = "";
-            swtcb1.ID = "userstatistics";
+            CheckBox userstatcb = new CheckBox();
+            userstatcb.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
+            userstatcb.Text = "";
+            userstatcb.ID = "userstatistics";
             // Reflects the stored userstatistics flag; a new report or a null column leaves it
             // unticked.
-            swtcb1.Checked = buserstatistics;
-            panadmincontenttop.Controls.Add(swtcb1);
+            userstatcb.Checked = buserstatistics;
+            panadmincontenttop.Controls.Add(userstatcb);
             add_breaks(panadmincontenttop, 2);
 
             // Standard doublepanel for advanced and "okay" and "cancel buttons"
