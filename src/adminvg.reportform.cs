@@ -627,11 +627,10 @@ public partial class adminvg : System.Web.UI.Page
             create_doublepanel(panadmincontenttop, 6, recordid);
 
             // End of html message
-            string script = String.Format(@"repdropchange();");
             // The key clientrepdropchang registers the script only once per page, and the final
             // true wraps it in script tags. It runs after the page loads, when all the controls
             // above exist in the browser.
-            ScriptManager.RegisterStartupScript(this.Page, typeof(string), "clientrepdropchang", script, true);
+            ScriptManager.RegisterStartupScript(this.Page, typeof(string), "clientrepdropchang", String.Format(@"repdropchange();"), true);
 
         }
         catch (Exception ex)
