@@ -433,8 +433,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                 // no server Click handler is attached.
                 Dorequest.Enabled = false;
                 Dorequest.Style.Add("float", "right");
-                string onsave = string.Format("return requestreport();");
-                Dorequest.Attributes.Add("onclick", onsave);
+                Dorequest.Attributes.Add("onclick", string.Format("return requestreport();"));
                 Dorequest.CssClass = @"navbuttons";
                 panadmincontenttop.Controls.Add(Dorequest);
             }
