@@ -38,7 +38,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
         string ss = string.Empty;
         // Default day counts (caller 7, mail 7, user 62) are kept when a setting row is missing,
         // NULL or never reached.
-        int okitem = 7;
+        int okcaller = 7;
         int okmail = 7;
         int okuser = 62;
         // mpos records how far the method got. It is 100 while the database is read and 200 once
@@ -79,7 +79,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                                     case "callerinformationretentiondays":
                                         // If the same setting name comes back twice, the later row
                                         // overwrites the earlier value.
-                                        okitem = Convert.ToInt32(sql_rdradmin.GetString(1)); break;
+                                        okcaller = Convert.ToInt32(sql_rdradmin.GetString(1)); break;
 
 
                                     case "mailinformationretentiondays":
@@ -132,7 +132,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                 Callerinfo.Style.Add(HtmlTextWriterStyle.MarginBottom, "0px");
                 // The box starts with the value read from the database, or the default. For
                 // example, no caller row gives "7".
-                Callerinfo.Text = string.Format("{0}", okitem);
+                Callerinfo.Text = string.Format("{0}", okcaller);
                 panadmincontenttop.Controls.Add(Callerinfo);
 
 
