@@ -39,15 +39,15 @@ public partial class adminvg : System.Web.UI.Page
         int curid = 0;
         string server = string.Empty;
         int sqlport = 0;
-        // The *present flags receive the IsXxxNull results, so true means SwyxWare gave no value.
+        // The *missing flags receive the IsXxxNull results, so true means SwyxWare gave no value.
         // They start true so that a failed SwyxWare call leaves every optional column out of the
         // insert.
-        bool serverpresent = true;
-        bool portpresent = true;
-        bool sslpresent = true;
-        bool usernamepresent = true;
-        bool frompresent = true;
-        bool newssl = false;
+        bool servermissing = true;
+        bool portmissing = true;
+        bool authmissing = true;
+        bool usernamemissing = true;
+        bool frommissing = true;
+        bool newauth = false;
         bool newtls = false;
         bool authentication = true;
         string fromaddress = string.Empty;
@@ -83,26 +83,26 @@ public partial class adminvg : System.Web.UI.Page
                 // Each optional value of the global configuration entry is read only when its
                 // IsXxxNull check is false; otherwise the local default above stays.
                 GlobalConfigEntry gce = man.GetGlobalConfigEntry();
-                serverpresent = gce.IsMailServerNull;
-                if (!serverpresent) server = gce.MailServer;
-                portpresent = gce.IsSmtpPortNull;
-                if (portpresent)
+                servermissing = gce.IsMailServerNull;
+                if (!servermissing) server = gce.MailServer;
+                portmissing = gce.IsSmtpPortNull;
+                if (portmissing)
                     sqlport = 0;
                 else
                     sqlport = gce.SmtpPort;
-                usernamepresent = gce.IsSMTPUserNull;
-                if (!usernamepresent)
+                usernamemissing = gce.IsSMTPUserNull;
+                if (!usernamemissing)
                     svgusername = gce.SMTPUser;
                 // The authentication flag and the TLS flag feed the single authorisation value.
                 // TLS is read even when the authentication flag is null, but it only reaches the
                 // insert together with that flag.
-                sslpresent = gce.IsUseSMTPAuthenticationNull;
-                if (!sslpresent)
-                    newssl = gce.UseSMTPAuthentication;
+                authmissing = gce.IsUseSMTPAuthenticationNull;
+                if (!authmissing)
+                    newauth = gce.UseSMTPAuthentication;
 				if (!gce.IsSmtpWithTlsNull)
                     newtls = gce.SmtpWithTls;
-                frompresent = gce.IsVoiceMailSenderAddressNull;
-                if (!frompresent)
+                frommissing = gce.IsVoiceMailSenderAddressNull;
+                if (!frommissing)
                     fromaddress = gce.VoiceMailSenderAddress;
             }
             catch (Exception e1)
@@ -119,31 +119,31 @@ public partial class adminvg : System.Web.UI.Page
             // supplied a value.
             sqlc = "insert into svg_ta_smtpconfigurations ([name]";
             string workstr = string.Format("values ('default configuration'");
-            if (!serverpresent)
+            if (!servermissing)
             {
                 sqlc += ", [server]";
                 workstr += ", @parserver";
             }
-            if (!portpresent)
+            if (!portmissing)
             {
                 sqlc += ", [port]";
                 // The port is an int from SwyxWare and is inlined as a quoted literal, e.g. 25
                 // becomes '25'.
                 workstr += string.Format(", '{0}'", sqlport);
             }
-            if (!sslpresent)
+            if (!authmissing)
             {
                 sqlc += ", [authorisation]";
                 // Encodes authentication with weight 2 and TLS with weight 1: authentication on
                 // with TLS off gives '2', both on give '3', both off give '0'.
-                workstr += string.Format(", '{0}'", ((newssl ? 1 : 0) * 2 + (newtls ? 1 : 0)));
+                workstr += string.Format(", '{0}'", ((newauth ? 1 : 0) * 2 + (newtls ? 1 : 0)));
             }
-            if (!usernamepresent)
+            if (!usernamemissing)
             {
                 sqlc += ", [username]";
                 workstr += ", @parusername";
             }
-            if (!frompresent)
+            if (!frommissing)
             {
                 sqlc += ", [from]";
                 workstr += ", @parfrom";
@@ -157,11 +157,11 @@ public partial class adminvg : System.Web.UI.Page
                 insert.CommandType = CommandType.Text;
                 // Parameters are added under the same conditions that put their placeholders into
                 // the SQL, so every placeholder used has a value.
-                if (!serverpresent)
+                if (!servermissing)
                     insert.Parameters.AddWithValue("@parserver", server.Trim());
-                if (!usernamepresent)
+                if (!usernamemissing)
                     insert.Parameters.AddWithValue("@parusername", svgusername.Trim());
-                if (!frompresent)
+                if (!frommissing)
                     insert.Parameters.AddWithValue("@parfrom", fromaddress.Trim());
                 insert.ExecuteNonQuery();
             }
