@@ -38,7 +38,7 @@ public partial class adminvg : System.Web.UI.Page
     {
         int curid = 0;
         string server = string.Empty;
-        int sqlport = 0;
+        int portnumber = 0;
         // The *missing flags receive the IsXxxNull results, so true means SwyxWare gave no value.
         // They start true so that a failed SwyxWare call leaves every optional column out of the
         // insert.
@@ -87,9 +87,9 @@ public partial class adminvg : System.Web.UI.Page
                 if (!servermissing) server = gce.MailServer;
                 portmissing = gce.IsSmtpPortNull;
                 if (portmissing)
-                    sqlport = 0;
+                    portnumber = 0;
                 else
-                    sqlport = gce.SmtpPort;
+                    portnumber = gce.SmtpPort;
                 usernamemissing = gce.IsSMTPUserNull;
                 if (!usernamemissing)
                     svgusername = gce.SMTPUser;
@@ -129,7 +129,7 @@ public partial class adminvg : System.Web.UI.Page
                 sqlc += ", [port]";
                 // The port is an int from SwyxWare and is inlined as a quoted literal, e.g. 25
                 // becomes '25'.
-                workstr += string.Format(", '{0}'", sqlport);
+                workstr += string.Format(", '{0}'", portnumber);
             }
             if (!authmissing)
             {
