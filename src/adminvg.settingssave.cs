@@ -421,43 +421,43 @@ public partial class adminvg : System.Web.UI.Page
         string sqlc = string.Empty;
         try
         {
-            TextBox oldcaller = (TextBox)this.Page.FindControl("callerinfo");
-            TextBox oldmail = (TextBox)this.Page.FindControl("mailinfo");
-            TextBox olduser = (TextBox)this.Page.FindControl("userinfo");
+            TextBox callerinfo = (TextBox)this.Page.FindControl("callerinfo");
+            TextBox mailinfo = (TextBox)this.Page.FindControl("mailinfo");
+            TextBox userinfo = (TextBox)this.Page.FindControl("userinfo");
 
-            if ((oldcaller != null) && (oldmail != null) && (olduser != null))
+            if ((callerinfo != null) && (mailinfo != null) && (userinfo != null))
             {
                 VGglobal.global_log_to_file("admin", "ID's found", 556, 4);
-                if (oldcaller.Text.Trim().Length == 0)
+                if (callerinfo.Text.Trim().Length == 0)
                 {
                     create_adminerrormessage(get_tekst(333));
                     return;
                 }
                 // isint_ok is called with false for all three values. Each field must be non-empty
                 // and pass this check before anything is written.
-                if (!isint_ok(oldcaller.Text.Trim(), false))
+                if (!isint_ok(callerinfo.Text.Trim(), false))
                 {
                     create_adminerrormessage(get_tekst(334));
                     VGglobal.global_log_to_file("admin", "Callerinfo is not a number", 954, 4);
                     return;
                 }
-                if (oldmail.Text.Trim().Length == 0)
+                if (mailinfo.Text.Trim().Length == 0)
                 {
                     create_adminerrormessage(get_tekst(335));
                     return;
                 }
-                if (!isint_ok(oldmail.Text.Trim(), false))
+                if (!isint_ok(mailinfo.Text.Trim(), false))
                 {
                     create_adminerrormessage(get_tekst(336));
                     VGglobal.global_log_to_file("admin", "Callerinfo is not a number", 954, 4);
                     return;
                 }
-                if (olduser.Text.Trim().Length == 0)
+                if (userinfo.Text.Trim().Length == 0)
                 {
                     create_adminerrormessage(get_tekst(337));
                     return;
                 }
-                if (!isint_ok(olduser.Text.Trim(), false))
+                if (!isint_ok(userinfo.Text.Trim(), false))
                 {
                     create_adminerrormessage(get_tekst(338));
                     VGglobal.global_log_to_file("admin", "Userinfo is not a number", 954, 4);
@@ -487,7 +487,7 @@ public partial class adminvg : System.Web.UI.Page
                     using (SqlCommand insert = new SqlCommand(sqlc, con))
                     {
                         // The value is stored as trimmed text, e.g. ' 30 ' is saved as '30'.
-                        insert.Parameters.AddWithValue("@parvalue", oldcaller.Text.Trim());
+                        insert.Parameters.AddWithValue("@parvalue", callerinfo.Text.Trim());
                         insert.ExecuteNonQuery();
                     }
 
@@ -504,7 +504,7 @@ public partial class adminvg : System.Web.UI.Page
                         sqlc = "update svg_ta_globalsettings set [settingvalue] = @parvalue where  [settingname] = 'mailinformationretentiondays'";
                     using (SqlCommand insert = new SqlCommand(sqlc, con))
                     {
-                        insert.Parameters.AddWithValue("@parvalue", oldmail.Text.Trim());
+                        insert.Parameters.AddWithValue("@parvalue", mailinfo.Text.Trim());
                         insert.ExecuteNonQuery();
                     }
 
@@ -521,7 +521,7 @@ public partial class adminvg : System.Web.UI.Page
                         sqlc = "update svg_ta_globalsettings set [settingvalue] = @parvalue where  [settingname] = 'userinformationretentiondays'";
                     using (SqlCommand insert = new SqlCommand(sqlc, con))
                     {
-                        insert.Parameters.AddWithValue("@parvalue", olduser.Text.Trim());
+                        insert.Parameters.AddWithValue("@parvalue", userinfo.Text.Trim());
                         insert.ExecuteNonQuery();
                     }
                 }
@@ -533,9 +533,9 @@ public partial class adminvg : System.Web.UI.Page
             {
                 VGglobal.global_log_to_file("admin", "Internal error ID not found", 33, 0);
                 create_adminerrormessage(get_tekst(265));
-                if (oldcaller == null) VGglobal.global_log_to_file("admin", "id callerinfo not found", 1001, 0);
-                if (oldmail == null) VGglobal.global_log_to_file("admin", "id mailinfo not found", 1001, 0);
-                if (olduser == null) VGglobal.global_log_to_file("admin", "id userinfo not found", 1001, 0);
+                if (callerinfo == null) VGglobal.global_log_to_file("admin", "id callerinfo not found", 1001, 0);
+                if (mailinfo == null) VGglobal.global_log_to_file("admin", "id mailinfo not found", 1001, 0);
+                if (userinfo == null) VGglobal.global_log_to_file("admin", "id userinfo not found", 1001, 0);
             }
         }
         catch (Exception ef)
