@@ -493,22 +493,22 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 				panadmincontenttop.Controls.Add(lit2);
 				add_breaks(panadmincontenttop, 2);
 
-				CheckBox chhenldap = new CheckBox();
-				chhenldap.Text = get_tekst(417);
-				chhenldap.ID = "ldapenableldap";
-				chhenldap.AutoPostBack = false;
-				chhenldap.Attributes.Add("onchange", String.Format("return ldapenablechange();"));
+				CheckBox chkenableldap = new CheckBox();
+				chkenableldap.Text = get_tekst(417);
+				chkenableldap.ID = "ldapenableldap";
+				chkenableldap.AutoPostBack = false;
+				chkenableldap.Attributes.Add("onchange", String.Format("return ldapenablechange();"));
 				// enablesldap acts as the master switch: the server, port, filter, SSL and
 				// authentication controls below are all enabled only when it is true.
 				if (enablesldap)
 				{
-					chhenldap.Checked = true;
+					chkenableldap.Checked = true;
 				}
 				else
 				{
-					chhenldap.Checked = false;
+					chkenableldap.Checked = false;
 				}
-				panadmincontenttop.Controls.Add(chhenldap);
+				panadmincontenttop.Controls.Add(chkenableldap);
 				add_breaks(panadmincontenttop, 2);
 
 				Label lab63 = new Label();
@@ -529,20 +529,20 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 				lit1.Text = "<br />";
 				panadmincontenttop.Controls.Add(lit1);
 
-				TextBox mailserver = new TextBox();
-				mailserver.ID = "ldapserver";
-				mailserver.Width = 200;
-				mailserver.Style.Add(HtmlTextWriterStyle.MarginBottom, "0px");
-				mailserver.Text = server;
+				TextBox ldapserver = new TextBox();
+				ldapserver.ID = "ldapserver";
+				ldapserver.Width = 200;
+				ldapserver.Style.Add(HtmlTextWriterStyle.MarginBottom, "0px");
+				ldapserver.Text = server;
 				if (enablesldap)
 				{
-					mailserver.Enabled = true;
+					ldapserver.Enabled = true;
 				}
 				else
 				{
-					mailserver.Enabled = false;
+					ldapserver.Enabled = false;
 				}
-				panadmincontenttop.Controls.Add(mailserver);
+				panadmincontenttop.Controls.Add(ldapserver);
 
 
 				TextBox servicepor = new TextBox();
