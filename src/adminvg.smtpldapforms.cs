@@ -168,18 +168,18 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 			mailserver.Text = server;
 			panadmincontenttop.Controls.Add(mailserver);
 
-			TextBox servicepor = new TextBox();
-			servicepor.ID = "smtpport";
-			servicepor.Width = 200;
-			servicepor.Style.Add(HtmlTextWriterStyle.MarginBottom, "0px");
-			servicepor.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
+			TextBox smtpport = new TextBox();
+			smtpport.ID = "smtpport";
+			smtpport.Width = 200;
+			smtpport.Style.Add(HtmlTextWriterStyle.MarginBottom, "0px");
+			smtpport.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
 			// A port of zero or less, including the default when no row was found, shows an empty
 			// box rather than 0. A stored 25, for example, shows as 25.
 			if(servport>0)
-				servicepor.Text = Convert.ToString(servport);
+				smtpport.Text = Convert.ToString(servport);
 			else
-				servicepor.Text = "";
-			panadmincontenttop.Controls.Add(servicepor);
+				smtpport.Text = "";
+			panadmincontenttop.Controls.Add(smtpport);
 
 			Literal lit22 = new Literal();
 			lit22.Text = "<br /><br />";
@@ -545,24 +545,24 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 				panadmincontenttop.Controls.Add(ldapserver);
 
 
-				TextBox servicepor = new TextBox();
-				servicepor.ID = "ldapport";
-				servicepor.Width = 200;
-				servicepor.Style.Add(HtmlTextWriterStyle.MarginBottom, "0px");
-				servicepor.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
+				TextBox ldapport = new TextBox();
+				ldapport.ID = "ldapport";
+				ldapport.Width = 200;
+				ldapport.Style.Add(HtmlTextWriterStyle.MarginBottom, "0px");
+				ldapport.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
 				if (servport > 0)
-					servicepor.Text = Convert.ToString(servport);
+					ldapport.Text = Convert.ToString(servport);
 				else
-					servicepor.Text = "";
+					ldapport.Text = "";
 				if (enablesldap)
 				{
-					servicepor.Enabled = true;
+					ldapport.Enabled = true;
 				}
 				else
 				{
-					servicepor.Enabled = false;
+					ldapport.Enabled = false;
 				}
-				panadmincontenttop.Controls.Add(servicepor);
+				panadmincontenttop.Controls.Add(ldapport);
 
 				add_breaks(panadmincontenttop, 2);
 				CheckBox chkanothernode = new CheckBox();
