@@ -436,17 +436,17 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
             // returns false, the postback is cancelled.
             deletecancel.OnClientClick = string.Format("return deletecancel({0});", touched);
             delpan.Controls.Add(deletecancel);
-            Button button12 = new Button();
-            button12.ID = string.Format("realdel{0}", touched);
-            button12.Text = " OK ";
-            button12.Enabled = true;
-            button12.CssClass = "navbuttons";
+            Button deleteok = new Button();
+            deleteok.ID = string.Format("realdel{0}", touched);
+            deleteok.Text = " OK ";
+            deleteok.Enabled = true;
+            deleteok.CssClass = "navbuttons";
             // No server Click handler is attached here, so the OK button's effect goes through the
             // deleteconf client call.
-            button12.OnClientClick = string.Format("return deleteconf({0});", touched);
+            deleteok.OnClientClick = string.Format("return deleteconf({0});", touched);
 
             VGglobal.global_log_to_file("admin", string.Format("After setting Click "), 7325, 6);
-            delpan.Controls.Add(button12);
+            delpan.Controls.Add(deleteok);
             Literal div1 = new Literal();
             div1.Text = "</div>";
             delpan.Controls.Add(div1);
