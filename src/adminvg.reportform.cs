@@ -83,7 +83,7 @@ public partial class adminvg : System.Web.UI.Page
         // other languages (200), so the input fields line up after longer label texts.
         int li_textsize_set = 150;
 
-        VGglobal.global_log_to_file("admin", "Create edit report() starting",9234, (long)VGglobal.verbosity_level);
+        VGglobal.global_log_to_file("admin", "Create edit report() starting",9234, VGglobal.verbosity_level);
 
 
         if (get_language() == 0) 
@@ -188,7 +188,7 @@ public partial class adminvg : System.Web.UI.Page
             }
             
             // Read value in session and use it when not empty.
-            VGglobal.global_log_to_file("admin", String.Format("Getting reporttypevar Session is {0}",Session["reporttypevar"]),593, (long)VGglobal.verbosity_level);        
+            VGglobal.global_log_to_file("admin", String.Format("Getting reporttypevar Session is {0}",Session["reporttypevar"]),593, VGglobal.verbosity_level);        
             
             // A missing session key makes ToString() throw a NullReferenceException. It is caught
             // here and logged, and the frequency from the database is left unchanged.
@@ -205,7 +205,7 @@ public partial class adminvg : System.Web.UI.Page
                     catch (Exception ex)
                     {
                         ifrequencytypevar = ireporttype;
-                        VGglobal.global_log_to_file("admin", String.Format("Error in converting session {0}",ex.Message),199, (long)VGglobal.verbosity_level);
+                        VGglobal.global_log_to_file("admin", String.Format("Error in converting session {0}",ex.Message),199, VGglobal.verbosity_level);
                     }
 
                     // A valid session value overrides the stored frequency. This keeps the
@@ -216,7 +216,7 @@ public partial class adminvg : System.Web.UI.Page
             }
             catch (Exception ex)
             {
-                VGglobal.global_log_to_file("admin", String.Format("Error in converting session {0}", ex.Message), 200, (long)VGglobal.verbosity_level);
+                VGglobal.global_log_to_file("admin", String.Format("Error in converting session {0}", ex.Message), 200, VGglobal.verbosity_level);
             }
                 
             Label innlab = new Label();
@@ -492,7 +492,7 @@ public partial class adminvg : System.Web.UI.Page
             // inside it; office hours and recipients are outside.
             panadmincontenttop.Controls.Add(new LiteralControl("</div>"));
             // HTML info label
-            VGglobal.global_log_to_file("admin", String.Format("going to textmode for recordid {0} and frequencytypevar {1}", recordid, ireporttype),820, (long)VGglobal.verbosity_level);
+            VGglobal.global_log_to_file("admin", String.Format("going to textmode for recordid {0} and frequencytypevar {1}", recordid, ireporttype),820, VGglobal.verbosity_level);
             // Two further divs, labreportinfow and labreportinfom, hold the texts 300 and 301.
             // These are the same two texts the frequency handler chooses between for values 1 and
             // other non-zero values.
@@ -567,14 +567,14 @@ public partial class adminvg : System.Web.UI.Page
             csvclab1.Style.Add(HtmlTextWriterStyle.MarginTop, "0px");
             panadmincontenttop.Controls.Add(csvclab1);
 
-            TextBox swtb = new TextBox();
-            swtb.ID = "torecipients";
-            swtb.Width = 400;
-            swtb.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
+            TextBox totb = new TextBox();
+            totb.ID = "torecipients";
+            totb.Width = 400;
+            totb.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
             // Recipient fields hold the stored strings as they are, and are empty for a new report
             // or for null columns.
-            swtb.Text = storrecipients;
-            panadmincontenttop.Controls.Add(swtb);
+            totb.Text = storrecipients;
+            panadmincontenttop.Controls.Add(totb);
 
             panadmincontenttop.Controls.Add(new LiteralControl("<br />"));
 
@@ -584,12 +584,12 @@ public partial class adminvg : System.Web.UI.Page
             csvclab2.Width = li_textsize_set;
             panadmincontenttop.Controls.Add(csvclab2);
 
-            TextBox sottb = new TextBox();
-            sottb.ID = "ccrecipients";
-            sottb.Width = 400;
-            sottb.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
-            sottb.Text = storccrecipients;
-            panadmincontenttop.Controls.Add(sottb);
+            TextBox cctb = new TextBox();
+            cctb.ID = "ccrecipients";
+            cctb.Width = 400;
+            cctb.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
+            cctb.Text = storccrecipients;
+            panadmincontenttop.Controls.Add(cctb);
 
             panadmincontenttop.Controls.Add(new LiteralControl("<br />"));
             
@@ -599,12 +599,12 @@ public partial class adminvg : System.Web.UI.Page
             csvclab3.Width = li_textsize_set;
             panadmincontenttop.Controls.Add(csvclab3);
 
-            TextBox swtb1 = new TextBox();
-            swtb1.ID = "bccrecipients";
-            swtb1.Width = 400;
-            swtb1.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
-            swtb1.Text = storbccrecipients;
-            panadmincontenttop.Controls.Add(swtb1);
+            TextBox bcctb = new TextBox();
+            bcctb.ID = "bccrecipients";
+            bcctb.Width = 400;
+            bcctb.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
+            bcctb.Text = storbccrecipients;
+            panadmincontenttop.Controls.Add(bcctb);
             add_breaks(panadmincontenttop, 2);
 
             Label ustatlab1 = new Label();
@@ -613,25 +613,24 @@ public partial class adminvg : System.Web.UI.Page
             ustatlab1.Width = li_textsize_set;
             panadmincontenttop.Controls.Add(ustatlab1);
 
-            CheckBox swtcb1 = new CheckBox();
-            swtcb1.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
-            swtcb1.Text = "";
-            swtcb1.ID = "userstatistics";
+            CheckBox userstatcb = new CheckBox();
+            userstatcb.Style.Add(HtmlTextWriterStyle.MarginLeft, "32px");
+            userstatcb.Text = "";
+            userstatcb.ID = "userstatistics";
             // Reflects the stored userstatistics flag; a new report or a null column leaves it
             // unticked.
-            swtcb1.Checked = buserstatistics;
-            panadmincontenttop.Controls.Add(swtcb1);
+            userstatcb.Checked = buserstatistics;
+            panadmincontenttop.Controls.Add(userstatcb);
             add_breaks(panadmincontenttop, 2);
 
             // Standard doublepanel for advanced and "okay" and "cancel buttons"
             create_doublepanel(panadmincontenttop, 6, recordid);
 
             // End of html message
-            string script = String.Format(@"repdropchange();");
             // The key clientrepdropchang registers the script only once per page, and the final
             // true wraps it in script tags. It runs after the page loads, when all the controls
             // above exist in the browser.
-            ScriptManager.RegisterStartupScript(this.Page, typeof(string), "clientrepdropchang", script, true);
+            ScriptManager.RegisterStartupScript(this.Page, typeof(string), "clientrepdropchang", String.Format(@"repdropchange();"), true);
 
         }
         catch (Exception ex)
@@ -654,7 +653,7 @@ public partial class adminvg : System.Web.UI.Page
 
         int li_textsize_set = 150;
 
-        VGglobal.global_log_to_file("admin", "Create edit callcategory() starting", 9234, (long)VGglobal.verbosity_level);
+        VGglobal.global_log_to_file("admin", "Create edit callcategory() starting", 9234, VGglobal.verbosity_level);
         
         // Same label width rule as the report form: 260 for language 0, otherwise 200.
         if (get_language() == 0)
@@ -765,17 +764,17 @@ public partial class adminvg : System.Web.UI.Page
         TextBox exec = (TextBox)Page.FindControl("frequencyexecutiontime");
         DropDownList interval = (DropDownList)Page.FindControl("interval_in_minutes");
         Label linforeport = (Label)Page.FindControl("labreportinfo");
-        // Despite the variable names, lab54 is the weekday label, lab56 the interval label and
-        // lab153 the execution time label, as set by the report form.
-        Label office_time1 = (Label)Page.FindControl("lab54");
-        Label office_time2 = (Label)Page.FindControl("lab56");
-        Label int2lab2 = (Label)Page.FindControl("lab153");
+        // lab54 is the weekday label, lab56 the interval label and lab153 the execution time
+        // label, as set by the report form.
+        Label weekdaylab = (Label)Page.FindControl("lab54");
+        Label intervallab = (Label)Page.FindControl("lab56");
+        Label exectimelab = (Label)Page.FindControl("lab153");
 
         // All looked-up controls must exist. If any lookup returns null, the handler does nothing:
         // it neither writes the session nor changes visibility.
-        if (monday != null && tuesday != null && wednesday != null && thursday != null && friday != null && saturday != null && sunday != null && interval != null && exec != null && linforeport != null && office_time1 != null && int2lab2 != null && office_time2 != null) 
+        if (monday != null && tuesday != null && wednesday != null && thursday != null && friday != null && saturday != null && sunday != null && interval != null && exec != null && linforeport != null && weekdaylab != null && exectimelab != null && intervallab != null) 
         {
-            VGglobal.global_log_to_file("admin", string.Format("Received value {0} and setting session", tmpddl.SelectedValue),055, (long)VGglobal.verbosity_level);
+            VGglobal.global_log_to_file("admin", string.Format("Received value {0} and setting session", tmpddl.SelectedValue),055, VGglobal.verbosity_level);
             // Storing the choice lets create_edit_report preselect it when it rebuilds the form,
             // as long as it is editing an existing record.
             Session["reporttypevar"] = tmpddl.SelectedValue;
@@ -792,9 +791,9 @@ public partial class adminvg : System.Web.UI.Page
                 sunday.Style.Add("display", "inline-block");
                 interval.Style.Add("display", "inline-block");
                 exec.Style.Add("display", "inline-block");
-                office_time1.Style.Add("display", "inline-block");
-                office_time2.Style.Add("display", "inline-block");
-                int2lab2.Style.Add("display", "inline-block");
+                weekdaylab.Style.Add("display", "inline-block");
+                intervallab.Style.Add("display", "inline-block");
+                exectimelab.Style.Add("display", "inline-block");
                 linforeport.Style.Add("display", "none");
             }
             else
@@ -808,9 +807,9 @@ public partial class adminvg : System.Web.UI.Page
                 sunday.Style.Add("display", "none");
                 interval.Style.Add("display", "none");
                 exec.Style.Add("display", "none");
-                office_time1.Style.Add("display", "none");
-                office_time2.Style.Add("display", "none");
-                int2lab2.Style.Add("display", "none");
+                weekdaylab.Style.Add("display", "none");
+                intervallab.Style.Add("display", "none");
+                exectimelab.Style.Add("display", "none");
 
                 // Value 1 shows text 300; every other non-zero value, such as 4, shows text 301.
                 // The label is then displayed as a block.

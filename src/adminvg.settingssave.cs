@@ -38,16 +38,16 @@ public partial class adminvg : System.Web.UI.Page
     {
         int curid = 0;
         string server = string.Empty;
-        int sqlport = 0;
-        // The *present flags receive the IsXxxNull results, so true means SwyxWare gave no value.
+        int portnumber = 0;
+        // The *missing flags receive the IsXxxNull results, so true means SwyxWare gave no value.
         // They start true so that a failed SwyxWare call leaves every optional column out of the
         // insert.
-        bool serverpresent = true;
-        bool portpresent = true;
-        bool sslpresent = true;
-        bool usernamepresent = true;
-        bool frompresent = true;
-        bool newssl = false;
+        bool servermissing = true;
+        bool portmissing = true;
+        bool authmissing = true;
+        bool usernamemissing = true;
+        bool frommissing = true;
+        bool newauth = false;
         bool newtls = false;
         bool authentication = true;
         string fromaddress = string.Empty;
@@ -83,26 +83,26 @@ public partial class adminvg : System.Web.UI.Page
                 // Each optional value of the global configuration entry is read only when its
                 // IsXxxNull check is false; otherwise the local default above stays.
                 GlobalConfigEntry gce = man.GetGlobalConfigEntry();
-                serverpresent = gce.IsMailServerNull;
-                if (!serverpresent) server = gce.MailServer;
-                portpresent = gce.IsSmtpPortNull;
-                if (portpresent)
-                    sqlport = 0;
+                servermissing = gce.IsMailServerNull;
+                if (!servermissing) server = gce.MailServer;
+                portmissing = gce.IsSmtpPortNull;
+                if (portmissing)
+                    portnumber = 0;
                 else
-                    sqlport = gce.SmtpPort;
-                usernamepresent = gce.IsSMTPUserNull;
-                if (!usernamepresent)
+                    portnumber = gce.SmtpPort;
+                usernamemissing = gce.IsSMTPUserNull;
+                if (!usernamemissing)
                     svgusername = gce.SMTPUser;
                 // The authentication flag and the TLS flag feed the single authorisation value.
                 // TLS is read even when the authentication flag is null, but it only reaches the
                 // insert together with that flag.
-                sslpresent = gce.IsUseSMTPAuthenticationNull;
-                if (!sslpresent)
-                    newssl = gce.UseSMTPAuthentication;
+                authmissing = gce.IsUseSMTPAuthenticationNull;
+                if (!authmissing)
+                    newauth = gce.UseSMTPAuthentication;
 				if (!gce.IsSmtpWithTlsNull)
                     newtls = gce.SmtpWithTls;
-                frompresent = gce.IsVoiceMailSenderAddressNull;
-                if (!frompresent)
+                frommissing = gce.IsVoiceMailSenderAddressNull;
+                if (!frommissing)
                     fromaddress = gce.VoiceMailSenderAddress;
             }
             catch (Exception e1)
@@ -119,31 +119,31 @@ public partial class adminvg : System.Web.UI.Page
             // supplied a value.
             sqlc = "insert into svg_ta_smtpconfigurations ([name]";
             string workstr = string.Format("values ('default configuration'");
-            if (!serverpresent)
+            if (!servermissing)
             {
                 sqlc += ", [server]";
                 workstr += ", @parserver";
             }
-            if (!portpresent)
+            if (!portmissing)
             {
                 sqlc += ", [port]";
                 // The port is an int from SwyxWare and is inlined as a quoted literal, e.g. 25
                 // becomes '25'.
-                workstr += string.Format(", '{0}'", sqlport);
+                workstr += string.Format(", '{0}'", portnumber);
             }
-            if (!sslpresent)
+            if (!authmissing)
             {
                 sqlc += ", [authorisation]";
                 // Encodes authentication with weight 2 and TLS with weight 1: authentication on
                 // with TLS off gives '2', both on give '3', both off give '0'.
-                workstr += string.Format(", '{0}'", ((newssl ? 1 : 0) * 2 + (newtls ? 1 : 0)));
+                workstr += string.Format(", '{0}'", ((newauth ? 1 : 0) * 2 + (newtls ? 1 : 0)));
             }
-            if (!usernamepresent)
+            if (!usernamemissing)
             {
                 sqlc += ", [username]";
                 workstr += ", @parusername";
             }
-            if (!frompresent)
+            if (!frommissing)
             {
                 sqlc += ", [from]";
                 workstr += ", @parfrom";
@@ -157,11 +157,11 @@ public partial class adminvg : System.Web.UI.Page
                 insert.CommandType = CommandType.Text;
                 // Parameters are added under the same conditions that put their placeholders into
                 // the SQL, so every placeholder used has a value.
-                if (!serverpresent)
+                if (!servermissing)
                     insert.Parameters.AddWithValue("@parserver", server.Trim());
-                if (!usernamepresent)
+                if (!usernamemissing)
                     insert.Parameters.AddWithValue("@parusername", svgusername.Trim());
-                if (!frompresent)
+                if (!frommissing)
                     insert.Parameters.AddWithValue("@parfrom", fromaddress.Trim());
                 insert.ExecuteNonQuery();
             }
@@ -421,43 +421,43 @@ public partial class adminvg : System.Web.UI.Page
         string sqlc = string.Empty;
         try
         {
-            TextBox oldcaller = (TextBox)this.Page.FindControl("callerinfo");
-            TextBox oldmail = (TextBox)this.Page.FindControl("mailinfo");
-            TextBox olduser = (TextBox)this.Page.FindControl("userinfo");
+            TextBox callerinfo = (TextBox)this.Page.FindControl("callerinfo");
+            TextBox mailinfo = (TextBox)this.Page.FindControl("mailinfo");
+            TextBox userinfo = (TextBox)this.Page.FindControl("userinfo");
 
-            if ((oldcaller != null) && (oldmail != null) && (olduser != null))
+            if ((callerinfo != null) && (mailinfo != null) && (userinfo != null))
             {
                 VGglobal.global_log_to_file("admin", "ID's found", 556, 4);
-                if (oldcaller.Text.Trim().Length == 0)
+                if (callerinfo.Text.Trim().Length == 0)
                 {
                     create_adminerrormessage(get_tekst(333));
                     return;
                 }
                 // isint_ok is called with false for all three values. Each field must be non-empty
                 // and pass this check before anything is written.
-                if (!isint_ok(oldcaller.Text.Trim(), false))
+                if (!isint_ok(callerinfo.Text.Trim(), false))
                 {
                     create_adminerrormessage(get_tekst(334));
                     VGglobal.global_log_to_file("admin", "Callerinfo is not a number", 954, 4);
                     return;
                 }
-                if (oldmail.Text.Trim().Length == 0)
+                if (mailinfo.Text.Trim().Length == 0)
                 {
                     create_adminerrormessage(get_tekst(335));
                     return;
                 }
-                if (!isint_ok(oldmail.Text.Trim(), false))
+                if (!isint_ok(mailinfo.Text.Trim(), false))
                 {
                     create_adminerrormessage(get_tekst(336));
                     VGglobal.global_log_to_file("admin", "Callerinfo is not a number", 954, 4);
                     return;
                 }
-                if (olduser.Text.Trim().Length == 0)
+                if (userinfo.Text.Trim().Length == 0)
                 {
                     create_adminerrormessage(get_tekst(337));
                     return;
                 }
-                if (!isint_ok(olduser.Text.Trim(), false))
+                if (!isint_ok(userinfo.Text.Trim(), false))
                 {
                     create_adminerrormessage(get_tekst(338));
                     VGglobal.global_log_to_file("admin", "Userinfo is not a number", 954, 4);
@@ -487,7 +487,7 @@ public partial class adminvg : System.Web.UI.Page
                     using (SqlCommand insert = new SqlCommand(sqlc, con))
                     {
                         // The value is stored as trimmed text, e.g. ' 30 ' is saved as '30'.
-                        insert.Parameters.AddWithValue("@parvalue", oldcaller.Text.Trim());
+                        insert.Parameters.AddWithValue("@parvalue", callerinfo.Text.Trim());
                         insert.ExecuteNonQuery();
                     }
 
@@ -504,7 +504,7 @@ public partial class adminvg : System.Web.UI.Page
                         sqlc = "update svg_ta_globalsettings set [settingvalue] = @parvalue where  [settingname] = 'mailinformationretentiondays'";
                     using (SqlCommand insert = new SqlCommand(sqlc, con))
                     {
-                        insert.Parameters.AddWithValue("@parvalue", oldmail.Text.Trim());
+                        insert.Parameters.AddWithValue("@parvalue", mailinfo.Text.Trim());
                         insert.ExecuteNonQuery();
                     }
 
@@ -521,7 +521,7 @@ public partial class adminvg : System.Web.UI.Page
                         sqlc = "update svg_ta_globalsettings set [settingvalue] = @parvalue where  [settingname] = 'userinformationretentiondays'";
                     using (SqlCommand insert = new SqlCommand(sqlc, con))
                     {
-                        insert.Parameters.AddWithValue("@parvalue", olduser.Text.Trim());
+                        insert.Parameters.AddWithValue("@parvalue", userinfo.Text.Trim());
                         insert.ExecuteNonQuery();
                     }
                 }
@@ -533,9 +533,9 @@ public partial class adminvg : System.Web.UI.Page
             {
                 VGglobal.global_log_to_file("admin", "Internal error ID not found", 33, 0);
                 create_adminerrormessage(get_tekst(265));
-                if (oldcaller == null) VGglobal.global_log_to_file("admin", "id callerinfo not found", 1001, 0);
-                if (oldmail == null) VGglobal.global_log_to_file("admin", "id mailinfo not found", 1001, 0);
-                if (olduser == null) VGglobal.global_log_to_file("admin", "id userinfo not found", 1001, 0);
+                if (callerinfo == null) VGglobal.global_log_to_file("admin", "id callerinfo not found", 1001, 0);
+                if (mailinfo == null) VGglobal.global_log_to_file("admin", "id mailinfo not found", 1001, 0);
+                if (userinfo == null) VGglobal.global_log_to_file("admin", "id userinfo not found", 1001, 0);
             }
         }
         catch (Exception ef)
