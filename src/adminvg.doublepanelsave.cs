@@ -127,10 +127,10 @@ public partial class adminvg : System.Web.UI.Page
                                                 }
 
                                                 VGglobal.global_log_to_file("admin", sql, 881, 4L);
-                                                using (SqlCommand query_del_queueone = new SqlCommand(sql, gen_sqlconnection))
+                                                using (SqlCommand sqlcommand = new SqlCommand(sql, gen_sqlconnection))
                                                 {
-                                                    query_del_queueone.CommandType = CommandType.Text;
-                                                    query_del_queueone.ExecuteNonQuery();
+                                                    sqlcommand.CommandType = CommandType.Text;
+                                                    sqlcommand.ExecuteNonQuery();
                                                 }
                                             }
                                             // Clearing the stored state lets the priority step
@@ -207,9 +207,9 @@ public partial class adminvg : System.Web.UI.Page
                                                     else // just make active
                                                         sql = String.Format("update svg_ta_users set [active] = 1 where [userid] = '{0}'", curuserid);
                                                     VGglobal.global_log_to_file("admin", sql, 3456, 4L);
-                                                    using (SqlCommand query_del_queueone = new SqlCommand(sql, gen_sqlconnection))
+                                                    using (SqlCommand sqlcommand = new SqlCommand(sql, gen_sqlconnection))
                                                     {
-                                                        query_del_queueone.ExecuteNonQuery();
+                                                        sqlcommand.ExecuteNonQuery();
                                                     }
 
 
@@ -220,9 +220,9 @@ public partial class adminvg : System.Web.UI.Page
                                                         // the membership.
                                                         sql = String.Format("SELECT CAST(@@IDENTITY AS INT)");
                                                         VGglobal.global_log_to_file("admin", sql, 8888, 4L);
-                                                        using (SqlCommand query_del_queueone = new SqlCommand(sql, gen_sqlconnection))
+                                                        using (SqlCommand sqlcommand = new SqlCommand(sql, gen_sqlconnection))
                                                         {
-                                                            curotherrecordid = System.Convert.ToInt32(query_del_queueone.ExecuteScalar());
+                                                            curotherrecordid = System.Convert.ToInt32(sqlcommand.ExecuteScalar());
 
                                                         }
                                                     }
@@ -383,10 +383,10 @@ public partial class adminvg : System.Web.UI.Page
                                                         break;
                                                 }
                                                 VGglobal.global_log_to_file("admin", sql, 883, 4L);
-                                                using (SqlCommand query_del_queueone = new SqlCommand(sql, gen_sqlconnection))
+                                                using (SqlCommand sqlcommand = new SqlCommand(sql, gen_sqlconnection))
                                                 {
-                                                    query_del_queueone.CommandType = CommandType.Text;
-                                                    query_del_queueone.ExecuteNonQuery();
+                                                    sqlcommand.CommandType = CommandType.Text;
+                                                    sqlcommand.ExecuteNonQuery();
                                                 }
                                             }
                                             // The stored box is marked assigned even when no
@@ -469,10 +469,10 @@ public partial class adminvg : System.Web.UI.Page
                                             else
                                                 sql = String.Format("update svg_ta_queuemembers  set mode = {2} , priority = {3} where userid = {1} and  queuenameid= {0}", curotherrecordid, recordid, mode, prior);
                                             VGglobal.global_log_to_file("admin", sql, 883, 4L);
-                                            using (SqlCommand query_del_queueone = new SqlCommand(sql, gen_sqlconnection))
+                                            using (SqlCommand sqlcommand = new SqlCommand(sql, gen_sqlconnection))
                                             {
-                                                query_del_queueone.CommandType = CommandType.Text;
-                                                query_del_queueone.ExecuteNonQuery();
+                                                sqlcommand.CommandType = CommandType.Text;
+                                                sqlcommand.ExecuteNonQuery();
                                             }
 
 
