@@ -74,25 +74,25 @@ public partial class adminvg : System.Web.UI.Page
                             string wizid2 = String.Format("genassignedvis{0}_{1}", admintype, i);
                             string wizid3 = String.Format("genassignedvischange{0}_{1}", admintype, i);
                             CheckBox div_assigned = (CheckBox)Page.FindControl(wizid);
-                            CheckBox div_assigned2 = (CheckBox)Page.FindControl(wizid2);
-                            CheckBox div_assigned3 = (CheckBox)Page.FindControl(wizid3);
+                            CheckBox div_assignedvis = (CheckBox)Page.FindControl(wizid2);
+                            CheckBox div_assignedvischange = (CheckBox)Page.FindControl(wizid3);
                             // A row missing any of its three boxes is skipped and only logged
                             // below.
-                            if (div_assigned != null && div_assigned2 != null && div_assigned3 != null)
+                            if (div_assigned != null && div_assignedvis != null && div_assignedvischange != null)
                             {
-                                string szLogLine = String.Format("Checking row {0} assigned = {1} genassigned = {2}", i, div_assigned.Checked, div_assigned2.Checked);
+                                string szLogLine = String.Format("Checking row {0} assigned = {1} genassigned = {2}", i, div_assigned.Checked, div_assignedvis.Checked);
                                 VGglobal.global_log_to_file("admin", szLogLine, 5290, 4L);
 
                                 // Acts only when the visible box differs from the stored state and
                                 // the row is flagged as changed. For example, stored true, visible
                                 // false and changed true leads to a removal; visible true leads to
                                 // an add.
-                                if ((div_assigned.Checked != div_assigned2.Checked) && div_assigned3.Checked)
+                                if ((div_assigned.Checked != div_assignedvis.Checked) && div_assignedvischange.Checked)
                                 {
                                     // An unchecked visible box means removal. is_genrowvisible
                                     // with 0 decides whether it goes ahead; when it returns false
                                     // the visible box is set back to checked.
-                                    if (!div_assigned2.Checked) // remove from queue
+                                    if (!div_assignedvis.Checked) // remove from queue
                                         if (is_genrowvisible(0, admintype, i, "remove from queue?"))
                                         {
                                             string sql;
@@ -141,7 +141,7 @@ public partial class adminvg : System.Web.UI.Page
                                         {
                                             // Declined removal: the visible box is restored so it
                                             // matches the stored state again.
-                                            div_assigned2.Checked = true;
+                                            div_assignedvis.Checked = true;
                                             VGglobal.global_log_to_file("admin", String.Format("Not deleted from queue, visible back to assigned"), 88, 4L);
                                         }
                                     else
@@ -397,7 +397,7 @@ public partial class adminvg : System.Web.UI.Page
                                         {
                                             // Declined add: the visible box goes back to unchecked
                                             // to match the stored state.
-                                            div_assigned2.Checked = false;
+                                            div_assignedvis.Checked = false;
                                             VGglobal.global_log_to_file("admin", String.Format("Not added to queue, visible back to non assigned"), 88, 4L);
                                         }
                                 }
@@ -407,7 +407,7 @@ public partial class adminvg : System.Web.UI.Page
                                 // already assigned and left untouched. A row unchecked and changed
                                 // in this save matches neither case.
                                 if ((admintype == 3) || (admintype == 4))
-                                    if ((div_assigned2.Checked && div_assigned3.Checked) || (div_assigned.Checked && !div_assigned3.Checked))
+                                    if ((div_assignedvis.Checked && div_assignedvischange.Checked) || (div_assigned.Checked && !div_assignedvischange.Checked))
                                     {
                                         // Defaults apply when a drop-down's selected index is
                                         // outside the mapped cases.
@@ -500,7 +500,7 @@ public partial class adminvg : System.Web.UI.Page
                                 // the changed flag is skipped without a specific message.
                                 if (div_assigned == null)
                                     VGglobal.global_log_to_file("admin", String.Format("id {0} not found", wizid), 99, 0L);
-                                if (div_assigned2 == null)
+                                if (div_assignedvis == null)
                                     VGglobal.global_log_to_file("admin", String.Format("id {0} not found", wizid2), 99, 0L);
 
                             }
