@@ -80,8 +80,7 @@ public partial class adminvg : System.Web.UI.Page
                             // below.
                             if (div_assigned != null && div_assignedvis != null && div_assignedvischange != null)
                             {
-                                string szLogLine = String.Format("Checking row {0} assigned = {1} genassigned = {2}", i, div_assigned.Checked, div_assignedvis.Checked);
-                                VGglobal.global_log_to_file("admin", szLogLine, 5290, 4L);
+                                VGglobal.global_log_to_file("admin", String.Format("Checking row {0} assigned = {1} genassigned = {2}", i, div_assigned.Checked, div_assignedvis.Checked), 5290, 4L);
 
                                 // Acts only when the visible box differs from the stored state and
                                 // the row is flagged as changed. For example, stored true, visible
@@ -271,9 +270,7 @@ public partial class adminvg : System.Web.UI.Page
                                                                 }
                                                                 catch (Exception e2)
                                                                 {
-                                                                    string userid_msg;
-                                                                    userid_msg = String.Format("{1} Error in GetUserEnum on CDS  error {0}", e2.Message, part);
-                                                                    VGglobal.global_log_to_file("admin", userid_msg, 1041, 0L);
+                                                                    VGglobal.global_log_to_file("admin", String.Format("{1} Error in GetUserEnum on CDS  error {0}", e2.Message, part), 1041, 0L);
 
 
                                                                 }
@@ -315,9 +312,7 @@ public partial class adminvg : System.Web.UI.Page
                                                                 }
                                                                 catch (Exception e2)
                                                                 {
-                                                                    string userid_msg;
-                                                                    userid_msg = String.Format("{1} Error in setting skin ({2}) on  CDS  error {0}", e2.Message, part, curusernumber);
-                                                                    VGglobal.global_log_to_file("admin", userid_msg, 1041, 0L);
+                                                                    VGglobal.global_log_to_file("admin", String.Format("{1} Error in setting skin ({2}) on  CDS  error {0}", e2.Message, part, curusernumber), 1041, 0L);
 
 
                                                                 }
@@ -518,9 +513,7 @@ public partial class adminvg : System.Web.UI.Page
                     // Catches failures from opening the connection, parsing ids and running SQL.
                     // The error is logged with the progress marker, and rows already written to
                     // the database stay written.
-                    String userid_msg;
-                    userid_msg = String.Format("{1} Error in Butsaveclick   error {0}", e.Message, part);
-                    VGglobal.global_log_to_file("admin", userid_msg, 1041, 0L);
+                    VGglobal.global_log_to_file("admin", String.Format("{1} Error in Butsaveclick   error {0}", e.Message, part), 1041, 0L);
                 }
             }
             else
@@ -531,9 +524,7 @@ public partial class adminvg : System.Web.UI.Page
         {
             // Last-resort handler for failures outside the connection block, such as the table
             // cast. It logs the error and returns normally.
-            String userid_msg;
-            userid_msg = String.Format("Error in save_doublepanel   error {0}", e.Message);
-            VGglobal.global_log_to_file("admin", userid_msg, 1041, 0L);
+            VGglobal.global_log_to_file("admin", String.Format("Error in save_doublepanel   error {0}", e.Message), 1041, 0L);
         }
 
     }
