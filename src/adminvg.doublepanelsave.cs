@@ -298,9 +298,9 @@ public partial class adminvg : System.Web.UI.Page
                                                                         // by UserSettings, given the selected skin name and
                                                                         // written back whole. Other settings in the blob
                                                                         // pass through unchanged.
-                                                                        byte[] auth2data = userEntry.GetUserConfigData();
+                                                                        byte[] configdata = userEntry.GetUserConfigData();
                                                                         UserSettings usett = new UserSettings();
-                                                                        usett.SetBLOB(auth2data);
+                                                                        usett.SetBLOB(configdata);
                                                                         VGglobal.global_log_to_file("admin", string.Format("userid {0} name {1} skin {2}", userEntry.UserID, userEntry.Name, usett.m_szSkinName), 2033, 4L);
 
                                                                         usett.m_szSkinName = dropskinArea.SelectedValue;
