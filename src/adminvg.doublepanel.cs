@@ -385,20 +385,20 @@ public partial class adminvg : System.Web.UI.Page
 
                 // All three tables are emptied before the inserts below, which add rows without
                 // checking for existing ones; members go first, then groups, then users.
-                using (SqlCommand mylogicnew = new SqlCommand("delete from svg_ta_swyxgroupmembers", gendataconn))
+                using (SqlCommand sqlcommand = new SqlCommand("delete from svg_ta_swyxgroupmembers", gendataconn))
                 {
-                    mylogicnew.CommandType = CommandType.Text;
-                    mylogicnew.ExecuteNonQuery();
+                    sqlcommand.CommandType = CommandType.Text;
+                    sqlcommand.ExecuteNonQuery();
                 }
-                using (SqlCommand mylogicnew = new SqlCommand("delete from svg_ta_swyxgroups", gendataconn))
+                using (SqlCommand sqlcommand = new SqlCommand("delete from svg_ta_swyxgroups", gendataconn))
                 {
-                    mylogicnew.CommandType = CommandType.Text;
-                    mylogicnew.ExecuteNonQuery();
+                    sqlcommand.CommandType = CommandType.Text;
+                    sqlcommand.ExecuteNonQuery();
                 }
-                using (SqlCommand mylogicnew = new SqlCommand("delete from svg_ta_swyxusers", gendataconn))
+                using (SqlCommand sqlcommand = new SqlCommand("delete from svg_ta_swyxusers", gendataconn))
                 {
-                    mylogicnew.CommandType = CommandType.Text;
-                    mylogicnew.ExecuteNonQuery();
+                    sqlcommand.CommandType = CommandType.Text;
+                    sqlcommand.ExecuteNonQuery();
                 }
                 foreach (SWConfigDataClientLib.Proxies.Admin.UserAdminView1Entry entry in userCollection)
                 {
@@ -419,12 +419,12 @@ public partial class adminvg : System.Web.UI.Page
                         String.Compare(entry.Name, "VG_License_user", true) != 0)
                          {
                             String one = "insert into svg_ta_swyxusers (swyxuserid, swyxusername) values (@swyxuserid, @swyxusername)";
-                            using (SqlCommand mylogicnew = new SqlCommand(one, gendataconn))
+                            using (SqlCommand sqlcommand = new SqlCommand(one, gendataconn))
                             {
-                                mylogicnew.CommandType = CommandType.Text;
-                                mylogicnew.Parameters.AddWithValue("@swyxuserid", entry.UserID);
-                                mylogicnew.Parameters.AddWithValue("@swyxusername", entry.Name);
-                                mylogicnew.ExecuteNonQuery();
+                                sqlcommand.CommandType = CommandType.Text;
+                                sqlcommand.Parameters.AddWithValue("@swyxuserid", entry.UserID);
+                                sqlcommand.Parameters.AddWithValue("@swyxusername", entry.Name);
+                                sqlcommand.ExecuteNonQuery();
                             }
                             VGglobal.global_log_to_file("admin", String.Format("This user {0} {1} in list",entry.Name,entry.UserID),77,4);
                             // Only the user whose id equals licenseuserid has its name copied into
@@ -459,10 +459,10 @@ public partial class adminvg : System.Web.UI.Page
                 }
                 // Any user id that appears in svg_ta_queuenames, active or not, is removed again,
                 // so queue accounts never remain in the user list.
-                using (SqlCommand mylogicnew = new SqlCommand("delete from svg_ta_swyxusers where swyxuserid in (select swyxuserid from svg_ta_queuenames)", gendataconn))
+                using (SqlCommand sqlcommand = new SqlCommand("delete from svg_ta_swyxusers where swyxuserid in (select swyxuserid from svg_ta_queuenames)", gendataconn))
                 {
-                    mylogicnew.CommandType = CommandType.Text;
-                    mylogicnew.ExecuteNonQuery();
+                    sqlcommand.CommandType = CommandType.Text;
+                    sqlcommand.ExecuteNonQuery();
                 }
 
                 // Groups are all inserted without filtering, and their members are inserted even
@@ -473,12 +473,12 @@ public partial class adminvg : System.Web.UI.Page
                 {
                     {
                         String one = "insert into svg_ta_swyxgroups (swyxgroupid, swyxgroupname) values (@swyxgroupid, @swyxgroupname)";
-                        using (SqlCommand mylogicnew = new SqlCommand(one, gendataconn))
+                        using (SqlCommand sqlcommand = new SqlCommand(one, gendataconn))
                         {
-                            mylogicnew.CommandType = CommandType.Text;
-                            mylogicnew.Parameters.AddWithValue("@swyxgroupid", groupentry.GroupID);
-                            mylogicnew.Parameters.AddWithValue("@swyxgroupname", groupentry.Name);
-                            mylogicnew.ExecuteNonQuery();
+                            sqlcommand.CommandType = CommandType.Text;
+                            sqlcommand.Parameters.AddWithValue("@swyxgroupid", groupentry.GroupID);
+                            sqlcommand.Parameters.AddWithValue("@swyxgroupname", groupentry.Name);
+                            sqlcommand.ExecuteNonQuery();
                         }
                         VGglobal.global_log_to_file("admin", String.Format("swyxgroup {0}, swyxgroupdid = {1} internalname = {2}",
                         groupentry.Name, groupentry.GroupID, groupentry.InternalName), 2233, 4);
@@ -494,12 +494,12 @@ public partial class adminvg : System.Web.UI.Page
                              groupentry.Name, memberentry.UserID), 2233, 4);
 
                             one = "insert into svg_ta_swyxgroupmembers (swyxgroupid, swyxuserid) values (@swyxgroupid, @swyxuserid)";
-                            using (SqlCommand mylogicnew = new SqlCommand(one, gendataconn))
+                            using (SqlCommand sqlcommand = new SqlCommand(one, gendataconn))
                             {
-                                mylogicnew.CommandType = CommandType.Text;
-                                mylogicnew.Parameters.AddWithValue("@swyxgroupid", groupentry.GroupID);
-                                mylogicnew.Parameters.AddWithValue("@swyxuserid", memberentry.UserID);
-                                mylogicnew.ExecuteNonQuery();
+                                sqlcommand.CommandType = CommandType.Text;
+                                sqlcommand.Parameters.AddWithValue("@swyxgroupid", groupentry.GroupID);
+                                sqlcommand.Parameters.AddWithValue("@swyxuserid", memberentry.UserID);
+                                sqlcommand.ExecuteNonQuery();
                             }
 
                         }
@@ -510,18 +510,18 @@ public partial class adminvg : System.Web.UI.Page
                 VGglobal.global_log_to_file("admin", "going to sync swyxusernames",7776,4);
                 // Copies the current name onto every svg_ta_users row whose swyxuserid matches a
                 // mirrored user; rows with no match keep their old name.
-                using (SqlCommand mylogicnew = new SqlCommand(@"update ag set ag.name = sw.swyxusername from dbo.svg_ta_users ag inner join dbo.svg_ta_swyxusers sw on ag.swyxuserid = sw.swyxuserid  ", gendataconn))
+                using (SqlCommand sqlcommand = new SqlCommand(@"update ag set ag.name = sw.swyxusername from dbo.svg_ta_users ag inner join dbo.svg_ta_swyxusers sw on ag.swyxuserid = sw.swyxuserid  ", gendataconn))
                 {
-                    mylogicnew.CommandType = CommandType.Text;
-                    mylogicnew.ExecuteNonQuery();
+                    sqlcommand.CommandType = CommandType.Text;
+                    sqlcommand.ExecuteNonQuery();
                 }
                 VGglobal.global_log_to_file("admin", "Going to sync queuenames from VG to CDS", 7777, 4);
                 // Only active queues are sent back; a row with a null name or null user id is
                 // logged and skipped instead of ending the loop.
-                using (SqlCommand mylogicnew = new SqlCommand(@"select queuename , swyxuserid from svg_ta_queuenames where active = 1", gendataconn))
+                using (SqlCommand sqlcommand = new SqlCommand(@"select queuename , swyxuserid from svg_ta_queuenames where active = 1", gendataconn))
                 {
-                    mylogicnew.CommandType = CommandType.Text;
-                    SqlDataReader datareader0 = mylogicnew.ExecuteReader();
+                    sqlcommand.CommandType = CommandType.Text;
+                    SqlDataReader datareader0 = sqlcommand.ExecuteReader();
                     // Read followed by do/while visits every row once, and an empty result runs
                     // nothing.
                     if (datareader0.Read())
@@ -628,10 +628,10 @@ public partial class adminvg : System.Web.UI.Page
                 // The format string has no placeholders, so String.Format returns the query
                 // unchanged.
                 string sqlstring = String.Format("select dbo.svg_ta_swyxgroups.swyxgroupid, dbo.svg_ta_swyxgroups.swyxgroupname from svg_ta_swyxgroups order by swyxgroupid", 0);
-                using (SqlCommand mylogicnew = new SqlCommand(sqlstring, gendataconn))
+                using (SqlCommand sqlcommand = new SqlCommand(sqlstring, gendataconn))
                 {
-                    mylogicnew.CommandType = CommandType.Text;
-                    SqlDataReader datareader0 = mylogicnew.ExecuteReader();
+                    sqlcommand.CommandType = CommandType.Text;
+                    SqlDataReader datareader0 = sqlcommand.ExecuteReader();
                     if (datareader0.Read())
                     {
                         do
@@ -683,10 +683,10 @@ public partial class adminvg : System.Web.UI.Page
                 gendataconn.Open();
 
                 string sqlstring = String.Format("select dbo.svg_ta_queuenames.queuenameid, dbo.svg_ta_queuenames.queuename from svg_ta_queuenames where svg_ta_queuenames.active = 1 order by queuenameid", 0);
-                using (SqlCommand mylogicnew = new SqlCommand(sqlstring, gendataconn))
+                using (SqlCommand sqlcommand = new SqlCommand(sqlstring, gendataconn))
                 {
-                    mylogicnew.CommandType = CommandType.Text;
-                    SqlDataReader datareader0 = mylogicnew.ExecuteReader();
+                    sqlcommand.CommandType = CommandType.Text;
+                    SqlDataReader datareader0 = sqlcommand.ExecuteReader();
                     if (datareader0.Read())
                     {
                         do
