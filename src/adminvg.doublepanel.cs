@@ -143,8 +143,7 @@ public partial class adminvg : System.Web.UI.Page
         }
         pan0.Controls.Add(drop);
         TextBox tb = new TextBox();
-        String s = String.Format("genlsearchbox_{0}", admintype);
-        tb.ID = s;
+        tb.ID = String.Format("genlsearchbox_{0}", admintype);
         tb.Style.Add(System.Web.UI.HtmlTextWriterStyle.Width, "9vw");
         tb.Style.Add("float", "right");
         tb.Style.Add(System.Web.UI.HtmlTextWriterStyle.MarginBottom, "1px");
@@ -157,8 +156,7 @@ public partial class adminvg : System.Web.UI.Page
         liter2.Text = "</div>";
         pan0.Controls.Add(liter2);
         TextBox tb1 = new TextBox();
-        String s1 = String.Format("genrsearchbox_{0}", admintype);
-        tb1.ID = s1;
+        tb1.ID = String.Format("genrsearchbox_{0}", admintype);
         tb1.Style.Add(System.Web.UI.HtmlTextWriterStyle.Width, "9vw");
         tb1.Style.Add("float", "right");
         if (admintype == 1)
@@ -591,15 +589,13 @@ public partial class adminvg : System.Web.UI.Page
             //Get registered installationpath
             RegistryKey rk = Registry.LocalMachine;
             RegistryKey subKey = rk.OpenSubKey("SOFTWARE\\Swyx\\VisualGroups", RegistryKeyPermissionCheck.ReadSubTree);
-            Object o = subKey.GetValue("installationpath", String.Empty);
-            regpath = o.ToString();
+            regpath = subKey.GetValue("installationpath", String.Empty).ToString();
             subKey.Close();
             rk.Close();
         }
         catch (Exception e)
         {
-            String s = String.Format("Error in getting registryvalue installationpath error {0}", e.Message);
-            VGglobal.global_log_to_file("admin", s,1039,0);
+            VGglobal.global_log_to_file("admin", String.Format("Error in getting registryvalue installationpath error {0}", e.Message),1039,0);
         }
         return (regpath);
     }
@@ -651,8 +647,7 @@ public partial class adminvg : System.Web.UI.Page
         }
         catch (Exception e)
         {
-            String s = String.Format("Error in fill_drop_with_groups  error {0}", e.Message);
-            VGglobal.global_log_to_file("admin", s,1041,0);
+            VGglobal.global_log_to_file("admin", String.Format("Error in fill_drop_with_groups  error {0}", e.Message),1041,0);
         }
     }
     /// <summary>
@@ -718,8 +713,7 @@ public partial class adminvg : System.Web.UI.Page
         }
         catch (Exception e)
         {
-            String s = String.Format("Error in fill_drop_with_queues  error {0}", e.Message);
-            VGglobal.global_log_to_file("admin", s,1041,0);
+            VGglobal.global_log_to_file("admin", String.Format("Error in fill_drop_with_queues  error {0}", e.Message),1041,0);
         }
         // 0 means no row matched or the method failed, which callers have to treat as no
         // selection.
