@@ -688,12 +688,12 @@ public partial class adminvg : System.Web.UI.Page
                         {
                             if (!datareader0.IsDBNull(0) && !datareader0.IsDBNull(1))
                             {
-                                int record0 = datareader0.GetInt32(0);
+                                int queueid = datareader0.GetInt32(0);
                                 // The first-row default only applies while counter is 1; if that
                                 // first row has a null column, no default is taken and 0 stays
                                 // unless an explicit id matches.
-                                if ((counter == 1 && lookedforid == -1) || (record0 == lookedforid))
-                                    foundid = record0;
+                                if ((counter == 1 && lookedforid == -1) || (queueid == lookedforid))
+                                    foundid = queueid;
                                 ListItem item1 = new ListItem();
                                 item1.Value = Convert.ToString(datareader0.GetInt32(0));
                                 item1.Text = String.Format("Queue {0} - {1}", datareader0.GetInt32(0), datareader0.GetString(1));
