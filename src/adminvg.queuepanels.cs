@@ -86,7 +86,7 @@ public partial class adminvg : System.Web.UI.Page
                             {
                                 // True when the record is already linked to curselitem; it decides
                                 // which twin is hidden and which flags each twin gets.
-                                bool processed = false;
+                                bool islinked = false;
 
                                 TableRow tabrowleft;
                                 TableRow tabrowright;
@@ -232,7 +232,7 @@ public partial class adminvg : System.Web.UI.Page
                                 // and 0 on the right for an unlinked queue.
                                 if (reader.IsDBNull(2))
                                 {
-                                    processed = false;
+                                    islinked = false;
                                     labeltabvaractive.Text = "1";
                                     labeltabvaractive2.Text = "0";
                                     labeltabvarvisible.Text = "1";
@@ -242,7 +242,7 @@ public partial class adminvg : System.Web.UI.Page
                                 }
                                 else
                                 {
-                                    processed = true;
+                                    islinked = true;
                                     labeltabvaractive.Text = "0";
                                     labeltabvaractive2.Text = "1";
                                     labeltabvarvisible.Text = "0";
@@ -457,7 +457,7 @@ public partial class adminvg : System.Web.UI.Page
                                 // each record is visible.
                                 tabrowleft.ID = string.Format("genltabdatarow_{0}_{1}", admintype, i);
                                 tabrowright.ID = string.Format("genrtabdatarow_{0}_{1}", admintype, i);
-                                if (!processed)
+                                if (!islinked)
                                     tabrowright.Style.Add("display", "none");
                                 else
                                     tabrowleft.Style.Add("display", "none");
@@ -571,7 +571,7 @@ public partial class adminvg : System.Web.UI.Page
                             // A null id skips the record but still consumes a counter value.
                             if (!reader.IsDBNull(0))
                             {
-                                bool processed = false;
+                                bool islinked = false;
 
                                 TableRow tabrowleft;
                                 TableRow tabrowright;
@@ -706,7 +706,7 @@ public partial class adminvg : System.Web.UI.Page
                                 // category.
                                 if (reader.IsDBNull(2))
                                 {
-                                    processed = false;
+                                    islinked = false;
                                     labeltabvaractive.Text = "1";
                                     labeltabvaractive2.Text = "0";
                                     labeltabvarvisible.Text = "1";
@@ -716,7 +716,7 @@ public partial class adminvg : System.Web.UI.Page
                                 }
                                 else
                                 {
-                                    processed = true;
+                                    islinked = true;
                                     labeltabvaractive.Text = "0";
                                     labeltabvaractive2.Text = "1";
                                     labeltabvarvisible.Text = "0";
@@ -767,7 +767,7 @@ public partial class adminvg : System.Web.UI.Page
                                 // current list gets display:none.
                                 tabrowleft.ID = string.Format("genltabdatarow_{0}_{1}", admintype, i);
                                 tabrowright.ID = string.Format("genrtabdatarow_{0}_{1}", admintype, i);
-                                if (!processed)
+                                if (!islinked)
                                     tabrowright.Style.Add("display", "none");
                                 else
                                     tabrowleft.Style.Add("display", "none");
