@@ -416,20 +416,20 @@ public partial class adminvg : System.Web.UI.Page
                                     // or null values select nothing, so the first item shows.
                                     if (!reader.IsDBNull(4))
                                     {
-                                        int h = reader.GetInt32(4);
-                                        if (h == 5)
+                                        int priority = reader.GetInt32(4);
+                                        if (priority == 5)
                                             dropdown3.SelectedIndex = 0;
-                                        if (h > 0 && h < 5)
+                                        if (priority > 0 && priority < 5)
                                             dropdown3.SelectedIndex = 1;
-                                        if (h > 5)
+                                        if (priority > 5)
                                             dropdown3.SelectedIndex = 2;
-                                        if (h == 0)
+                                        if (priority == 0)
                                             dropdown3.SelectedIndex = 3;
 
                                         // A column 4 of 0 renders the first two selectors
                                         // disabled. With any other number they are enabled, and a
                                         // null column 4 leaves them at their enabled default.
-                                        if (h == 0)
+                                        if (priority == 0)
                                         {
                                             dropdown1.Enabled = false;
                                             dropdown2.Enabled = false;
