@@ -847,16 +847,16 @@ public partial class adminvg : System.Web.UI.Page
     /// </summary>
     void add_breaks(Panel pan, int number)
     {
-        string srtbreak = string.Empty;
+        string breaks = string.Empty;
         if (number < 0)
             return;
         int i;
         // Builds the markup by concatenating one tag per iteration.
         for (i = 0; i < number; i++)
-            srtbreak = srtbreak + "<br />";
+            breaks = breaks + "<br />";
 
         Literal Literal1 = new Literal();
-        Literal1.Text = srtbreak;
+        Literal1.Text = breaks;
         // The Literal goes after the panel's existing controls, so the breaks render at its end.
         pan.Controls.Add(Literal1);
 
