@@ -525,8 +525,7 @@ public partial class adminvg : System.Web.UI.Page
         {
             // Only the message is logged. The exception is swallowed, so the page still renders
             // with whatever rows were already in the tables.
-            string str = string.Format("Error in fill_doublepanel_with_queues   error {0}", err.Message);
-            VGglobal.global_log_to_file("admin", str, 1041, 0);
+            VGglobal.global_log_to_file("admin", string.Format("Error in fill_doublepanel_with_queues   error {0}", err.Message), 1041, 0);
         }
 
     }
@@ -834,8 +833,7 @@ public partial class adminvg : System.Web.UI.Page
         {
             // Logged and swallowed like the queue list, leaving rows added so far in place and no
             // trailing pair.
-            string str = string.Format("Error in fill_doublepanel_with_callcategories   error {0}", err.Message);
-            VGglobal.global_log_to_file("admin", str, 1041, 0);
+            VGglobal.global_log_to_file("admin", string.Format("Error in fill_doublepanel_with_callcategories   error {0}", err.Message), 1041, 0);
         }
 
     }
