@@ -103,12 +103,12 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                     {
                         do
                         {
-                            bool isenabled = false;
+                            bool isassigned = false;
                             // A row with a null column 0 is skipped entirely but still advances
                             // row.
                             if (!dbR1.IsDBNull(0))
                             {
-                                isenabled = false;
+                                isassigned = false;
 
                                 // tr goes to the left table and tr2 to the right; both are
                                 // draggable and wired to the client-side functions
@@ -247,11 +247,11 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 
                                 // A null column 3 means not assigned: the left row gets active
                                 // "1", visible "1", new "0" and the right row the opposite set,
-                                // while an assigned user gets the reverse. isenabled then chooses
+                                // while an assigned user gets the reverse. isassigned then chooses
                                 // which row of the pair is hidden.
                                 if (dbR1.IsDBNull(3))
                                 {
-                                    isenabled = false;
+                                    isassigned = false;
                                     lb8.Text = "1";
                                     lb9.Text = "0";
                                     lb10.Text = "1";
@@ -261,7 +261,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                                 }
                                 else
                                 {
-                                    isenabled = true;
+                                    isassigned = true;
                                     lb8.Text = "0";
                                     lb9.Text = "1";
                                     lb10.Text = "0";
@@ -459,7 +459,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 
                                 // Exactly one row of the pair is visible: unassigned users show on
                                 // the left, assigned users on the right.
-                                if (!isenabled)
+                                if (!isassigned)
                                     tr2.Style.Add("display", "none");
                                 else
                                     tr.Style.Add("display", "none");
