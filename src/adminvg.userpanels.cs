@@ -427,12 +427,12 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                                     dropd8.Items.Add(li83);
                                     if (!dbR1.IsDBNull(5))
                                     {
-                                        int ww = dbR1.GetInt32(5);
-                                        if (ww == 5) dropd8.SelectedIndex = 0;
-                                        if ( ww > 0 && ww < 5) dropd8.SelectedIndex = 1;
-                                        if ( ww > 5) dropd8.SelectedIndex = 2;
-                                        if (ww == 0) dropd8.SelectedIndex = 3;
-                                        if (ww == 0)
+                                        int priority = dbR1.GetInt32(5);
+                                        if (priority == 5) dropd8.SelectedIndex = 0;
+                                        if ( priority > 0 && priority < 5) dropd8.SelectedIndex = 1;
+                                        if ( priority > 5) dropd8.SelectedIndex = 2;
+                                        if (priority == 0) dropd8.SelectedIndex = 3;
+                                        if (priority == 0)
                                         {
                                             dropd6.Enabled = false;
                                             dropd7.Enabled = false;
