@@ -540,7 +540,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
     private void genqueuechanged(object sender, EventArgs e)
     {
   		VGglobal.global_log_to_file("admin", string.Format("GENQUEUECHANGED called" ), 333, 4);
-        List<int> lili = new List<int>();
+        List<int> memberids = new List<int>();
 
         try
         {
@@ -568,7 +568,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                     dbConn1.Open();
 
                     // The parameterised query loads the member user ids of the selected queue into
-                    // lili, skipping nulls.
+                    // memberids, skipping nulls.
                     query1 = "select userid from  dbo.svg_ta_queuemembers where queuenameid = @queuenameid";
 
                     using (SqlCommand dbCmd1 = new SqlCommand(query1, dbConn1))
@@ -582,7 +582,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                             do
                             {
                                 if (!dbR1.IsDBNull(0))
-                                    lili.Add(dbR1.GetInt32(0));
+                                    memberids.Add(dbR1.GetInt32(0));
                             }
                             while (dbR1.Read());
                         }
@@ -603,8 +603,8 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                     for (int i = 1; i <= maxrow; i++)
                     {
                         bool isused = false;
-                        // The user id in TextBox genrecid2_{type}_{i} is matched against lili by
-                        // linear search. A missing or empty box leaves isused false, and
+                        // The user id in TextBox genrecid2_{type}_{i} is matched against memberids
+                        // by linear search. A missing or empty box leaves isused false, and
                         // non-numeric text throws, which ends the loop through the catch.
                         hh = string.Format("genrecid2_{0}_{1}", paneltype, i);
                         TextBox txb = (TextBox)this.Page.FindControl(hh);
@@ -613,8 +613,8 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                             if (txb.Text.Length > 0)
                             {
                                 int ri = Convert.ToInt32(txb.Text);
-                                for (int num = 0; num < lili.Count; num++)
-                                    if (ri == lili[num])
+                                for (int num = 0; num < memberids.Count; num++)
+                                    if (ri == memberids[num])
                                     {
                                         isused = true;
                                         break;
@@ -686,7 +686,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
     /// </summary>
     private void gengroupschanged(object sender, EventArgs e)
     {
-        List<int> lili = new List<int>();
+        List<int> memberids = new List<int>();
 
         try
         {
@@ -733,7 +733,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                                         do
                                         {
                                             if (!dbR1.IsDBNull(0))
-                                                lili.Add(dbR1.GetInt32(0));
+                                                memberids.Add(dbR1.GetInt32(0));
                                         }
                                         while (dbR1.Read());
                                     }
@@ -765,8 +765,8 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                                         if (txb.Text.Length > 0)
                                         {
                                             int ri = Convert.ToInt32(txb.Text);
-                                            for (int num = 0; num < lili.Count; num++)
-                                                if (ri == lili[num])
+                                            for (int num = 0; num < memberids.Count; num++)
+                                                if (ri == memberids[num])
                                                 {
                                                     isused = true;
                                                     break;
