@@ -527,8 +527,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
         {
             // Any failure here (connection, cast, a bad SelectedValue) is logged and swallowed.
             // User rows already added remain, and the trailer rows may be missing.
-            string sss = string.Format("Error in fill_doublepanel_with_users   error {0}", ex.Message);
-            VGglobal.global_log_to_file("admin", sss, 1041, 0);
+            VGglobal.global_log_to_file("admin", string.Format("Error in fill_doublepanel_with_users   error {0}", ex.Message), 1041, 0);
         }
     }
 
@@ -670,8 +669,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
         }
         catch (Exception ex)
         {
-            string sss = string.Format("Error in genqueuechanged   error {0}", ex.Message);
-            VGglobal.global_log_to_file("admin", sss, 1041, 0);
+            VGglobal.global_log_to_file("admin", string.Format("Error in genqueuechanged   error {0}", ex.Message), 1041, 0);
         }
 
         // This runs after the try/catch, so Timer1 fires after 100 ms whether or not the update
@@ -802,8 +800,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
         }
         catch (Exception ex)
         {
-            string sss = string.Format("Error in gengroupschanged   error {0}", ex.Message);
-            VGglobal.global_log_to_file("admin", sss, 1041, 0);
+            VGglobal.global_log_to_file("admin", string.Format("Error in gengroupschanged   error {0}", ex.Message), 1041, 0);
         }
     }
 }
