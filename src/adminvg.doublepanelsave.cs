@@ -74,25 +74,24 @@ public partial class adminvg : System.Web.UI.Page
                             string wizid2 = String.Format("genassignedvis{0}_{1}", admintype, i);
                             string wizid3 = String.Format("genassignedvischange{0}_{1}", admintype, i);
                             CheckBox div_assigned = (CheckBox)Page.FindControl(wizid);
-                            CheckBox div_assigned2 = (CheckBox)Page.FindControl(wizid2);
-                            CheckBox div_assigned3 = (CheckBox)Page.FindControl(wizid3);
+                            CheckBox div_assignedvis = (CheckBox)Page.FindControl(wizid2);
+                            CheckBox div_assignedvischange = (CheckBox)Page.FindControl(wizid3);
                             // A row missing any of its three boxes is skipped and only logged
                             // below.
-                            if (div_assigned != null && div_assigned2 != null && div_assigned3 != null)
+                            if (div_assigned != null && div_assignedvis != null && div_assignedvischange != null)
                             {
-                                string szLogLine = String.Format("Checking row {0} assigned = {1} genassigned = {2}", i, div_assigned.Checked, div_assigned2.Checked);
-                                VGglobal.global_log_to_file("admin", szLogLine, 5290, 4L);
+                                VGglobal.global_log_to_file("admin", String.Format("Checking row {0} assigned = {1} genassigned = {2}", i, div_assigned.Checked, div_assignedvis.Checked), 5290, 4L);
 
                                 // Acts only when the visible box differs from the stored state and
                                 // the row is flagged as changed. For example, stored true, visible
                                 // false and changed true leads to a removal; visible true leads to
                                 // an add.
-                                if ((div_assigned.Checked != div_assigned2.Checked) && div_assigned3.Checked)
+                                if ((div_assigned.Checked != div_assignedvis.Checked) && div_assignedvischange.Checked)
                                 {
                                     // An unchecked visible box means removal. is_genrowvisible
                                     // with 0 decides whether it goes ahead; when it returns false
                                     // the visible box is set back to checked.
-                                    if (!div_assigned2.Checked) // remove from queue
+                                    if (!div_assignedvis.Checked) // remove from queue
                                         if (is_genrowvisible(0, admintype, i, "remove from queue?"))
                                         {
                                             string sql;
@@ -127,10 +126,10 @@ public partial class adminvg : System.Web.UI.Page
                                                 }
 
                                                 VGglobal.global_log_to_file("admin", sql, 881, 4L);
-                                                using (SqlCommand query_del_queueone = new SqlCommand(sql, gen_sqlconnection))
+                                                using (SqlCommand sqlcommand = new SqlCommand(sql, gen_sqlconnection))
                                                 {
-                                                    query_del_queueone.CommandType = CommandType.Text;
-                                                    query_del_queueone.ExecuteNonQuery();
+                                                    sqlcommand.CommandType = CommandType.Text;
+                                                    sqlcommand.ExecuteNonQuery();
                                                 }
                                             }
                                             // Clearing the stored state lets the priority step
@@ -141,7 +140,7 @@ public partial class adminvg : System.Web.UI.Page
                                         {
                                             // Declined removal: the visible box is restored so it
                                             // matches the stored state again.
-                                            div_assigned2.Checked = true;
+                                            div_assignedvis.Checked = true;
                                             VGglobal.global_log_to_file("admin", String.Format("Not deleted from queue, visible back to assigned"), 88, 4L);
                                         }
                                     else
@@ -207,9 +206,9 @@ public partial class adminvg : System.Web.UI.Page
                                                     else // just make active
                                                         sql = String.Format("update svg_ta_users set [active] = 1 where [userid] = '{0}'", curuserid);
                                                     VGglobal.global_log_to_file("admin", sql, 3456, 4L);
-                                                    using (SqlCommand query_del_queueone = new SqlCommand(sql, gen_sqlconnection))
+                                                    using (SqlCommand sqlcommand = new SqlCommand(sql, gen_sqlconnection))
                                                     {
-                                                        query_del_queueone.ExecuteNonQuery();
+                                                        sqlcommand.ExecuteNonQuery();
                                                     }
 
 
@@ -220,9 +219,9 @@ public partial class adminvg : System.Web.UI.Page
                                                         // the membership.
                                                         sql = String.Format("SELECT CAST(@@IDENTITY AS INT)");
                                                         VGglobal.global_log_to_file("admin", sql, 8888, 4L);
-                                                        using (SqlCommand query_del_queueone = new SqlCommand(sql, gen_sqlconnection))
+                                                        using (SqlCommand sqlcommand = new SqlCommand(sql, gen_sqlconnection))
                                                         {
-                                                            curotherrecordid = System.Convert.ToInt32(query_del_queueone.ExecuteScalar());
+                                                            curotherrecordid = System.Convert.ToInt32(sqlcommand.ExecuteScalar());
 
                                                         }
                                                     }
@@ -271,9 +270,7 @@ public partial class adminvg : System.Web.UI.Page
                                                                 }
                                                                 catch (Exception e2)
                                                                 {
-                                                                    string userid_msg;
-                                                                    userid_msg = String.Format("{1} Error in GetUserEnum on CDS  error {0}", e2.Message, part);
-                                                                    VGglobal.global_log_to_file("admin", userid_msg, 1041, 0L);
+                                                                    VGglobal.global_log_to_file("admin", String.Format("{1} Error in GetUserEnum on CDS  error {0}", e2.Message, part), 1041, 0L);
 
 
                                                                 }
@@ -301,9 +298,9 @@ public partial class adminvg : System.Web.UI.Page
                                                                         // by UserSettings, given the selected skin name and
                                                                         // written back whole. Other settings in the blob
                                                                         // pass through unchanged.
-                                                                        byte[] auth2data = userEntry.GetUserConfigData();
+                                                                        byte[] configdata = userEntry.GetUserConfigData();
                                                                         UserSettings usett = new UserSettings();
-                                                                        usett.SetBLOB(auth2data);
+                                                                        usett.SetBLOB(configdata);
                                                                         VGglobal.global_log_to_file("admin", string.Format("userid {0} name {1} skin {2}", userEntry.UserID, userEntry.Name, usett.m_szSkinName), 2033, 4L);
 
                                                                         usett.m_szSkinName = dropskinArea.SelectedValue;
@@ -315,9 +312,7 @@ public partial class adminvg : System.Web.UI.Page
                                                                 }
                                                                 catch (Exception e2)
                                                                 {
-                                                                    string userid_msg;
-                                                                    userid_msg = String.Format("{1} Error in setting skin ({2}) on  CDS  error {0}", e2.Message, part, curusernumber);
-                                                                    VGglobal.global_log_to_file("admin", userid_msg, 1041, 0L);
+                                                                    VGglobal.global_log_to_file("admin", String.Format("{1} Error in setting skin ({2}) on  CDS  error {0}", e2.Message, part, curusernumber), 1041, 0L);
 
 
                                                                 }
@@ -383,10 +378,10 @@ public partial class adminvg : System.Web.UI.Page
                                                         break;
                                                 }
                                                 VGglobal.global_log_to_file("admin", sql, 883, 4L);
-                                                using (SqlCommand query_del_queueone = new SqlCommand(sql, gen_sqlconnection))
+                                                using (SqlCommand sqlcommand = new SqlCommand(sql, gen_sqlconnection))
                                                 {
-                                                    query_del_queueone.CommandType = CommandType.Text;
-                                                    query_del_queueone.ExecuteNonQuery();
+                                                    sqlcommand.CommandType = CommandType.Text;
+                                                    sqlcommand.ExecuteNonQuery();
                                                 }
                                             }
                                             // The stored box is marked assigned even when no
@@ -397,7 +392,7 @@ public partial class adminvg : System.Web.UI.Page
                                         {
                                             // Declined add: the visible box goes back to unchecked
                                             // to match the stored state.
-                                            div_assigned2.Checked = false;
+                                            div_assignedvis.Checked = false;
                                             VGglobal.global_log_to_file("admin", String.Format("Not added to queue, visible back to non assigned"), 88, 4L);
                                         }
                                 }
@@ -407,7 +402,7 @@ public partial class adminvg : System.Web.UI.Page
                                 // already assigned and left untouched. A row unchecked and changed
                                 // in this save matches neither case.
                                 if ((admintype == 3) || (admintype == 4))
-                                    if ((div_assigned2.Checked && div_assigned3.Checked) || (div_assigned.Checked && !div_assigned3.Checked))
+                                    if ((div_assignedvis.Checked && div_assignedvischange.Checked) || (div_assigned.Checked && !div_assignedvischange.Checked))
                                     {
                                         // Defaults apply when a drop-down's selected index is
                                         // outside the mapped cases.
@@ -469,10 +464,10 @@ public partial class adminvg : System.Web.UI.Page
                                             else
                                                 sql = String.Format("update svg_ta_queuemembers  set mode = {2} , priority = {3} where userid = {1} and  queuenameid= {0}", curotherrecordid, recordid, mode, prior);
                                             VGglobal.global_log_to_file("admin", sql, 883, 4L);
-                                            using (SqlCommand query_del_queueone = new SqlCommand(sql, gen_sqlconnection))
+                                            using (SqlCommand sqlcommand = new SqlCommand(sql, gen_sqlconnection))
                                             {
-                                                query_del_queueone.CommandType = CommandType.Text;
-                                                query_del_queueone.ExecuteNonQuery();
+                                                sqlcommand.CommandType = CommandType.Text;
+                                                sqlcommand.ExecuteNonQuery();
                                             }
 
 
@@ -500,7 +495,7 @@ public partial class adminvg : System.Web.UI.Page
                                 // the changed flag is skipped without a specific message.
                                 if (div_assigned == null)
                                     VGglobal.global_log_to_file("admin", String.Format("id {0} not found", wizid), 99, 0L);
-                                if (div_assigned2 == null)
+                                if (div_assignedvis == null)
                                     VGglobal.global_log_to_file("admin", String.Format("id {0} not found", wizid2), 99, 0L);
 
                             }
@@ -518,9 +513,7 @@ public partial class adminvg : System.Web.UI.Page
                     // Catches failures from opening the connection, parsing ids and running SQL.
                     // The error is logged with the progress marker, and rows already written to
                     // the database stay written.
-                    String userid_msg;
-                    userid_msg = String.Format("{1} Error in Butsaveclick   error {0}", e.Message, part);
-                    VGglobal.global_log_to_file("admin", userid_msg, 1041, 0L);
+                    VGglobal.global_log_to_file("admin", String.Format("{1} Error in Butsaveclick   error {0}", e.Message, part), 1041, 0L);
                 }
             }
             else
@@ -531,9 +524,7 @@ public partial class adminvg : System.Web.UI.Page
         {
             // Last-resort handler for failures outside the connection block, such as the table
             // cast. It logs the error and returns normally.
-            String userid_msg;
-            userid_msg = String.Format("Error in save_doublepanel   error {0}", e.Message);
-            VGglobal.global_log_to_file("admin", userid_msg, 1041, 0L);
+            VGglobal.global_log_to_file("admin", String.Format("Error in save_doublepanel   error {0}", e.Message), 1041, 0L);
         }
 
     }

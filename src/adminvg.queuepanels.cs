@@ -86,7 +86,7 @@ public partial class adminvg : System.Web.UI.Page
                             {
                                 // True when the record is already linked to curselitem; it decides
                                 // which twin is hidden and which flags each twin gets.
-                                bool processed = false;
+                                bool islinked = false;
 
                                 TableRow tabrowleft;
                                 TableRow tabrowright;
@@ -232,7 +232,7 @@ public partial class adminvg : System.Web.UI.Page
                                 // and 0 on the right for an unlinked queue.
                                 if (reader.IsDBNull(2))
                                 {
-                                    processed = false;
+                                    islinked = false;
                                     labeltabvaractive.Text = "1";
                                     labeltabvaractive2.Text = "0";
                                     labeltabvarvisible.Text = "1";
@@ -242,7 +242,7 @@ public partial class adminvg : System.Web.UI.Page
                                 }
                                 else
                                 {
-                                    processed = true;
+                                    islinked = true;
                                     labeltabvaractive.Text = "0";
                                     labeltabvaractive2.Text = "1";
                                     labeltabvarvisible.Text = "0";
@@ -416,20 +416,20 @@ public partial class adminvg : System.Web.UI.Page
                                     // or null values select nothing, so the first item shows.
                                     if (!reader.IsDBNull(4))
                                     {
-                                        int h = reader.GetInt32(4);
-                                        if (h == 5)
+                                        int priority = reader.GetInt32(4);
+                                        if (priority == 5)
                                             dropdown3.SelectedIndex = 0;
-                                        if (h > 0 && h < 5)
+                                        if (priority > 0 && priority < 5)
                                             dropdown3.SelectedIndex = 1;
-                                        if (h > 5)
+                                        if (priority > 5)
                                             dropdown3.SelectedIndex = 2;
-                                        if (h == 0)
+                                        if (priority == 0)
                                             dropdown3.SelectedIndex = 3;
 
                                         // A column 4 of 0 renders the first two selectors
                                         // disabled. With any other number they are enabled, and a
                                         // null column 4 leaves them at their enabled default.
-                                        if (h == 0)
+                                        if (priority == 0)
                                         {
                                             dropdown1.Enabled = false;
                                             dropdown2.Enabled = false;
@@ -457,7 +457,7 @@ public partial class adminvg : System.Web.UI.Page
                                 // each record is visible.
                                 tabrowleft.ID = string.Format("genltabdatarow_{0}_{1}", admintype, i);
                                 tabrowright.ID = string.Format("genrtabdatarow_{0}_{1}", admintype, i);
-                                if (!processed)
+                                if (!islinked)
                                     tabrowright.Style.Add("display", "none");
                                 else
                                     tabrowleft.Style.Add("display", "none");
@@ -525,8 +525,7 @@ public partial class adminvg : System.Web.UI.Page
         {
             // Only the message is logged. The exception is swallowed, so the page still renders
             // with whatever rows were already in the tables.
-            string str = string.Format("Error in fill_doublepanel_with_queues   error {0}", err.Message);
-            VGglobal.global_log_to_file("admin", str, 1041, 0);
+            VGglobal.global_log_to_file("admin", string.Format("Error in fill_doublepanel_with_queues   error {0}", err.Message), 1041, 0);
         }
 
     }
@@ -571,7 +570,7 @@ public partial class adminvg : System.Web.UI.Page
                             // A null id skips the record but still consumes a counter value.
                             if (!reader.IsDBNull(0))
                             {
-                                bool processed = false;
+                                bool islinked = false;
 
                                 TableRow tabrowleft;
                                 TableRow tabrowright;
@@ -706,7 +705,7 @@ public partial class adminvg : System.Web.UI.Page
                                 // category.
                                 if (reader.IsDBNull(2))
                                 {
-                                    processed = false;
+                                    islinked = false;
                                     labeltabvaractive.Text = "1";
                                     labeltabvaractive2.Text = "0";
                                     labeltabvarvisible.Text = "1";
@@ -716,7 +715,7 @@ public partial class adminvg : System.Web.UI.Page
                                 }
                                 else
                                 {
-                                    processed = true;
+                                    islinked = true;
                                     labeltabvaractive.Text = "0";
                                     labeltabvaractive2.Text = "1";
                                     labeltabvarvisible.Text = "0";
@@ -767,7 +766,7 @@ public partial class adminvg : System.Web.UI.Page
                                 // current list gets display:none.
                                 tabrowleft.ID = string.Format("genltabdatarow_{0}_{1}", admintype, i);
                                 tabrowright.ID = string.Format("genrtabdatarow_{0}_{1}", admintype, i);
-                                if (!processed)
+                                if (!islinked)
                                     tabrowright.Style.Add("display", "none");
                                 else
                                     tabrowleft.Style.Add("display", "none");
@@ -834,8 +833,7 @@ public partial class adminvg : System.Web.UI.Page
         {
             // Logged and swallowed like the queue list, leaving rows added so far in place and no
             // trailing pair.
-            string str = string.Format("Error in fill_doublepanel_with_callcategories   error {0}", err.Message);
-            VGglobal.global_log_to_file("admin", str, 1041, 0);
+            VGglobal.global_log_to_file("admin", string.Format("Error in fill_doublepanel_with_callcategories   error {0}", err.Message), 1041, 0);
         }
 
     }
@@ -847,16 +845,16 @@ public partial class adminvg : System.Web.UI.Page
     /// </summary>
     void add_breaks(Panel pan, int number)
     {
-        string srtbreak = string.Empty;
+        string breaks = string.Empty;
         if (number < 0)
             return;
         int i;
         // Builds the markup by concatenating one tag per iteration.
         for (i = 0; i < number; i++)
-            srtbreak = srtbreak + "<br />";
+            breaks = breaks + "<br />";
 
         Literal Literal1 = new Literal();
-        Literal1.Text = srtbreak;
+        Literal1.Text = breaks;
         // The Literal goes after the panel's existing controls, so the breaks render at its end.
         pan.Controls.Add(Literal1);
 

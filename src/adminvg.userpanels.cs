@@ -103,12 +103,12 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                     {
                         do
                         {
-                            bool isenabled = false;
+                            bool isassigned = false;
                             // A row with a null column 0 is skipped entirely but still advances
                             // row.
                             if (!dbR1.IsDBNull(0))
                             {
-                                isenabled = false;
+                                isassigned = false;
 
                                 // tr goes to the left table and tr2 to the right; both are
                                 // draggable and wired to the client-side functions
@@ -247,11 +247,11 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 
                                 // A null column 3 means not assigned: the left row gets active
                                 // "1", visible "1", new "0" and the right row the opposite set,
-                                // while an assigned user gets the reverse. isenabled then chooses
+                                // while an assigned user gets the reverse. isassigned then chooses
                                 // which row of the pair is hidden.
                                 if (dbR1.IsDBNull(3))
                                 {
-                                    isenabled = false;
+                                    isassigned = false;
                                     lb8.Text = "1";
                                     lb9.Text = "0";
                                     lb10.Text = "1";
@@ -261,7 +261,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                                 }
                                 else
                                 {
-                                    isenabled = true;
+                                    isassigned = true;
                                     lb8.Text = "0";
                                     lb9.Text = "1";
                                     lb10.Text = "0";
@@ -427,12 +427,12 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                                     dropd8.Items.Add(li83);
                                     if (!dbR1.IsDBNull(5))
                                     {
-                                        int ww = dbR1.GetInt32(5);
-                                        if (ww == 5) dropd8.SelectedIndex = 0;
-                                        if ( ww > 0 && ww < 5) dropd8.SelectedIndex = 1;
-                                        if ( ww > 5) dropd8.SelectedIndex = 2;
-                                        if (ww == 0) dropd8.SelectedIndex = 3;
-                                        if (ww == 0)
+                                        int priority = dbR1.GetInt32(5);
+                                        if (priority == 5) dropd8.SelectedIndex = 0;
+                                        if ( priority > 0 && priority < 5) dropd8.SelectedIndex = 1;
+                                        if ( priority > 5) dropd8.SelectedIndex = 2;
+                                        if (priority == 0) dropd8.SelectedIndex = 3;
+                                        if (priority == 0)
                                         {
                                             dropd6.Enabled = false;
                                             dropd7.Enabled = false;
@@ -459,7 +459,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 
                                 // Exactly one row of the pair is visible: unassigned users show on
                                 // the left, assigned users on the right.
-                                if (!isenabled)
+                                if (!isassigned)
                                     tr2.Style.Add("display", "none");
                                 else
                                     tr.Style.Add("display", "none");
@@ -527,8 +527,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
         {
             // Any failure here (connection, cast, a bad SelectedValue) is logged and swallowed.
             // User rows already added remain, and the trailer rows may be missing.
-            string sss = string.Format("Error in fill_doublepanel_with_users   error {0}", ex.Message);
-            VGglobal.global_log_to_file("admin", sss, 1041, 0);
+            VGglobal.global_log_to_file("admin", string.Format("Error in fill_doublepanel_with_users   error {0}", ex.Message), 1041, 0);
         }
     }
 
@@ -540,7 +539,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
     private void genqueuechanged(object sender, EventArgs e)
     {
   		VGglobal.global_log_to_file("admin", string.Format("GENQUEUECHANGED called" ), 333, 4);
-        List<int> lili = new List<int>();
+        List<int> memberids = new List<int>();
 
         try
         {
@@ -568,7 +567,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                     dbConn1.Open();
 
                     // The parameterised query loads the member user ids of the selected queue into
-                    // lili, skipping nulls.
+                    // memberids, skipping nulls.
                     query1 = "select userid from  dbo.svg_ta_queuemembers where queuenameid = @queuenameid";
 
                     using (SqlCommand dbCmd1 = new SqlCommand(query1, dbConn1))
@@ -582,7 +581,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                             do
                             {
                                 if (!dbR1.IsDBNull(0))
-                                    lili.Add(dbR1.GetInt32(0));
+                                    memberids.Add(dbR1.GetInt32(0));
                             }
                             while (dbR1.Read());
                         }
@@ -603,8 +602,8 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                     for (int i = 1; i <= maxrow; i++)
                     {
                         bool isused = false;
-                        // The user id in TextBox genrecid2_{type}_{i} is matched against lili by
-                        // linear search. A missing or empty box leaves isused false, and
+                        // The user id in TextBox genrecid2_{type}_{i} is matched against memberids
+                        // by linear search. A missing or empty box leaves isused false, and
                         // non-numeric text throws, which ends the loop through the catch.
                         hh = string.Format("genrecid2_{0}_{1}", paneltype, i);
                         TextBox txb = (TextBox)this.Page.FindControl(hh);
@@ -613,8 +612,8 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                             if (txb.Text.Length > 0)
                             {
                                 int ri = Convert.ToInt32(txb.Text);
-                                for (int num = 0; num < lili.Count; num++)
-                                    if (ri == lili[num])
+                                for (int num = 0; num < memberids.Count; num++)
+                                    if (ri == memberids[num])
                                     {
                                         isused = true;
                                         break;
@@ -670,8 +669,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
         }
         catch (Exception ex)
         {
-            string sss = string.Format("Error in genqueuechanged   error {0}", ex.Message);
-            VGglobal.global_log_to_file("admin", sss, 1041, 0);
+            VGglobal.global_log_to_file("admin", string.Format("Error in genqueuechanged   error {0}", ex.Message), 1041, 0);
         }
 
         // This runs after the try/catch, so Timer1 fires after 100 ms whether or not the update
@@ -686,7 +684,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
     /// </summary>
     private void gengroupschanged(object sender, EventArgs e)
     {
-        List<int> lili = new List<int>();
+        List<int> memberids = new List<int>();
 
         try
         {
@@ -733,7 +731,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                                         do
                                         {
                                             if (!dbR1.IsDBNull(0))
-                                                lili.Add(dbR1.GetInt32(0));
+                                                memberids.Add(dbR1.GetInt32(0));
                                         }
                                         while (dbR1.Read());
                                     }
@@ -765,8 +763,8 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                                         if (txb.Text.Length > 0)
                                         {
                                             int ri = Convert.ToInt32(txb.Text);
-                                            for (int num = 0; num < lili.Count; num++)
-                                                if (ri == lili[num])
+                                            for (int num = 0; num < memberids.Count; num++)
+                                                if (ri == memberids[num])
                                                 {
                                                     isused = true;
                                                     break;
@@ -802,8 +800,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
         }
         catch (Exception ex)
         {
-            string sss = string.Format("Error in gengroupschanged   error {0}", ex.Message);
-            VGglobal.global_log_to_file("admin", sss, 1041, 0);
+            VGglobal.global_log_to_file("admin", string.Format("Error in gengroupschanged   error {0}", ex.Message), 1041, 0);
         }
     }
 }
