@@ -28,10 +28,10 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
 
             SWConfigDataClientLib.LibManager cls = new SWConfigDataClientLib.LibManager();
             cls.AuthenticationMode = SWConfigDataClientLib.SProxyObject.AuthenticationMode.NTLM;
-            TextBox sixpac = ((TextBox)Page.FindControl("servername"));
-            if ( sixpac != null)
+            TextBox servername_ctrl = ((TextBox)Page.FindControl("servername"));
+            if ( servername_ctrl != null)
             {
-                cls.WSBaseUrl = sixpac.Text;
+                cls.WSBaseUrl = servername_ctrl.Text;
             }
             else
             {
@@ -276,10 +276,10 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
 
             }
 
-            if ( sixpac != null)
+            if ( servername_ctrl != null)
             {
                 if (usenormal)
-                    set_swyxserver_registry(sixpac.Text);
+                    set_swyxserver_registry(servername_ctrl.Text);
             }
 
         }
