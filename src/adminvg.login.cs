@@ -114,7 +114,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                     }
 
 
-                    bool adduserok = false;
+                    bool addusererror = false;
 
                     if (!use_appooluser_to_cds())
                     {
@@ -122,7 +122,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                         if (add_swyxuser_for_aspxpages(cls, customeradminid) < 0)
                         {
                             VGglobal.global_log_to_file("admin", String.Format("addusererror = true"), 30010);
-                            adduserok = true;
+                            addusererror = true;
                         }
                     }
                     else
@@ -136,7 +136,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                         }
                         catch (Exception e5)
                         {
-                            adduserok = true;
+                            addusererror = true;
                             VGglobal.global_log_to_file("admin", String.Format("{1} Error adding apppooluser {0}", e5.Message, iStep), 9, 0);
 
                             try
@@ -169,7 +169,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                     try
                     {
                         DateTime dt = DateTime.Now;
-                        if (cnt == 0 && !adduserok)
+                        if (cnt == 0 && !addusererror)
                         {
                             sql = String.Format("insert into svg_ta_globalsettings  (settingname, settingvalue) values ('AppPoolUserCreated', '{0}-{1:00}-{2:00} {3:00}-{4:00}-{5:00}')", dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute, dt.Second);
                             VGglobal.global_log_to_file("admin", sql, 30014, 0);
