@@ -337,7 +337,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
     /// </summary>
     protected void create_login_panel()
     {
-        bool delservername = false;
+        bool showservername = false;
         var logmess = new Panel();
         logmess.CssClass = "trans";
         logmess.ID = "login30";
@@ -363,11 +363,11 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
         pan.Controls.Add(lab2);
         add_breaks(pan, 1);
         // The server-name field appears only when the registry lookup for admin returns an empty
-        // string and use_appooluser_to_cds() is false. delservername then records that the field
+        // string and use_appooluser_to_cds() is false. showservername then records that the field
         // exists, so username takes the class usernameserver instead of username.
         if (VGglobal.get_swyxserver_registry_cu("admin") == String.Empty && !use_appooluser_to_cds())
         {
-            delservername = true;
+            showservername = true;
             var servname = new TextBox();
             servname.ID = "servername";
             servname.CssClass = "username";
@@ -380,7 +380,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
         }
         var username = new TextBox();
         username.ID = "username";
-        if (!delservername)
+        if (!showservername)
             username.CssClass = "username";
         else
             username.CssClass = "usernameserver";
