@@ -538,35 +538,35 @@ public partial class adminvg : System.Web.UI.Page
 
             // Settings entries for modes 11 to 13 need both the administration and settings
             // sections expanded and a usable queuecreator.
-            Button wizardbutton = new Button();
-            wizardbutton.CssClass = "specialbutton";
-            wizardbutton.Text = get_tekst(326);
-            wizardbutton.Enabled = true;
-            wizardbutton.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
-            wizardbutton.Style.Add("border-width", "1px");
-            wizardbutton.Style.Add(HtmlTextWriterStyle.PaddingLeft, "40px");
-            wizardbutton.ID = "but108";
-            wizardbutton.Height = 40;
-            wizardbutton.Style.Add(HtmlTextWriterStyle.Width, "100%");
+            Button adminbut108 = new Button();
+            adminbut108.CssClass = "specialbutton";
+            adminbut108.Text = get_tekst(326);
+            adminbut108.Enabled = true;
+            adminbut108.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
+            adminbut108.Style.Add("border-width", "1px");
+            adminbut108.Style.Add(HtmlTextWriterStyle.PaddingLeft, "40px");
+            adminbut108.ID = "but108";
+            adminbut108.Height = 40;
+            adminbut108.Style.Add(HtmlTextWriterStyle.Width, "100%");
             if (mode == 11)
             {
-                wizardbutton.Style.Add("border-color", "#BBD8E3");
-                wizardbutton.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
-                wizardbutton.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
+                adminbut108.Style.Add("border-color", "#BBD8E3");
+                adminbut108.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
+                adminbut108.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
             }
             else
             {
-                wizardbutton.Style.Add("border-color", "white");
-                wizardbutton.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
+                adminbut108.Style.Add("border-color", "white");
+                adminbut108.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
               
             }
 
             if (adminuitgeklapt == true && settingsuitgeklapt != false && iqueuecreator != -1)
-                wizardbutton.Style.Add(HtmlTextWriterStyle.Display, "block");
+                adminbut108.Style.Add(HtmlTextWriterStyle.Display, "block");
             else
-                wizardbutton.Style.Add(HtmlTextWriterStyle.Display, "none");
-            wizardbutton.Attributes.Add("onclick", "return leftpanel(11)");
-            panadminnavigatepanel.Controls.Add(wizardbutton);
+                adminbut108.Style.Add(HtmlTextWriterStyle.Display, "none");
+            adminbut108.Attributes.Add("onclick", "return leftpanel(11)");
+            panadminnavigatepanel.Controls.Add(adminbut108);
 
             Button adminbut255 = new Button();
             adminbut255.CssClass = "specialbutton";
