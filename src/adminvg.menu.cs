@@ -568,97 +568,97 @@ public partial class adminvg : System.Web.UI.Page
             adminbut108.Attributes.Add("onclick", "return leftpanel(11)");
             panadminnavigatepanel.Controls.Add(adminbut108);
 
-            Button adminbut255 = new Button();
-            adminbut255.CssClass = "specialbutton";
-            adminbut255.Text = get_tekst(327);
-            adminbut255.Enabled = true;
-            adminbut255.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
-            adminbut255.Style.Add("border-width", "1px");
-            adminbut255.Style.Add(HtmlTextWriterStyle.PaddingLeft, "40px");
-            adminbut255.ID = "but109";
-            adminbut255.Height = 40;
-            adminbut255.Style.Add(HtmlTextWriterStyle.Width, "100%");
+            Button adminbut109 = new Button();
+            adminbut109.CssClass = "specialbutton";
+            adminbut109.Text = get_tekst(327);
+            adminbut109.Enabled = true;
+            adminbut109.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
+            adminbut109.Style.Add("border-width", "1px");
+            adminbut109.Style.Add(HtmlTextWriterStyle.PaddingLeft, "40px");
+            adminbut109.ID = "but109";
+            adminbut109.Height = 40;
+            adminbut109.Style.Add(HtmlTextWriterStyle.Width, "100%");
             if (mode == 12)
             {
                 
-                adminbut255.Style.Add("border-color", "#BBD8E3");
-                adminbut255.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
-                adminbut255.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
+                adminbut109.Style.Add("border-color", "#BBD8E3");
+                adminbut109.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
+                adminbut109.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
             }
             else
             {
-                adminbut255.Style.Add("border-color", "white");
-                adminbut255.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
+                adminbut109.Style.Add("border-color", "white");
+                adminbut109.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
              
             }
 
             if (adminuitgeklapt == true && settingsuitgeklapt != false && iqueuecreator != -1)
-                adminbut255.Style.Add(HtmlTextWriterStyle.Display, "block");
+                adminbut109.Style.Add(HtmlTextWriterStyle.Display, "block");
             else
-                adminbut255.Style.Add(HtmlTextWriterStyle.Display, "none");
-            adminbut255.Attributes.Add("onclick", "return leftpanel(12)");
-            panadminnavigatepanel.Controls.Add(adminbut255);
+                adminbut109.Style.Add(HtmlTextWriterStyle.Display, "none");
+            adminbut109.Attributes.Add("onclick", "return leftpanel(12)");
+            panadminnavigatepanel.Controls.Add(adminbut109);
 
-            Button adminbut256 = new Button();
-            adminbut256.CssClass = "specialbutton";
-            adminbut256.Text = get_tekst(462);
-            adminbut256.Enabled = true;
-            adminbut256.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
-            adminbut256.Style.Add("border-width", "1px");
-            adminbut256.Style.Add(HtmlTextWriterStyle.PaddingLeft, "40px");
-            adminbut256.ID = "but110";
-            adminbut256.Height = 40;
-            adminbut256.Style.Add(HtmlTextWriterStyle.Width, "100%");
+            Button adminbut110 = new Button();
+            adminbut110.CssClass = "specialbutton";
+            adminbut110.Text = get_tekst(462);
+            adminbut110.Enabled = true;
+            adminbut110.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
+            adminbut110.Style.Add("border-width", "1px");
+            adminbut110.Style.Add(HtmlTextWriterStyle.PaddingLeft, "40px");
+            adminbut110.ID = "but110";
+            adminbut110.Height = 40;
+            adminbut110.Style.Add(HtmlTextWriterStyle.Width, "100%");
             if (mode == 13)
             {
-                adminbut256.Style.Add("border-color", "#BBD8E3");
-                adminbut256.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
-                adminbut256.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
+                adminbut110.Style.Add("border-color", "#BBD8E3");
+                adminbut110.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
+                adminbut110.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
             }
             else
             {
-                adminbut256.Style.Add("border-color", "white");
-                adminbut256.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
+                adminbut110.Style.Add("border-color", "white");
+                adminbut110.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
                
             }
 
             if (adminuitgeklapt == true && settingsuitgeklapt != false && iqueuecreator != -1)
-                adminbut256.Style.Add(HtmlTextWriterStyle.Display, "block");
+                adminbut110.Style.Add(HtmlTextWriterStyle.Display, "block");
             else
-                adminbut256.Style.Add(HtmlTextWriterStyle.Display, "none");
-            adminbut256.Attributes.Add("onclick", "return leftpanel(13)");
-            panadminnavigatepanel.Controls.Add(adminbut256);
+                adminbut110.Style.Add(HtmlTextWriterStyle.Display, "none");
+            adminbut110.Attributes.Add("onclick", "return leftpanel(13)");
+            panadminnavigatepanel.Controls.Add(adminbut110);
 
-            Button adminbut257 = new Button();
-            adminbut257.CssClass = "specialbutton";
-            adminbut257.Text = get_tekst(463);
-            adminbut257.Enabled = true;
-            adminbut257.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
-            adminbut257.Style.Add("border-width", "1px");
-            adminbut257.Style.Add(HtmlTextWriterStyle.PaddingLeft, "40px");
-            adminbut257.ID = "but111";
-            adminbut257.Height = 40;
-            adminbut257.Style.Add(HtmlTextWriterStyle.Width, "100%");
+            Button adminbut111 = new Button();
+            adminbut111.CssClass = "specialbutton";
+            adminbut111.Text = get_tekst(463);
+            adminbut111.Enabled = true;
+            adminbut111.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
+            adminbut111.Style.Add("border-width", "1px");
+            adminbut111.Style.Add(HtmlTextWriterStyle.PaddingLeft, "40px");
+            adminbut111.ID = "but111";
+            adminbut111.Height = 40;
+            adminbut111.Style.Add(HtmlTextWriterStyle.Width, "100%");
             if (mode == 14)
             {
-                adminbut257.Style.Add("border-color", "#BBD8E3");
-                adminbut257.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
-                adminbut257.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
+                adminbut111.Style.Add("border-color", "#BBD8E3");
+                adminbut111.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
+                adminbut111.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
             }
             else
             {
-                adminbut257.Style.Add("border-color", "white");
-                adminbut257.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
+                adminbut111.Style.Add("border-color", "white");
+                adminbut111.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
                 
             }
 
             // The mode 14 settings entry additionally needs the report licence.
             if (adminuitgeklapt == true && settingsuitgeklapt != false && iqueuecreator != -1 && boolenablereports != false)
-                adminbut257.Style.Add(HtmlTextWriterStyle.Display, "block");
+                adminbut111.Style.Add(HtmlTextWriterStyle.Display, "block");
             else
-                adminbut257.Style.Add(HtmlTextWriterStyle.Display, "none");
-            adminbut257.Attributes.Add("onclick", "return leftpanel(14)");
-            panadminnavigatepanel.Controls.Add(adminbut257);
+                adminbut111.Style.Add(HtmlTextWriterStyle.Display, "none");
+            adminbut111.Attributes.Add("onclick", "return leftpanel(14)");
+            panadminnavigatepanel.Controls.Add(adminbut111);
 
 
 
