@@ -337,7 +337,7 @@ public partial class adminvg : System.Web.UI.Page
             int ipremiumreportlicenses = 0;
             int ilastactivationdate = -1;
             // Only boolenablereports is used from the licence lookup. The reports header, its
-            // three entries, the trunks entry and the mode 14 settings entry all require it.
+            // three entries, the wallboards entry and the mode 14 settings entry all require it.
             get_licenses_loc(3, -1, ref boolenablereports, ref ireportlicenses, ref ipremiumreportlicenses, ref ilastactivationdate);
             // The reports header also needs the administration section expanded, because it is
             // nested inside it.
@@ -448,39 +448,39 @@ public partial class adminvg : System.Web.UI.Page
                 adminbut1061.Style.Add(HtmlTextWriterStyle.Display, "none");
             panadminnavigatepanel.Controls.Add(adminbut1061);
 
-            // The trunks entry (mode 9) sits at the administration level with a 25px indent. Its
+            // The wallboards entry (mode 9) sits at the administration level with a 25px indent. Its
             // visibility depends on the report licence but not on the reports section being
             // expanded.
-            Button adminbut103trunks = new Button();
-            adminbut103trunks.CssClass = "specialbutton";
-            adminbut103trunks.Text =  get_tekst(355);
-            adminbut103trunks.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
-            adminbut103trunks.Style.Add("border-width", "1px");
-            adminbut103trunks.Style.Add(HtmlTextWriterStyle.PaddingLeft, "25px");
-            adminbut103trunks.Enabled = true;
-            adminbut103trunks.ID = "but1031";
-            adminbut103trunks.Style.Add(HtmlTextWriterStyle.Width, "100%");
-            adminbut103trunks.Height = 40;
+            Button adminbut1031 = new Button();
+            adminbut1031.CssClass = "specialbutton";
+            adminbut1031.Text =  get_tekst(355);
+            adminbut1031.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
+            adminbut1031.Style.Add("border-width", "1px");
+            adminbut1031.Style.Add(HtmlTextWriterStyle.PaddingLeft, "25px");
+            adminbut1031.Enabled = true;
+            adminbut1031.ID = "but1031";
+            adminbut1031.Style.Add(HtmlTextWriterStyle.Width, "100%");
+            adminbut1031.Height = 40;
             if (mode == 9)
             {
-                adminbut103trunks.Style.Add("border-color", "#BBD8E3");
-                adminbut103trunks.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
-                adminbut103trunks.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
+                adminbut1031.Style.Add("border-color", "#BBD8E3");
+                adminbut1031.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
+                adminbut1031.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
             }
             else
             {
-                adminbut103trunks.Style.Add("border-color", "white");
-                adminbut103trunks.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
+                adminbut1031.Style.Add("border-color", "white");
+                adminbut1031.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
                 
             }
 
             if (adminuitgeklapt == true && boolenablereports != false)
-                adminbut103trunks.Style.Add(HtmlTextWriterStyle.Display, "block");
+                adminbut1031.Style.Add(HtmlTextWriterStyle.Display, "block");
             else
-                adminbut103trunks.Style.Add(HtmlTextWriterStyle.Display, "none");
+                adminbut1031.Style.Add(HtmlTextWriterStyle.Display, "none");
 
-            adminbut103trunks.Attributes.Add("onclick", "return leftpanel(9)");
-            panadminnavigatepanel.Controls.Add(adminbut103trunks);
+            adminbut1031.Attributes.Add("onclick", "return leftpanel(9)");
+            panadminnavigatepanel.Controls.Add(adminbut1031);
 
 
             // The settings header uses the same trailing-space marker and is blue while any of
