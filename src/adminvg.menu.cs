@@ -839,9 +839,9 @@ public partial class adminvg : System.Web.UI.Page
 
             create_admintableall(panadmincontenttop, admintype);
         }
-        catch (Exception admintable)
+        catch (Exception ex)
         {
-            VGglobal.global_log_to_file("admin", String.Format("Error in create_admin_generic: {0}", admintable.Message), 3309, 0);
+            VGglobal.global_log_to_file("admin", String.Format("Error in create_admin_generic: {0}", ex.Message), 3309, 0);
         }
     }
 }
