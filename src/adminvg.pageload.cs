@@ -61,7 +61,7 @@ public partial class adminvg : System.Web.UI.Page
         }
 
         Boolean increment = true;
-        int enhancedslsversion = 0;
+        int language = 0;
         // Disabled on every load. Only the idle-logoff branch and the step-parse error branch turn
         // it back on, each with its own interval.
         Timer1.Enabled = false;
@@ -72,13 +72,13 @@ public partial class adminvg : System.Web.UI.Page
         // next load.
         if (englishflag.ImageUrl == "images/english_unselected.png" && germanflag.ImageUrl == "images/german_unselected.png")
         {
-            enhancedslsversion = get_language();
+            language = get_language();
             VGglobal.global_log_to_file("admin", "setting language flags", 3, 4);
-            if (enhancedslsversion == 0)
+            if (language == 0)
             {
                 germanflag.ImageUrl = "images/german_selected.png";
             }
-            if (enhancedslsversion == 1)
+            if (language == 1)
             {
                 englishflag.ImageUrl = "images/english_selected.png";
             }
