@@ -74,11 +74,11 @@ public partial class adminvg : System.Web.UI.Page
         {
             language = get_language();
             VGglobal.global_log_to_file("admin", "setting language flags", 3, 4);
-            if (language == 0)
+            if (language == (int)national_language.deutsch)
             {
                 germanflag.ImageUrl = "images/german_selected.png";
             }
-            if (language == 1)
+            if (language == (int)national_language.english)
             {
                 englishflag.ImageUrl = "images/english_selected.png";
             }
