@@ -32,7 +32,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
     /// </summary>
     private void create_gentable(Panel panleft, Panel panright, bool only_header, int admintype, int curselitem)
     {
-        VGglobal.global_log_to_file("admin", string.Format("create gen table for admintype {0} and itemvalue {1} only header = {2}", admintype, curselitem, only_header), 557, 4);
+        VGglobal.global_log_to_file("admin", string.Format("create gen table for admintype {0} and itemvalue {1} only header = {2}", admintype, curselitem, only_header), 557, (int)LogPrioLabel.DEBUG);
 
         Table curltable = new Table();
         Table currtable = new Table();
@@ -40,7 +40,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
         currtable.Width = new Unit(100, UnitType.Percentage);
         curltable.ID = string.Format("genltab{0}_{1}", only_header ? "header" : "data", admintype);
         currtable.ID = string.Format("genrtab{0}_{1}", only_header ? "header" : "data", admintype);
-        VGglobal.global_log_to_file("admin", string.Format("creating table with id {0} and {1}", curltable.ID, currtable.ID), 112, 4);
+        VGglobal.global_log_to_file("admin", string.Format("creating table with id {0} and {1}", curltable.ID, currtable.ID), 112, (int)LogPrioLabel.DEBUG);
         curltable.Style.Add("margin-left", "0px");
         curltable.Style.Add("margin-right", "0px");
         curltable.Style.Add("border-width", "0px");
@@ -239,7 +239,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
         // make body
         else
         {
-            VGglobal.global_log_to_file("admin", string.Format("calling fill_doublepanel_with_users with admintype {0} and curselitem {1}", admintype, curselitem), 507, 4);
+            VGglobal.global_log_to_file("admin", string.Format("calling fill_doublepanel_with_users with admintype {0} and curselitem {1}", admintype, curselitem), 507, (int)LogPrioLabel.DEBUG);
             // Body rows are filled by admintype: WorkFlow uses
             // fill_doublepanel_with_callcategories; CallGroup, RingGroup and DirectoryGroup use
             // fill_doublepanel_with_queues; every other type, QueueGroup included, uses
@@ -248,12 +248,12 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
             else if (admintype == (int)UserType.CallGroup || admintype == (int)UserType.RingGroup || admintype == (int)UserType.DirectoryGroup)
             {
                 fill_doublepanel_with_queues(curltable, currtable, admintype, curselitem);
-                VGglobal.global_log_to_file("admin", string.Format("calling fill_doublepanel_with_queues with admintype {0} and curselitem {1}", admintype, curselitem), 507, 4);
+                VGglobal.global_log_to_file("admin", string.Format("calling fill_doublepanel_with_queues with admintype {0} and curselitem {1}", admintype, curselitem), 507, (int)LogPrioLabel.DEBUG);
             }
             else
             {
                 fill_doublepanel_with_users(curltable, currtable, admintype, curselitem);
-                VGglobal.global_log_to_file("admin", string.Format("calling fill_doublepanel_with_users with admintype {0} and curselitem {1}", admintype, curselitem), 507, 4);
+                VGglobal.global_log_to_file("admin", string.Format("calling fill_doublepanel_with_users with admintype {0} and curselitem {1}", admintype, curselitem), 507, (int)LogPrioLabel.DEBUG);
             }
         }
 
