@@ -137,7 +137,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                         catch (Exception e5)
                         {
                             addusererror = true;
-                            VGglobal.global_log_to_file("admin", String.Format("{1} Error adding apppooluser {0}", e5.Message, iStep), 9, 0);
+                            VGglobal.global_log_to_file("admin", String.Format("{1} Error adding apppooluser {0}", e5.Message, iStep), 9, (int)LogPrioLabel.ERROR);
 
                             try
                             {
@@ -161,7 +161,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                             }
                             catch (Exception e9)
                             {
-                                VGglobal.global_log_to_file("admin", String.Format("{1} Error in setting usewindowsuser {0}. Executestring: {2}.", e9.Message, iStep, sql), 40015, 0);
+                                VGglobal.global_log_to_file("admin", String.Format("{1} Error in setting usewindowsuser {0}. Executestring: {2}.", e9.Message, iStep, sql), 40015, (int)LogPrioLabel.ERROR);
                             }
                         }
                     }
@@ -181,7 +181,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                     }
                     catch (Exception e5)
                     {
-                        VGglobal.global_log_to_file("admin", String.Format("{1} Error adding apppooluser {0}", e5.Message, iStep), 30015, 0);
+                        VGglobal.global_log_to_file("admin", String.Format("{1} Error adding apppooluser {0}", e5.Message, iStep), 30015, (int)LogPrioLabel.ERROR);
                     }
 
                     VGglobal.global_log_to_file("admin", String.Format("buildinroles 1: CDSClient.WSConfigManager.BuildInRoles.UserAdminRW:{0}, LicenseAdminRO:{1}, ServerPropertyAdminRW:{2}",
@@ -285,7 +285,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
         }
         catch (System.Exception ee)
         {
-            VGglobal.global_log_to_file("admin", String.Format("{1} Error in cds routine {0}", ee.Message, iStep), 30028, 0);
+            VGglobal.global_log_to_file("admin", String.Format("{1} Error in cds routine {0}", ee.Message, iStep), 30028, (int)LogPrioLabel.ERROR);
 
             if (ee.Message.IndexOf("Username or password is incorrect", StringComparison.InvariantCultureIgnoreCase) >= 0)
                 Session["InvalidUser"] = "1";
