@@ -48,10 +48,10 @@ public partial class adminvg : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            VGglobal.global_log_to_file("admin", String.Format("Error getting queuecreator {0}", ex.Message), 733, 0);
+            VGglobal.global_log_to_file("admin", String.Format("Error getting queuecreator {0}", ex.Message), 733, (int)LogPrioLabel.ERROR);
             iqueuecreator = -1;
         }
-        VGglobal.global_log_to_file("admin", String.Format("create_administrative_tool() {0} - touched {1} currentzichtbaar {2} adminuitgeklapt {3} reportuitgeklapt {4} settingsuitgeklapt {5}", showmode, mode, afterclick, adminuitgeklapt, reportuitgeklapt, settingsuitgeklapt), 777, 4);
+        VGglobal.global_log_to_file("admin", String.Format("create_administrative_tool() {0} - touched {1} currentzichtbaar {2} adminuitgeklapt {3} reportuitgeklapt {4} settingsuitgeklapt {5}", showmode, mode, afterclick, adminuitgeklapt, reportuitgeklapt, settingsuitgeklapt), 777, (int)LogPrioLabel.DEBUG);
         try
         {
             // Buttons are added to this panel in display order, so the order of the Controls.Add
@@ -670,17 +670,17 @@ public partial class adminvg : System.Web.UI.Page
             int ihiddenfunction = afterclick * 1000 + (settingsuitgeklapt == true ? 100:0) + (adminuitgeklapt == true ? 10:0) + (reportuitgeklapt == true ? 1:0);
 
             HiddenFieldfunction.Text = String.Format("{0}", ihiddenfunction);
-            VGglobal.global_log_to_file("admin", String.Format(String.Format("setting hiddenfieldfunction to {0}", HiddenFieldfunction.Text)), 555, 4);
+            VGglobal.global_log_to_file("admin", String.Format(String.Format("setting hiddenfieldfunction to {0}", HiddenFieldfunction.Text)), 555, (int)LogPrioLabel.DEBUG);
 
             //als we in edit of delete zitten moet het menu uitgeschakeld worden
             if (hiddenrecordid.Text == "" && hiddendeleterecordid.Text == "")
             {
-                VGglobal.global_log_to_file("admin", String.Format("setting pan100 to enabled"), 1310, 4);
+                VGglobal.global_log_to_file("admin", String.Format("setting pan100 to enabled"), 1310, (int)LogPrioLabel.DEBUG);
                 panadminnavigatepanel.Enabled = true;
             }
             else
             {
-                VGglobal.global_log_to_file("admin", String.Format("setting pan100 to disabled"), 1311, 4);
+                VGglobal.global_log_to_file("admin", String.Format("setting pan100 to disabled"), 1311, (int)LogPrioLabel.DEBUG);
                 panadminnavigatepanel.Enabled = false;
             }
             // The menu is added to UpdatePanel1 before the content panel, so it comes first in the
@@ -703,7 +703,7 @@ public partial class adminvg : System.Web.UI.Page
         }
         catch (Exception ex12)
         {
-            VGglobal.global_log_to_file("admin", String.Format("Error in buidling navigatepanel: {0}", ex12.Message), 1309, 0);
+            VGglobal.global_log_to_file("admin", String.Format("Error in buidling navigatepanel: {0}", ex12.Message), 1309, (int)LogPrioLabel.ERROR);
         }
         pointer = 101;
         try
@@ -807,7 +807,7 @@ public partial class adminvg : System.Web.UI.Page
         {
             // The format string puts pointer first, so each log line starts with the last step
             // reached.
-            VGglobal.global_log_to_file("admin", String.Format("{1} Error in create_administrative_tool: {0}", ex.Message,pointer), 2309, 0);
+            VGglobal.global_log_to_file("admin", String.Format("{1} Error in create_administrative_tool: {0}", ex.Message,pointer), 2309, (int)LogPrioLabel.ERROR);
         }
     }
 
@@ -841,7 +841,7 @@ public partial class adminvg : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            VGglobal.global_log_to_file("admin", String.Format("Error in create_admin_generic: {0}", ex.Message), 3309, 0);
+            VGglobal.global_log_to_file("admin", String.Format("Error in create_admin_generic: {0}", ex.Message), 3309, (int)LogPrioLabel.ERROR);
         }
     }
 }
