@@ -9,7 +9,7 @@ namespace resgen
     {
         static void Main(string[] args)
         {
-            var tt = new adminVG();
+            var resources = new adminVG();
         }
     }
 }
