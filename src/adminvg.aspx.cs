@@ -32,7 +32,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
     /// </summary>
     private void create_gentable(Panel panleft, Panel panright, bool only_header, int admintype, int curselitem)
     {
-        VGglobal.global_log_to_file("admin", string.Format("create gen table for admintype {0} and itemvalue {1} only header = {2}", admintype, curselitem, only_header), 557, 4);
+        VGglobal.global_log_to_file("admin", string.Format("create gen table for admintype {0} and itemvalue {1} only header = {2}", admintype, curselitem, only_header), 557, (int)LogPrioLabel.DEBUG);
 
         Table curltable = new Table();
         Table currtable = new Table();
@@ -40,7 +40,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
         currtable.Width = new Unit(100, UnitType.Percentage);
         curltable.ID = string.Format("genltab{0}_{1}", only_header ? "header" : "data", admintype);
         currtable.ID = string.Format("genrtab{0}_{1}", only_header ? "header" : "data", admintype);
-        VGglobal.global_log_to_file("admin", string.Format("creating table with id {0} and {1}", curltable.ID, currtable.ID), 112, 4);
+        VGglobal.global_log_to_file("admin", string.Format("creating table with id {0} and {1}", curltable.ID, currtable.ID), 112, (int)LogPrioLabel.DEBUG);
         curltable.Style.Add("margin-left", "0px");
         curltable.Style.Add("margin-right", "0px");
         curltable.Style.Add("border-width", "0px");
@@ -239,7 +239,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
         // make body
         else
         {
-            VGglobal.global_log_to_file("admin", string.Format("calling fill_doublepanel_with_users with admintype {0} and curselitem {1}", admintype, curselitem), 507, 4);
+            VGglobal.global_log_to_file("admin", string.Format("calling fill_doublepanel_with_users with admintype {0} and curselitem {1}", admintype, curselitem), 507, (int)LogPrioLabel.DEBUG);
             // Body rows are filled by admintype: WorkFlow uses
             // fill_doublepanel_with_callcategories; CallGroup, RingGroup and DirectoryGroup use
             // fill_doublepanel_with_queues; every other type, QueueGroup included, uses
@@ -248,12 +248,12 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
             else if (admintype == (int)UserType.CallGroup || admintype == (int)UserType.RingGroup || admintype == (int)UserType.DirectoryGroup)
             {
                 fill_doublepanel_with_queues(curltable, currtable, admintype, curselitem);
-                VGglobal.global_log_to_file("admin", string.Format("calling fill_doublepanel_with_queues with admintype {0} and curselitem {1}", admintype, curselitem), 507, 4);
+                VGglobal.global_log_to_file("admin", string.Format("calling fill_doublepanel_with_queues with admintype {0} and curselitem {1}", admintype, curselitem), 507, (int)LogPrioLabel.DEBUG);
             }
             else
             {
                 fill_doublepanel_with_users(curltable, currtable, admintype, curselitem);
-                VGglobal.global_log_to_file("admin", string.Format("calling fill_doublepanel_with_users with admintype {0} and curselitem {1}", admintype, curselitem), 507, 4);
+                VGglobal.global_log_to_file("admin", string.Format("calling fill_doublepanel_with_users with admintype {0} and curselitem {1}", admintype, curselitem), 507, (int)LogPrioLabel.DEBUG);
             }
         }
 
@@ -337,7 +337,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
     /// </summary>
     protected void create_login_panel()
     {
-        bool delservername = false;
+        bool showservername = false;
         var logmess = new Panel();
         logmess.CssClass = "trans";
         logmess.ID = "login30";
@@ -363,11 +363,11 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
         pan.Controls.Add(lab2);
         add_breaks(pan, 1);
         // The server-name field appears only when the registry lookup for admin returns an empty
-        // string and use_appooluser_to_cds() is false. delservername then records that the field
+        // string and use_appooluser_to_cds() is false. showservername then records that the field
         // exists, so username takes the class usernameserver instead of username.
         if (VGglobal.get_swyxserver_registry_cu("admin") == String.Empty && !use_appooluser_to_cds())
         {
-            delservername = true;
+            showservername = true;
             var servname = new TextBox();
             servname.ID = "servername";
             servname.CssClass = "username";
@@ -380,7 +380,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
         }
         var username = new TextBox();
         username.ID = "username";
-        if (!delservername)
+        if (!showservername)
             username.CssClass = "username";
         else
             username.CssClass = "usernameserver";

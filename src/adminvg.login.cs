@@ -28,10 +28,10 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
 
             SWConfigDataClientLib.LibManager cls = new SWConfigDataClientLib.LibManager();
             cls.AuthenticationMode = SWConfigDataClientLib.SProxyObject.AuthenticationMode.NTLM;
-            TextBox sixpac = ((TextBox)Page.FindControl("servername"));
-            if ( sixpac != null)
+            TextBox servername_ctrl = ((TextBox)Page.FindControl("servername"));
+            if ( servername_ctrl != null)
             {
-                cls.WSBaseUrl = sixpac.Text;
+                cls.WSBaseUrl = servername_ctrl.Text;
             }
             else
             {
@@ -114,7 +114,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                     }
 
 
-                    bool adduserok = false;
+                    bool addusererror = false;
 
                     if (!use_appooluser_to_cds())
                     {
@@ -122,7 +122,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                         if (add_swyxuser_for_aspxpages(cls, customeradminid) < 0)
                         {
                             VGglobal.global_log_to_file("admin", String.Format("addusererror = true"), 30010);
-                            adduserok = true;
+                            addusererror = true;
                         }
                     }
                     else
@@ -136,8 +136,8 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                         }
                         catch (Exception e5)
                         {
-                            adduserok = true;
-                            VGglobal.global_log_to_file("admin", String.Format("{1} Error adding apppooluser {0}", e5.Message, iStep), 9, 0);
+                            addusererror = true;
+                            VGglobal.global_log_to_file("admin", String.Format("{1} Error adding apppooluser {0}", e5.Message, iStep), 9, (int)LogPrioLabel.ERROR);
 
                             try
                             {
@@ -161,7 +161,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                             }
                             catch (Exception e9)
                             {
-                                VGglobal.global_log_to_file("admin", String.Format("{1} Error in setting usewindowsuser {0}. Executestring: {2}.", e9.Message, iStep, sql), 40015, 0);
+                                VGglobal.global_log_to_file("admin", String.Format("{1} Error in setting usewindowsuser {0}. Executestring: {2}.", e9.Message, iStep, sql), 40015, (int)LogPrioLabel.ERROR);
                             }
                         }
                     }
@@ -169,7 +169,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                     try
                     {
                         DateTime dt = DateTime.Now;
-                        if (cnt == 0 && !adduserok)
+                        if (cnt == 0 && !addusererror)
                         {
                             sql = String.Format("insert into svg_ta_globalsettings  (settingname, settingvalue) values ('AppPoolUserCreated', '{0}-{1:00}-{2:00} {3:00}-{4:00}-{5:00}')", dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute, dt.Second);
                             VGglobal.global_log_to_file("admin", sql, 30014, 0);
@@ -181,7 +181,7 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
                     }
                     catch (Exception e5)
                     {
-                        VGglobal.global_log_to_file("admin", String.Format("{1} Error adding apppooluser {0}", e5.Message, iStep), 30015, 0);
+                        VGglobal.global_log_to_file("admin", String.Format("{1} Error adding apppooluser {0}", e5.Message, iStep), 30015, (int)LogPrioLabel.ERROR);
                     }
 
                     VGglobal.global_log_to_file("admin", String.Format("buildinroles 1: CDSClient.WSConfigManager.BuildInRoles.UserAdminRW:{0}, LicenseAdminRO:{1}, ServerPropertyAdminRW:{2}",
@@ -276,16 +276,16 @@ public partial class adminvg : System.Web.UI.Page, IRequiresSessionState
 
             }
 
-            if ( sixpac != null)
+            if ( servername_ctrl != null)
             {
                 if (usenormal)
-                    set_swyxserver_registry(sixpac.Text);
+                    set_swyxserver_registry(servername_ctrl.Text);
             }
 
         }
         catch (System.Exception ee)
         {
-            VGglobal.global_log_to_file("admin", String.Format("{1} Error in cds routine {0}", ee.Message, iStep), 30028, 0);
+            VGglobal.global_log_to_file("admin", String.Format("{1} Error in cds routine {0}", ee.Message, iStep), 30028, (int)LogPrioLabel.ERROR);
 
             if (ee.Message.IndexOf("Username or password is incorrect", StringComparison.InvariantCultureIgnoreCase) >= 0)
                 Session["InvalidUser"] = "1";

@@ -48,10 +48,10 @@ public partial class adminvg : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            VGglobal.global_log_to_file("admin", String.Format("Error getting queuecreator {0}", ex.Message), 733, 0);
+            VGglobal.global_log_to_file("admin", String.Format("Error getting queuecreator {0}", ex.Message), 733, (int)LogPrioLabel.ERROR);
             iqueuecreator = -1;
         }
-        VGglobal.global_log_to_file("admin", String.Format("create_administrative_tool() {0} - touched {1} currentzichtbaar {2} adminuitgeklapt {3} reportuitgeklapt {4} settingsuitgeklapt {5}", showmode, mode, afterclick, adminuitgeklapt, reportuitgeklapt, settingsuitgeklapt), 777, 4);
+        VGglobal.global_log_to_file("admin", String.Format("create_administrative_tool() {0} - touched {1} currentzichtbaar {2} adminuitgeklapt {3} reportuitgeklapt {4} settingsuitgeklapt {5}", showmode, mode, afterclick, adminuitgeklapt, reportuitgeklapt, settingsuitgeklapt), 777, (int)LogPrioLabel.DEBUG);
         try
         {
             // Buttons are added to this panel in display order, so the order of the Controls.Add
@@ -337,7 +337,7 @@ public partial class adminvg : System.Web.UI.Page
             int ipremiumreportlicenses = 0;
             int ilastactivationdate = -1;
             // Only boolenablereports is used from the licence lookup. The reports header, its
-            // three entries, the trunks entry and the mode 14 settings entry all require it.
+            // three entries, the wallboards entry and the mode 14 settings entry all require it.
             get_licenses_loc(3, -1, ref boolenablereports, ref ireportlicenses, ref ipremiumreportlicenses, ref ilastactivationdate);
             // The reports header also needs the administration section expanded, because it is
             // nested inside it.
@@ -448,39 +448,39 @@ public partial class adminvg : System.Web.UI.Page
                 adminbut1061.Style.Add(HtmlTextWriterStyle.Display, "none");
             panadminnavigatepanel.Controls.Add(adminbut1061);
 
-            // The trunks entry (mode 9) sits at the administration level with a 25px indent. Its
+            // The wallboards entry (mode 9) sits at the administration level with a 25px indent. Its
             // visibility depends on the report licence but not on the reports section being
             // expanded.
-            Button adminbut103trunks = new Button();
-            adminbut103trunks.CssClass = "specialbutton";
-            adminbut103trunks.Text =  get_tekst(355);
-            adminbut103trunks.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
-            adminbut103trunks.Style.Add("border-width", "1px");
-            adminbut103trunks.Style.Add(HtmlTextWriterStyle.PaddingLeft, "25px");
-            adminbut103trunks.Enabled = true;
-            adminbut103trunks.ID = "but1031";
-            adminbut103trunks.Style.Add(HtmlTextWriterStyle.Width, "100%");
-            adminbut103trunks.Height = 40;
+            Button adminbut1031 = new Button();
+            adminbut1031.CssClass = "specialbutton";
+            adminbut1031.Text =  get_tekst(355);
+            adminbut1031.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
+            adminbut1031.Style.Add("border-width", "1px");
+            adminbut1031.Style.Add(HtmlTextWriterStyle.PaddingLeft, "25px");
+            adminbut1031.Enabled = true;
+            adminbut1031.ID = "but1031";
+            adminbut1031.Style.Add(HtmlTextWriterStyle.Width, "100%");
+            adminbut1031.Height = 40;
             if (mode == 9)
             {
-                adminbut103trunks.Style.Add("border-color", "#BBD8E3");
-                adminbut103trunks.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
-                adminbut103trunks.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
+                adminbut1031.Style.Add("border-color", "#BBD8E3");
+                adminbut1031.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
+                adminbut1031.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
             }
             else
             {
-                adminbut103trunks.Style.Add("border-color", "white");
-                adminbut103trunks.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
+                adminbut1031.Style.Add("border-color", "white");
+                adminbut1031.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
                 
             }
 
             if (adminuitgeklapt == true && boolenablereports != false)
-                adminbut103trunks.Style.Add(HtmlTextWriterStyle.Display, "block");
+                adminbut1031.Style.Add(HtmlTextWriterStyle.Display, "block");
             else
-                adminbut103trunks.Style.Add(HtmlTextWriterStyle.Display, "none");
+                adminbut1031.Style.Add(HtmlTextWriterStyle.Display, "none");
 
-            adminbut103trunks.Attributes.Add("onclick", "return leftpanel(9)");
-            panadminnavigatepanel.Controls.Add(adminbut103trunks);
+            adminbut1031.Attributes.Add("onclick", "return leftpanel(9)");
+            panadminnavigatepanel.Controls.Add(adminbut1031);
 
 
             // The settings header uses the same trailing-space marker and is blue while any of
@@ -538,127 +538,127 @@ public partial class adminvg : System.Web.UI.Page
 
             // Settings entries for modes 11 to 13 need both the administration and settings
             // sections expanded and a usable queuecreator.
-            Button wizardbutton = new Button();
-            wizardbutton.CssClass = "specialbutton";
-            wizardbutton.Text = get_tekst(326);
-            wizardbutton.Enabled = true;
-            wizardbutton.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
-            wizardbutton.Style.Add("border-width", "1px");
-            wizardbutton.Style.Add(HtmlTextWriterStyle.PaddingLeft, "40px");
-            wizardbutton.ID = "but108";
-            wizardbutton.Height = 40;
-            wizardbutton.Style.Add(HtmlTextWriterStyle.Width, "100%");
+            Button adminbut108 = new Button();
+            adminbut108.CssClass = "specialbutton";
+            adminbut108.Text = get_tekst(326);
+            adminbut108.Enabled = true;
+            adminbut108.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
+            adminbut108.Style.Add("border-width", "1px");
+            adminbut108.Style.Add(HtmlTextWriterStyle.PaddingLeft, "40px");
+            adminbut108.ID = "but108";
+            adminbut108.Height = 40;
+            adminbut108.Style.Add(HtmlTextWriterStyle.Width, "100%");
             if (mode == 11)
             {
-                wizardbutton.Style.Add("border-color", "#BBD8E3");
-                wizardbutton.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
-                wizardbutton.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
+                adminbut108.Style.Add("border-color", "#BBD8E3");
+                adminbut108.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
+                adminbut108.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
             }
             else
             {
-                wizardbutton.Style.Add("border-color", "white");
-                wizardbutton.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
+                adminbut108.Style.Add("border-color", "white");
+                adminbut108.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
               
             }
 
             if (adminuitgeklapt == true && settingsuitgeklapt != false && iqueuecreator != -1)
-                wizardbutton.Style.Add(HtmlTextWriterStyle.Display, "block");
+                adminbut108.Style.Add(HtmlTextWriterStyle.Display, "block");
             else
-                wizardbutton.Style.Add(HtmlTextWriterStyle.Display, "none");
-            wizardbutton.Attributes.Add("onclick", "return leftpanel(11)");
-            panadminnavigatepanel.Controls.Add(wizardbutton);
+                adminbut108.Style.Add(HtmlTextWriterStyle.Display, "none");
+            adminbut108.Attributes.Add("onclick", "return leftpanel(11)");
+            panadminnavigatepanel.Controls.Add(adminbut108);
 
-            Button adminbut255 = new Button();
-            adminbut255.CssClass = "specialbutton";
-            adminbut255.Text = get_tekst(327);
-            adminbut255.Enabled = true;
-            adminbut255.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
-            adminbut255.Style.Add("border-width", "1px");
-            adminbut255.Style.Add(HtmlTextWriterStyle.PaddingLeft, "40px");
-            adminbut255.ID = "but109";
-            adminbut255.Height = 40;
-            adminbut255.Style.Add(HtmlTextWriterStyle.Width, "100%");
+            Button adminbut109 = new Button();
+            adminbut109.CssClass = "specialbutton";
+            adminbut109.Text = get_tekst(327);
+            adminbut109.Enabled = true;
+            adminbut109.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
+            adminbut109.Style.Add("border-width", "1px");
+            adminbut109.Style.Add(HtmlTextWriterStyle.PaddingLeft, "40px");
+            adminbut109.ID = "but109";
+            adminbut109.Height = 40;
+            adminbut109.Style.Add(HtmlTextWriterStyle.Width, "100%");
             if (mode == 12)
             {
                 
-                adminbut255.Style.Add("border-color", "#BBD8E3");
-                adminbut255.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
-                adminbut255.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
+                adminbut109.Style.Add("border-color", "#BBD8E3");
+                adminbut109.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
+                adminbut109.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
             }
             else
             {
-                adminbut255.Style.Add("border-color", "white");
-                adminbut255.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
+                adminbut109.Style.Add("border-color", "white");
+                adminbut109.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
              
             }
 
             if (adminuitgeklapt == true && settingsuitgeklapt != false && iqueuecreator != -1)
-                adminbut255.Style.Add(HtmlTextWriterStyle.Display, "block");
+                adminbut109.Style.Add(HtmlTextWriterStyle.Display, "block");
             else
-                adminbut255.Style.Add(HtmlTextWriterStyle.Display, "none");
-            adminbut255.Attributes.Add("onclick", "return leftpanel(12)");
-            panadminnavigatepanel.Controls.Add(adminbut255);
+                adminbut109.Style.Add(HtmlTextWriterStyle.Display, "none");
+            adminbut109.Attributes.Add("onclick", "return leftpanel(12)");
+            panadminnavigatepanel.Controls.Add(adminbut109);
 
-            Button adminbut256 = new Button();
-            adminbut256.CssClass = "specialbutton";
-            adminbut256.Text = get_tekst(462);
-            adminbut256.Enabled = true;
-            adminbut256.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
-            adminbut256.Style.Add("border-width", "1px");
-            adminbut256.Style.Add(HtmlTextWriterStyle.PaddingLeft, "40px");
-            adminbut256.ID = "but110";
-            adminbut256.Height = 40;
-            adminbut256.Style.Add(HtmlTextWriterStyle.Width, "100%");
+            Button adminbut110 = new Button();
+            adminbut110.CssClass = "specialbutton";
+            adminbut110.Text = get_tekst(462);
+            adminbut110.Enabled = true;
+            adminbut110.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
+            adminbut110.Style.Add("border-width", "1px");
+            adminbut110.Style.Add(HtmlTextWriterStyle.PaddingLeft, "40px");
+            adminbut110.ID = "but110";
+            adminbut110.Height = 40;
+            adminbut110.Style.Add(HtmlTextWriterStyle.Width, "100%");
             if (mode == 13)
             {
-                adminbut256.Style.Add("border-color", "#BBD8E3");
-                adminbut256.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
-                adminbut256.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
+                adminbut110.Style.Add("border-color", "#BBD8E3");
+                adminbut110.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
+                adminbut110.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
             }
             else
             {
-                adminbut256.Style.Add("border-color", "white");
-                adminbut256.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
+                adminbut110.Style.Add("border-color", "white");
+                adminbut110.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
                
             }
 
             if (adminuitgeklapt == true && settingsuitgeklapt != false && iqueuecreator != -1)
-                adminbut256.Style.Add(HtmlTextWriterStyle.Display, "block");
+                adminbut110.Style.Add(HtmlTextWriterStyle.Display, "block");
             else
-                adminbut256.Style.Add(HtmlTextWriterStyle.Display, "none");
-            adminbut256.Attributes.Add("onclick", "return leftpanel(13)");
-            panadminnavigatepanel.Controls.Add(adminbut256);
+                adminbut110.Style.Add(HtmlTextWriterStyle.Display, "none");
+            adminbut110.Attributes.Add("onclick", "return leftpanel(13)");
+            panadminnavigatepanel.Controls.Add(adminbut110);
 
-            Button adminbut257 = new Button();
-            adminbut257.CssClass = "specialbutton";
-            adminbut257.Text = get_tekst(463);
-            adminbut257.Enabled = true;
-            adminbut257.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
-            adminbut257.Style.Add("border-width", "1px");
-            adminbut257.Style.Add(HtmlTextWriterStyle.PaddingLeft, "40px");
-            adminbut257.ID = "but111";
-            adminbut257.Height = 40;
-            adminbut257.Style.Add(HtmlTextWriterStyle.Width, "100%");
+            Button adminbut111 = new Button();
+            adminbut111.CssClass = "specialbutton";
+            adminbut111.Text = get_tekst(463);
+            adminbut111.Enabled = true;
+            adminbut111.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
+            adminbut111.Style.Add("border-width", "1px");
+            adminbut111.Style.Add(HtmlTextWriterStyle.PaddingLeft, "40px");
+            adminbut111.ID = "but111";
+            adminbut111.Height = 40;
+            adminbut111.Style.Add(HtmlTextWriterStyle.Width, "100%");
             if (mode == 14)
             {
-                adminbut257.Style.Add("border-color", "#BBD8E3");
-                adminbut257.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
-                adminbut257.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
+                adminbut111.Style.Add("border-color", "#BBD8E3");
+                adminbut111.Style.Add(HtmlTextWriterStyle.BackgroundColor, "#BBD8E3");
+                adminbut111.Style.Add(HtmlTextWriterStyle.Color, "#0073a8");
             }
             else
             {
-                adminbut257.Style.Add("border-color", "white");
-                adminbut257.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
+                adminbut111.Style.Add("border-color", "white");
+                adminbut111.Style.Add(HtmlTextWriterStyle.BackgroundColor, "white");
                 
             }
 
             // The mode 14 settings entry additionally needs the report licence.
             if (adminuitgeklapt == true && settingsuitgeklapt != false && iqueuecreator != -1 && boolenablereports != false)
-                adminbut257.Style.Add(HtmlTextWriterStyle.Display, "block");
+                adminbut111.Style.Add(HtmlTextWriterStyle.Display, "block");
             else
-                adminbut257.Style.Add(HtmlTextWriterStyle.Display, "none");
-            adminbut257.Attributes.Add("onclick", "return leftpanel(14)");
-            panadminnavigatepanel.Controls.Add(adminbut257);
+                adminbut111.Style.Add(HtmlTextWriterStyle.Display, "none");
+            adminbut111.Attributes.Add("onclick", "return leftpanel(14)");
+            panadminnavigatepanel.Controls.Add(adminbut111);
 
 
 
@@ -670,17 +670,17 @@ public partial class adminvg : System.Web.UI.Page
             int ihiddenfunction = afterclick * 1000 + (settingsuitgeklapt == true ? 100:0) + (adminuitgeklapt == true ? 10:0) + (reportuitgeklapt == true ? 1:0);
 
             HiddenFieldfunction.Text = String.Format("{0}", ihiddenfunction);
-            VGglobal.global_log_to_file("admin", String.Format(String.Format("setting hiddenfieldfunction to {0}", HiddenFieldfunction.Text)), 555, 4);
+            VGglobal.global_log_to_file("admin", String.Format(String.Format("setting hiddenfieldfunction to {0}", HiddenFieldfunction.Text)), 555, (int)LogPrioLabel.DEBUG);
 
             //als we in edit of delete zitten moet het menu uitgeschakeld worden
             if (hiddenrecordid.Text == "" && hiddendeleterecordid.Text == "")
             {
-                VGglobal.global_log_to_file("admin", String.Format("setting pan100 to enabled"), 1310, 4);
+                VGglobal.global_log_to_file("admin", String.Format("setting pan100 to enabled"), 1310, (int)LogPrioLabel.DEBUG);
                 panadminnavigatepanel.Enabled = true;
             }
             else
             {
-                VGglobal.global_log_to_file("admin", String.Format("setting pan100 to disabled"), 1311, 4);
+                VGglobal.global_log_to_file("admin", String.Format("setting pan100 to disabled"), 1311, (int)LogPrioLabel.DEBUG);
                 panadminnavigatepanel.Enabled = false;
             }
             // The menu is added to UpdatePanel1 before the content panel, so it comes first in the
@@ -703,7 +703,7 @@ public partial class adminvg : System.Web.UI.Page
         }
         catch (Exception ex12)
         {
-            VGglobal.global_log_to_file("admin", String.Format("Error in buidling navigatepanel: {0}", ex12.Message), 1309, 0);
+            VGglobal.global_log_to_file("admin", String.Format("Error in buidling navigatepanel: {0}", ex12.Message), 1309, (int)LogPrioLabel.ERROR);
         }
         pointer = 101;
         try
@@ -807,7 +807,7 @@ public partial class adminvg : System.Web.UI.Page
         {
             // The format string puts pointer first, so each log line starts with the last step
             // reached.
-            VGglobal.global_log_to_file("admin", String.Format("{1} Error in create_administrative_tool: {0}", ex.Message,pointer), 2309, 0);
+            VGglobal.global_log_to_file("admin", String.Format("{1} Error in create_administrative_tool: {0}", ex.Message,pointer), 2309, (int)LogPrioLabel.ERROR);
         }
     }
 
@@ -839,9 +839,9 @@ public partial class adminvg : System.Web.UI.Page
 
             create_admintableall(panadmincontenttop, admintype);
         }
-        catch (Exception admintable)
+        catch (Exception ex)
         {
-            VGglobal.global_log_to_file("admin", String.Format("Error in create_admin_generic: {0}", admintable.Message), 3309, 0);
+            VGglobal.global_log_to_file("admin", String.Format("Error in create_admin_generic: {0}", ex.Message), 3309, (int)LogPrioLabel.ERROR);
         }
     }
 }
