@@ -834,9 +834,10 @@ public partial class adminvg : System.Web.UI.Page
           add_breaks(panadmincontenttop, 2);
             //"Other users - as virtual group members, who 
             //can recieve calls directly when approved  (in queue or not)
+            int q1pos = 4; // generic (old queue)
             // The first member panel is placed outside any hidden div, so it is always shown.
             // create_doublepanel receives position 4 and the queue id.
-            create_doublepanel(panadmincontenttop, 4,recordid); // generic (old queue)
+            create_doublepanel(panadmincontenttop, q1pos,recordid);
             
             add_breaks(panadmincontenttop, 2);
 
@@ -905,9 +906,10 @@ public partial class adminvg : System.Web.UI.Page
 
            // "Other users - as virtual group members, who 
             //can recieve calls directly when approved  (in queue or not)
+           int q3pos = 104; // SPEC  level 1
             // The second member panel, with position 104, sits inside catsecdiv, so it is visible
             // only when categorize is Yes. It is built either way.
-            create_doublepanel(panadmincontenttop, 104,recordid); // SPEC  level 1
+            create_doublepanel(panadmincontenttop, q3pos,recordid);
             // This closes catsecdiv first, then closes enhancediv if one was opened. Reversing the
             // two closing literals would break the div nesting.
             Literal alit02 = new Literal();
