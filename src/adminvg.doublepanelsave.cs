@@ -30,7 +30,7 @@ public partial class adminvg : System.Web.UI.Page
         int part = 1000;
         try
         {
-            VGglobal.global_log_to_file("admin", String.Format("save_doublepanel for admintype = {0} and recordid = {1} ", admintype, recordid), 55, 4L);
+            VGglobal.global_log_to_file("admin", String.Format("save_doublepanel for admintype = {0} and recordid = {1} ", admintype, recordid), 55, 4);
 
             // Created lazily at most once per call and reused for every later row that needs a
             // skin change, together with userEnum.
@@ -80,7 +80,7 @@ public partial class adminvg : System.Web.UI.Page
                             // below.
                             if (div_assigned != null && div_assignedvis != null && div_assignedvischange != null)
                             {
-                                VGglobal.global_log_to_file("admin", String.Format("Checking row {0} assigned = {1} genassigned = {2}", i, div_assigned.Checked, div_assignedvis.Checked), 5290, 4L);
+                                VGglobal.global_log_to_file("admin", String.Format("Checking row {0} assigned = {1} genassigned = {2}", i, div_assigned.Checked, div_assignedvis.Checked), 5290, 4);
 
                                 // Acts only when the visible box differs from the stored state and
                                 // the row is flagged as changed. For example, stored true, visible
@@ -125,7 +125,7 @@ public partial class adminvg : System.Web.UI.Page
                                                         break;
                                                 }
 
-                                                VGglobal.global_log_to_file("admin", sql, 881, 4L);
+                                                VGglobal.global_log_to_file("admin", sql, 881, 4);
                                                 using (SqlCommand sqlcommand = new SqlCommand(sql, gen_sqlconnection))
                                                 {
                                                     sqlcommand.CommandType = CommandType.Text;
@@ -141,7 +141,7 @@ public partial class adminvg : System.Web.UI.Page
                                             // Declined removal: the visible box is restored so it
                                             // matches the stored state again.
                                             div_assignedvis.Checked = true;
-                                            VGglobal.global_log_to_file("admin", String.Format("Not deleted from queue, visible back to assigned"), 88, 4L);
+                                            VGglobal.global_log_to_file("admin", String.Format("Not deleted from queue, visible back to assigned"), 88, 4);
                                         }
                                     else
                                         if (is_genrowvisible(1, admintype, i, "add to queue?"))
@@ -183,10 +183,10 @@ public partial class adminvg : System.Web.UI.Page
                                                     if (curcell != null)
                                                         username = curcell.Text;
                                                     else
-                                                        VGglobal.global_log_to_file("admin", String.Format("could not find cell {1} for user  {0}", curusernumber, wizid), 555, 0L);
+                                                        VGglobal.global_log_to_file("admin", String.Format("could not find cell {1} for user  {0}", curusernumber, wizid), 555, 0);
                                                 }
 
-                                                VGglobal.global_log_to_file("admin", String.Format("trying to create user {0} with name {1}", curusernumber, username), 554, 4L);
+                                                VGglobal.global_log_to_file("admin", String.Format("trying to create user {0} with name {1}", curusernumber, username), 554, 4);
 
 
                                                 // Both a positive user number and a non-empty name
@@ -205,7 +205,7 @@ public partial class adminvg : System.Web.UI.Page
                                                         sql = String.Format("insert into svg_ta_users ([swyxuserid], [name]) values  ( '{0}' , '{1}')", curusernumber, username.Replace("'", "''"));
                                                     else // just make active
                                                         sql = String.Format("update svg_ta_users set [active] = 1 where [userid] = '{0}'", curuserid);
-                                                    VGglobal.global_log_to_file("admin", sql, 3456, 4L);
+                                                    VGglobal.global_log_to_file("admin", sql, 3456, 4);
                                                     using (SqlCommand sqlcommand = new SqlCommand(sql, gen_sqlconnection))
                                                     {
                                                         sqlcommand.ExecuteNonQuery();
@@ -218,7 +218,7 @@ public partial class adminvg : System.Web.UI.Page
                                                         // the same connection and becomes the id used for
                                                         // the membership.
                                                         sql = String.Format("SELECT CAST(@@IDENTITY AS INT)");
-                                                        VGglobal.global_log_to_file("admin", sql, 8888, 4L);
+                                                        VGglobal.global_log_to_file("admin", sql, 8888, 4);
                                                         using (SqlCommand sqlcommand = new SqlCommand(sql, gen_sqlconnection))
                                                         {
                                                             curotherrecordid = System.Convert.ToInt32(sqlcommand.ExecuteScalar());
@@ -270,7 +270,7 @@ public partial class adminvg : System.Web.UI.Page
                                                                 }
                                                                 catch (Exception e2)
                                                                 {
-                                                                    VGglobal.global_log_to_file("admin", String.Format("{1} Error in GetUserEnum on CDS  error {0}", e2.Message, part), 1041, 0L);
+                                                                    VGglobal.global_log_to_file("admin", String.Format("{1} Error in GetUserEnum on CDS  error {0}", e2.Message, part), 1041, 0);
 
 
                                                                 }
@@ -301,7 +301,7 @@ public partial class adminvg : System.Web.UI.Page
                                                                         byte[] configdata = userEntry.GetUserConfigData();
                                                                         UserSettings usett = new UserSettings();
                                                                         usett.SetBLOB(configdata);
-                                                                        VGglobal.global_log_to_file("admin", string.Format("userid {0} name {1} skin {2}", userEntry.UserID, userEntry.Name, usett.m_szSkinName), 2033, 4L);
+                                                                        VGglobal.global_log_to_file("admin", string.Format("userid {0} name {1} skin {2}", userEntry.UserID, userEntry.Name, usett.m_szSkinName), 2033, 4);
 
                                                                         usett.m_szSkinName = dropskinArea.SelectedValue;
 
@@ -312,7 +312,7 @@ public partial class adminvg : System.Web.UI.Page
                                                                 }
                                                                 catch (Exception e2)
                                                                 {
-                                                                    VGglobal.global_log_to_file("admin", String.Format("{1} Error in setting skin ({2}) on  CDS  error {0}", e2.Message, part, curusernumber), 1041, 0L);
+                                                                    VGglobal.global_log_to_file("admin", String.Format("{1} Error in setting skin ({2}) on  CDS  error {0}", e2.Message, part, curusernumber), 1041, 0);
 
 
                                                                 }
@@ -349,15 +349,15 @@ public partial class adminvg : System.Web.UI.Page
                                                     }
                                                     catch (Exception e4)
                                                     {
-                                                        VGglobal.global_log_to_file("admin", String.Format("Error converting queuenumber: {0}", e4.Message), 21, 0L);
+                                                        VGglobal.global_log_to_file("admin", String.Format("Error converting queuenumber: {0}", e4.Message), 21, 0);
                                                         recordid = -1;
                                                     }
                                                 }
                                                 else
-                                                    VGglobal.global_log_to_file("admin", String.Format("Could not find decision dropdownbox queue1"), 34778, 0L);
+                                                    VGglobal.global_log_to_file("admin", String.Format("Could not find decision dropdownbox queue1"), 34778, 0);
 
                                             }
-                                            VGglobal.global_log_to_file("admin", String.Format("decision to add user to group curotherrecordid = {0}, recordid = {1}", curotherrecordid, recordid), 34777, 4L);
+                                            VGglobal.global_log_to_file("admin", String.Format("decision to add user to group curotherrecordid = {0}, recordid = {1}", curotherrecordid, recordid), 34777, 4);
                                             // The insert runs only with two positive ids. For
                                             // example, a new user with id 42 and queue 7 under
                                             // admintype 1 inserts userid 42 and queuenameid 7.
@@ -377,7 +377,7 @@ public partial class adminvg : System.Web.UI.Page
                                                         sql = String.Format("insert into svg_ta_queuemembers  (userid , queuenameid) values  ('{1}' , '{0}')", curotherrecordid, recordid);
                                                         break;
                                                 }
-                                                VGglobal.global_log_to_file("admin", sql, 883, 4L);
+                                                VGglobal.global_log_to_file("admin", sql, 883, 4);
                                                 using (SqlCommand sqlcommand = new SqlCommand(sql, gen_sqlconnection))
                                                 {
                                                     sqlcommand.CommandType = CommandType.Text;
@@ -393,7 +393,7 @@ public partial class adminvg : System.Web.UI.Page
                                             // Declined add: the visible box goes back to unchecked
                                             // to match the stored state.
                                             div_assignedvis.Checked = false;
-                                            VGglobal.global_log_to_file("admin", String.Format("Not added to queue, visible back to non assigned"), 88, 4L);
+                                            VGglobal.global_log_to_file("admin", String.Format("Not added to queue, visible back to non assigned"), 88, 4);
                                         }
                                 }
 
@@ -463,7 +463,7 @@ public partial class adminvg : System.Web.UI.Page
                                                 sql = String.Format("update svg_ta_queuemembers  set mode = {2} , priority = {3} where userid = {0} and  queuenameid= {1}", curotherrecordid, recordid, mode, prior);
                                             else
                                                 sql = String.Format("update svg_ta_queuemembers  set mode = {2} , priority = {3} where userid = {1} and  queuenameid= {0}", curotherrecordid, recordid, mode, prior);
-                                            VGglobal.global_log_to_file("admin", sql, 883, 4L);
+                                            VGglobal.global_log_to_file("admin", sql, 883, 4);
                                             using (SqlCommand sqlcommand = new SqlCommand(sql, gen_sqlconnection))
                                             {
                                                 sqlcommand.CommandType = CommandType.Text;
@@ -477,13 +477,13 @@ public partial class adminvg : System.Web.UI.Page
                                             // A combined message is logged first, then one line
                                             // for each drop-down that was not found. In that case
                                             // the row's update is skipped.
-                                            VGglobal.global_log_to_file("admin", String.Format("Item dropwait_{0}_{1}_3 or item droptime_{0}_{1}_3 or item dropprior_{0}_{1}_5 not found", admintype, i), 883, 0L);
+                                            VGglobal.global_log_to_file("admin", String.Format("Item dropwait_{0}_{1}_3 or item droptime_{0}_{1}_3 or item dropprior_{0}_{1}_5 not found", admintype, i), 883, 0);
                                             if (dropwait == null)
-                                                VGglobal.global_log_to_file("admin", String.Format("Item dropwait_{0}_{1}_3 not found", admintype, i), 883, 0L);
+                                                VGglobal.global_log_to_file("admin", String.Format("Item dropwait_{0}_{1}_3 not found", admintype, i), 883, 0);
                                             if (droptime == null)
-                                                VGglobal.global_log_to_file("admin", String.Format("Item droptime_{0}_{1}_4 not found", admintype, i), 883, 0L);
+                                                VGglobal.global_log_to_file("admin", String.Format("Item droptime_{0}_{1}_4 not found", admintype, i), 883, 0);
                                             if (dropprior == null)
-                                                VGglobal.global_log_to_file("admin", String.Format("Item dropprior_{0}_{1}_5 not found", admintype, i), 883, 0L);
+                                                VGglobal.global_log_to_file("admin", String.Format("Item dropprior_{0}_{1}_5 not found", admintype, i), 883, 0);
 
                                         }
                                     }
@@ -494,9 +494,9 @@ public partial class adminvg : System.Web.UI.Page
                                 // Only the first two boxes are reported here. A row missing only
                                 // the changed flag is skipped without a specific message.
                                 if (div_assigned == null)
-                                    VGglobal.global_log_to_file("admin", String.Format("id {0} not found", wizid), 99, 0L);
+                                    VGglobal.global_log_to_file("admin", String.Format("id {0} not found", wizid), 99, 0);
                                 if (div_assignedvis == null)
-                                    VGglobal.global_log_to_file("admin", String.Format("id {0} not found", wizid2), 99, 0L);
+                                    VGglobal.global_log_to_file("admin", String.Format("id {0} not found", wizid2), 99, 0);
 
                             }
 
@@ -513,18 +513,18 @@ public partial class adminvg : System.Web.UI.Page
                     // Catches failures from opening the connection, parsing ids and running SQL.
                     // The error is logged with the progress marker, and rows already written to
                     // the database stay written.
-                    VGglobal.global_log_to_file("admin", String.Format("{1} Error in Butsaveclick   error {0}", e.Message, part), 1041, 0L);
+                    VGglobal.global_log_to_file("admin", String.Format("{1} Error in Butsaveclick   error {0}", e.Message, part), 1041, 0);
                 }
             }
             else
-                VGglobal.global_log_to_file("admin", String.Format("Table with id {0} not found", wizid), 688, 0L);
+                VGglobal.global_log_to_file("admin", String.Format("Table with id {0} not found", wizid), 688, 0);
 
         }
         catch (Exception e)
         {
             // Last-resort handler for failures outside the connection block, such as the table
             // cast. It logs the error and returns normally.
-            VGglobal.global_log_to_file("admin", String.Format("Error in save_doublepanel   error {0}", e.Message), 1041, 0L);
+            VGglobal.global_log_to_file("admin", String.Format("Error in save_doublepanel   error {0}", e.Message), 1041, 0);
         }
 
     }

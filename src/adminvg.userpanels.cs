@@ -588,8 +588,8 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                         dbR1.Close();
                     }
                 }
-                string hh = string.Format("gentab0_{0}", paneltype);
-                Table tb = (Table)this.Page.FindControl(hh);
+                string controlname = string.Format("gentab0_{0}", paneltype);
+                Table tb = (Table)this.Page.FindControl(controlname);
                 if (tb != null)
                 {
                     // The row count of gentab0_{paneltype} is the loop bound, and controls are
@@ -605,8 +605,8 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                         // The user id in TextBox genrecid2_{type}_{i} is matched against memberids
                         // by linear search. A missing or empty box leaves isused false, and
                         // non-numeric text throws, which ends the loop through the catch.
-                        hh = string.Format("genrecid2_{0}_{1}", paneltype, i);
-                        TextBox txb = (TextBox)this.Page.FindControl(hh);
+                        controlname = string.Format("genrecid2_{0}_{1}", paneltype, i);
+                        TextBox txb = (TextBox)this.Page.FindControl(controlname);
                         if (txb != null)
                         {
                             if (txb.Text.Length > 0)
@@ -623,11 +623,11 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
 
                         // genrow0 is shown for non-members and genrow1 for members; a missing row
                         // is logged and the loop goes on.
-                        hh = string.Format("genrow{0}_{1}_{2}", 0, paneltype, i);
-                        string uu = string.Format("genrow{0}_{1}_{2}", 1, paneltype, i);
+                        controlname = string.Format("genrow{0}_{1}_{2}", 0, paneltype, i);
+                        string controlname2 = string.Format("genrow{0}_{1}_{2}", 1, paneltype, i);
 
-                        TableRow tr = (TableRow)this.Page.FindControl(hh);
-                        TableRow tr2 = (TableRow)this.Page.FindControl(uu);
+                        TableRow tr = (TableRow)this.Page.FindControl(controlname);
+                        TableRow tr2 = (TableRow)this.Page.FindControl(controlname2);
 
                         if (tr != null)
                             if (!isused)
@@ -635,7 +635,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                             else
                                 tr.Style.Add("display", "none");
                         else
-                            VGglobal.global_log_to_file("admin", string.Format("id {0} not found", hh), 99, 0);
+                            VGglobal.global_log_to_file("admin", string.Format("id {0} not found", controlname), 99, 0);
                         
                         if (tr2 != null)
                             if (!isused)
@@ -643,28 +643,28 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                             else
                                 tr2.Style.Add("display", "table-row");
                         else
-                            VGglobal.global_log_to_file("admin", string.Format("id {0} not found", uu), 100, 0);
+                            VGglobal.global_log_to_file("admin", string.Format("id {0} not found", controlname2), 100, 0);
 
                         // Both checkboxes mirror membership in the selected queue; a missing box
                         // is logged.
-                        hh = string.Format("genassigned{0}_{1}", paneltype, i);
-                        uu = string.Format("genassignedvis{0}_{1}", paneltype, i);
+                        controlname = string.Format("genassigned{0}_{1}", paneltype, i);
+                        controlname2 = string.Format("genassignedvis{0}_{1}", paneltype, i);
 
-                        CheckBox cb = (CheckBox)this.Page.FindControl(hh);
-                        CheckBox cb2 = (CheckBox)this.Page.FindControl(uu);
+                        CheckBox cb = (CheckBox)this.Page.FindControl(controlname);
+                        CheckBox cb2 = (CheckBox)this.Page.FindControl(controlname2);
                         if (cb != null)
                             cb.Checked = isused;
                         else
-                            VGglobal.global_log_to_file("admin", string.Format("id {0} not found", hh), 99, 0);
+                            VGglobal.global_log_to_file("admin", string.Format("id {0} not found", controlname), 99, 0);
                        
                         if (cb2 != null)
                             cb2.Checked = isused;
                         else
-                            VGglobal.global_log_to_file("admin", string.Format("id {0} not found", uu), 100, 0);
+                            VGglobal.global_log_to_file("admin", string.Format("id {0} not found", controlname2), 100, 0);
                     }
                 }
                 else
-                    VGglobal.global_log_to_file("admin", string.Format("id {0} not found", hh), 100, 0);
+                    VGglobal.global_log_to_file("admin", string.Format("id {0} not found", controlname), 100, 0);
             }
         }
         catch (Exception ex)
@@ -741,11 +741,11 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                         }
                         
 
-                        string hh = string.Format("gentab0_{0}", paneltype);
-                        Table tb = (Table)this.Page.FindControl(hh);
+                        string controlname = string.Format("gentab0_{0}", paneltype);
+                        Table tb = (Table)this.Page.FindControl(controlname);
                         if (tb != null)
                         {
-                            VGglobal.global_log_to_file("admin", string.Format("tab {0} found", hh), 88, 4);
+                            VGglobal.global_log_to_file("admin", string.Format("tab {0} found", controlname), 88, 4);
                             int maxrow = tb.Rows.Count;
 
                             for (int i = 1; i <= maxrow; i++)
@@ -756,8 +756,8 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                                     isused = false;
                                     // A missing genrecid1 box is logged and the row counts as not
                                     // in the group, so its checkbox becomes checked.
-                                    hh = string.Format("genrecid1_{0}_{1}", paneltype, i);
-                                    TextBox txb = (TextBox)this.Page.FindControl(hh);
+                                    controlname = string.Format("genrecid1_{0}_{1}", paneltype, i);
+                                    TextBox txb = (TextBox)this.Page.FindControl(controlname);
                                     if (txb != null)
                                     {
                                         if (txb.Text.Length > 0)
@@ -772,7 +772,7 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                                         }
                                     }
                                     else
-                                        VGglobal.global_log_to_file("admin", string.Format("id {0} not found", hh), 299, 0);
+                                        VGglobal.global_log_to_file("admin", string.Format("id {0} not found", controlname), 299, 0);
                                 }
                                 else
                                     isused = true;
@@ -780,13 +780,13 @@ public partial class adminvg : System.Web.UI.Page, System.Web.SessionState.IRequ
                                 // gensel2 is the inverse of membership. For example, if group 3
                                 // holds ids 7 and 9, rows with genrecid1 7 or 9 are unchecked and
                                 // all other rows are checked.
-                                hh = string.Format("gensel2_{0}_{1}", paneltype, i);
+                                controlname = string.Format("gensel2_{0}_{1}", paneltype, i);
 
-                                CheckBox cb = (CheckBox)this.Page.FindControl(hh);
+                                CheckBox cb = (CheckBox)this.Page.FindControl(controlname);
                                 if (cb != null)
                                     cb.Checked = !isused;
                                 else
-                                    VGglobal.global_log_to_file("admin", string.Format("id {0} not found", hh), 299, 0);
+                                    VGglobal.global_log_to_file("admin", string.Format("id {0} not found", controlname), 299, 0);
                             }
                         // show_genrows(0, paneltype) runs only when the table was found, after
                         // every checkbox has been set.
